@@ -1,0 +1,12 @@
+using System.Windows;
+using System.ServiceProcess;
+
+namespace CheckAppInstance
+{
+    /// <summary>
+    /// Interaction logic for App.xaml
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}

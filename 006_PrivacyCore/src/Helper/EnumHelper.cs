@@ -1,0 +1,9 @@
+namespace PrivacyCore.Helper
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    public class EnumHelper
+    {
+    }
+}

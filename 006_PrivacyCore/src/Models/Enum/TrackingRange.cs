@@ -1,0 +1,15 @@
+using System;
+
+namespace PrivacyCore.Models.Enum
+{
+    /// <summary>
+    /// All is 0, so it is what an unset field of this type holds.
+    /// </summary>
+    public enum TrackingRange
+    {
+        All,
+        Today,
+        ThisWeek,
+        ThisMonth
+    }
+}
