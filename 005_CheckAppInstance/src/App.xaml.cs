@@ -1,5 +1,4 @@
 using System.Windows;
-using System.ServiceProcess;
 
 namespace CheckAppInstance
 {

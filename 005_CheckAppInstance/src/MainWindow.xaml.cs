@@ -1,8 +1,6 @@
 using System.Windows;
-using System.Windows.Controls;
 using System.Diagnostics;
 using System.Threading;
-using System.ServiceProcess;
 
 namespace CheckAppInstance
 {
