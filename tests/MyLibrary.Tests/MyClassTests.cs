@@ -1,5 +1,5 @@
-using System;
 using System.IO;
+using Tests.Shared;
 using Xunit;
 
 namespace MyLibrary.Tests
@@ -9,20 +9,12 @@ namespace MyLibrary.Tests
         [Fact]
         public void ConstructingAgainstTheRefusingKeyServerLogsTheRefusal()
         {
-            string home = Path.Combine(Path.GetTempPath(), "mylib-" + Guid.NewGuid().ToString("N"));
-            string oldLocal = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
-            try
+            using (var env = new TestEnvironment())
             {
                 new MyClass();
-                string log = File.ReadAllText(Path.Combine(home, "TrackOffSupport", "ErrorLog.txt"));
+                string log = File.ReadAllText(Path.Combine(env.LocalAppData, "TrackOffSupport", "ErrorLog.txt"));
                 Assert.Contains("KeyCheck", log);
                 Assert.Contains("The key server is not available.", log);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldLocal);
-                if (Directory.Exists(home)) Directory.Delete(home, true);
             }
         }
     }
