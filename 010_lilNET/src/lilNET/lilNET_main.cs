@@ -72,7 +72,7 @@ namespace lilNET
   // ****************************************
 
   // C# implementation of LicenseLogic callbacks which will be called from native code
-  public class LicenseLogicCallbacksManaged
+  public partial class LicenseLogicCallbacksManaged
   {
     /// <summary>
     /// May be null, in which case every callback does nothing and StoreValue reports false.
@@ -127,7 +127,7 @@ namespace lilNET
   }
 
   // C# implementation of Account callbacks which will be called from native code
-  public class AccountCallbacksManaged
+  public partial class AccountCallbacksManaged
   {
     /// <summary>
     /// May be null; callbacks then do nothing and StoreValue reports false.
@@ -469,7 +469,7 @@ namespace lilNET
   /// <summary>
   /// Error from the native library, carrying its numeric code.
   /// </summary>
-  public class LilException : Exception
+  public partial class LilException : Exception
   {
     protected UInt32 m_code;
 
@@ -630,7 +630,7 @@ namespace lilNET
   /// <summary>
   /// Read-only view over a native JSON value; it holds the pointer but never frees it.
   /// </summary>
-  public class ConstJsonValue : IJsonValue
+  public partial class ConstJsonValue : IJsonValue
   {
     unsafe protected lil.IJsonValue* m_const_val;
 

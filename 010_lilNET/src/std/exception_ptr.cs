@@ -1,9 +1,7 @@
 namespace std
 {
-  using System.Runtime;
   using System.Runtime.CompilerServices;
   using System.Runtime.InteropServices;
-  using System.Security;
 
   /// <summary>
   /// Managed mirror of the 8-byte native std::exception_ptr; copy and destroy go through the
