@@ -10,6 +10,9 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using PFNetFilterCS.Helper;
+using PrivacyCore.DBHelper;
+using PrivacyCore.Models.Enum;
+using PrivacyCore.Models.Helpers;
 
 namespace PFNetFilterCS
 {
@@ -33,7 +36,7 @@ namespace PFNetFilterCS
         private static readonly string[] AllowedHttpsProcesses = new string[] { "chrome.exe", "opera.exe", "microsoftedgecp.exe", "iexplore.exe" };
         
         private Form1 m_form;
-        private InterceptHelper interceptHelper = new InterceptHelper();
+        private InterceptHelper interceptHelper = PrivacyCore.PrivacyCore.Instance.InterceptHelper;
         private Hashtable m_params = new Hashtable();
         private bool tls_1_0_disabled;
         private bool tls_1_1_disabled;
@@ -499,7 +502,7 @@ namespace PFNetFilterCS
             // and a tag is configured.
             if (useIntercept && !string.IsNullOrWhiteSpace(interceptValues.UserAgent))
             {
-                string url = this.getHttpUrl(pObject).ToLower();                
+                string url = this.getHttpUrl(id, pObject).ToLower();                
                 
                 PFStream stream = pObject.getStream(2);
                 string strContent = this.loadString(stream, true);                
@@ -545,7 +548,7 @@ namespace PFNetFilterCS
                                 "var __toUserAgent = window.navigator.userAgent; Object.defineProperty(window.navigator, \"userAgent\", { get: function() { return __toUserAgent + '/" + interceptValues.UserAgent + "'; } });" +
                                 "var testPlugins = [];" +
                                 "for(var s = 0; s < window.navigator.plugins.length; s++) {var plg = {'name': window.navigator.plugins[s].name,'description': window.navigator.plugins[s].description,'filename': window.navigator.plugins[s].filename,};plg[0]= {'type': window.navigator.plugins[s][0].type,'suffixes': window.navigator.plugins[s][0].suffixes,'description': window.navigator.plugins[s][0].description};testPlugins.push(plg);}" +
-                                "if(" + pluginsJs + ") testPlugins.push(" + pluginsJs + ");" +
+                                (string.IsNullOrWhiteSpace(pluginsJs) ? "" : "if(" + pluginsJs + ") testPlugins.push(" + pluginsJs + ");") +
                                 "testPlugins = shuffle(testPlugins);Object.defineProperty(window.navigator, \"plugins\", { get: function() { return testPlugins; }, enumerable: true, configurable: true});" +
                                 "</script>";
 

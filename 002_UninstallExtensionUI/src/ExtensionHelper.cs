@@ -1,5 +1,5 @@
-using Microsoft.CSharp.RuntimeBinder;
 using Microsoft.Win32;
+using velraren.SDK.Helper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -9,7 +9,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Management;
 using System.Diagnostics;
-using System.Windows.Forms;
 using System.Threading;
 
 namespace UninstallExtension.UI

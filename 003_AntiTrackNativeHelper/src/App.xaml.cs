@@ -1,5 +1,6 @@
 using AntiTrackNativeHelper.Helper;
 using AntiTrackNativeHelper.Model;
+using PrivacyCore.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

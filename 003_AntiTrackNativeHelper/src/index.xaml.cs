@@ -1,6 +1,8 @@
-using AntiTrackNativeHelper.Helper;
 using AntiTrackNativeHelper.Model;
 using Newtonsoft.Json;
+using PrivacyCore;
+using PrivacyCore.Models.Helpers;
+using GetDomain = PrivacyCore.Helper.GetDomain;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -9,7 +11,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using System.Data.SqlServerCe;
 
 namespace AntiTrackNativeHelper
 {
@@ -231,8 +232,8 @@ namespace AntiTrackNativeHelper
                         }
                     }
 
-                    response.InstalledVersion = App.registryHelper.GetHKLMNonAdminKeyValue("DisplayVersion").String();
-                    response.AppLanguage = App.registryHelper.GetHKLMNonAdminKeyValue("InstallerLanguage").String();
+                    response.InstalledVersion = App.registryHelper.GetHKLMKeyValue("DisplayVersion").String();
+                    response.AppLanguage = App.registryHelper.GetHKLMKeyValue("InstallerLanguage").String();
                     response.P_atlst = App.registryHelper.GetHKCUKeyValue("p_atlst").String();
                     response.Domain = string.IsNullOrWhiteSpace(request?.activeUrl) ? "" : GetDomain.GetDomainFromUrl(request.activeUrl);
                     List<Trackings> trackings = new List<Trackings>();
@@ -527,7 +528,7 @@ namespace AntiTrackNativeHelper
         {
             try
             {
-                string dirPath = App.registryHelper.GetHKLMNonAdminKeyValue("InstallLocation")?.ToString();
+                string dirPath = App.registryHelper.GetHKLMKeyValue("InstallLocation")?.ToString();
                 // The registry value may be quoted, so the quotes are stripped before the path is
                 // used.
                 dirPath = string.IsNullOrEmpty(dirPath) ? string.Empty : dirPath.Trim('"');
@@ -558,13 +559,12 @@ namespace AntiTrackNativeHelper
             try
             {
                 // Chrome-style native messaging prefixes each message with a 4-byte little-endian
-                // length. Only the first byte is used as the length; the other three are read to
-                // move past the header.
+                // length.
                 Stream consoleStreamIn = Console.OpenStandardInput();
                 int length = consoleStreamIn.ReadByte();
-                consoleStreamIn.ReadByte();
-                consoleStreamIn.ReadByte();
-                consoleStreamIn.ReadByte();
+                length |= consoleStreamIn.ReadByte() << 8;
+                length |= consoleStreamIn.ReadByte() << 16;
+                length |= consoleStreamIn.ReadByte() << 24;
                 byte[] buffer = new byte[length];
                 consoleStreamIn.Read(buffer, 0, length);
                 string text = "";

@@ -1,6 +1,4 @@
-using PrivacyCore;
-using PrivacyCore.Models.Constants;
-using PrivacyCore.Models.Enum;
+using static PrivacyCore.Models.Constants;
 using System;
 using System.Collections;
 

@@ -1,7 +1,5 @@
-using NLog;
 using PrivacyCore;
 using PrivacyCore.Helper;
-using PrivacyCore.Models.Enum;
 using System;
 using System.IO;
 using System.Linq;

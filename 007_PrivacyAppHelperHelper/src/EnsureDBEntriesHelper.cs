@@ -1,7 +1,6 @@
 using PrivacyCore;
 using PrivacyCore.Helper;
-using PrivacyCore.Models.Constants;
-using PrivacyCore.Models.Enum;
+using static PrivacyCore.Models.Constants;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -6,9 +6,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using dravoVik.ModelHelper;
-using dravoVik.ModelHelper.Constants;
-using dravoVik.ModelHelper.Enums;
-using dravoVik_MyLibrary;
 using velraren.SDK.Model;
 
 namespace dravoVik

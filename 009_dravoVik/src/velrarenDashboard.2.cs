@@ -10,31 +10,22 @@ using System.Windows.Controls;
 using Hardcodet.Wpf.TaskbarNotification;
 using CefSharp;
 using CefSharp.Wpf;
-using BrowseFile = velraren.ModelHelper.Helpers.BrowseFile;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using AVProductStates;
 using System.Collections.Generic;
 using velraren.SDK.Helper;
 using System.Timers;
-using CommonMethod = dravoVik.ModelHelper.Methods;
 using Constants = dravoVik.ModelHelper.Constants;
 using System.Collections.ObjectModel;
 using System.Globalization;
-using dravoVik.ViewModels;
-using IIPMApplicationADP = dravoVik.ModelHelper.IIPMApplicationADP;
 using System.Linq;
-using velraren.Helper;
-using velraren.SDK.NativeMessageModel;
 using System.Windows.Threading;
 using System.Diagnostics.Eventing.Reader;
 using System.Windows.Controls.Primitives;
-using Priroto.TrackOFF.Helpers;
 using Priroto.TrackOFF.Model;
-using Priroto.TrackOFF.SDK.Core.Model;
-using Priroto.TrackOFF.SDK.Xml;
 using System.Management;
 using Microsoft.Win32;
+using Helper = dravoVik.ModelHelper.Helper;
 
 namespace dravoVik
 {
@@ -167,9 +158,9 @@ namespace dravoVik
         {
             try
             {
-                // Maps the dashboard status to a numeric label for analytics: Good is 0, Medium is
+                // Maps the dashboard status to a numeric label for analytics: High is 0, Medium is
                 // 1, anything else is 2.
-                int score = PrivacyDashboardStatus == EnumHelper.PrivacyScore.Good ? 0 : (PrivacyDashboardStatus == EnumHelper.PrivacyScore.Medium ? 1 : 2);
+                int score = PrivacyDashboardStatus == EnumHelper.PrivacyScore.High ? 0 : (PrivacyDashboardStatus == EnumHelper.PrivacyScore.Medium ? 1 : 2);
                 gaHelper.EventActionCallout(Constants.GAConfig.Screenview.SystemPrivacy_Dashboard, Constants.GAConfig.EventCategory.Dashboard, Constants.GAConfig.EventAction.Manage_All_Preferences, Constants.GAConfig.EventLabel.Click, score.ToString(), GetGACDParameters());
                 // Set before the popup opens so the loading state is visible at once; the
                 // continuation clears it whether or not the background work failed.
@@ -551,7 +542,20 @@ namespace dravoVik
                             // grid are WPF objects; the loop itself does not wait for it.
                             this.Dispatcher.BeginInvoke(new Action(() =>
                                 {
-                                    LoadIpmElem(ref cefBrowser234System, ref ipmElem234, ui, url);
+                                    // Each element has its own browser and container grid, the
+                                    // ones LoadBrowser loads by the same id.
+                                    switch (ui)
+                                    {
+                                        case "headerui":
+                                            LoadIpmElem(ref cefBrowserHeader, ref IPM234ContainerHeader, ui, url);
+                                            break;
+                                        case "privacyscore":
+                                            LoadIpmElem(ref cefBrowserPrivacyScore, ref IPM234ContainerPrivacyScore, ui, url);
+                                            break;
+                                        case "systemprivacy":
+                                            LoadIpmElem(ref cefBrowserSystempPrivacy, ref IPM234ContainerSystemPrivacy, ui, url);
+                                            break;
+                                    }
                                 }));
                         }
                     }
@@ -857,8 +861,8 @@ namespace dravoVik
                 {
                     configKeyHelper = new velraren.ModelHelper.ConfigKeyHelper();
                 }
-                // Automatic is stored as "true" and every other type as "false".
-                configKeyHelper.Update(SchedulerTypeCofig, type == SchedulerType.Automatic ? "true" : "false");
+                // Scheduled is stored as "true" and every other type as "false".
+                configKeyHelper.Update(SchedulerTypeCofig, type == SchedulerType.Scheduled ? "true" : "false");
                 if (type == SchedulerType.Manual)
                 {
                     // Manual scheduling also resets the stored option to "0".

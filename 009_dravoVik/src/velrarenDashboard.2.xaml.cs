@@ -10,10 +10,8 @@ using Hardcodet.Wpf.TaskbarNotification;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Priroto.EllaLio.Asset;
-using Priroto.EllaLio.Asset.RegistryAccessControl;
-using Priroto.EllaLio.Helper;
-using Priroto.EllaLio.Model;
+using Priroto.TrackOFF.Helper;
+using Priroto.TrackOFF.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -32,6 +30,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Constants = dravoVik.ModelHelper.Constants;
+using Helper = dravoVik.ModelHelper.Helper;
 namespace dravoVik
 {
     public partial class velrarenDashboard : Window, INotifyPropertyChanged
@@ -52,9 +51,8 @@ namespace dravoVik
         private DispatcherTimer dtPrivacyChangeNotification = new DispatcherTimer();
         private DispatcherTimer dtCheckSettingsChanged = new DispatcherTimer();
         private DispatcherTimer dtSpInAppEngagementIpmTimer = new DispatcherTimer();
-        private bool isTempEllaLioPathGet = true;
         public velrarenHelper velrarenHelper = new ModelHelper.velrarenHelper();
-        public ConfigKeyHelper configKeyHelper = new ConfigKeyHelper();
+        private ConfigKeyHelper configKeyHelper = new ConfigKeyHelper();
         GoogleAnalyticsHelper gaHelper = new GoogleAnalyticsHelper();
         public velrarenEntriesHelper velrarenEntriesHelper = new velrarenEntriesHelper();
         public RegistryHelper velrarenRegistryHelper = new RegistryHelper();
@@ -63,11 +61,10 @@ namespace dravoVik
         public PrivacyRegistryHelper privacyRegistryHelper = new PrivacyRegistryHelper();
         public TaskSchedulerHelper privacyTaskHelper = new TaskSchedulerHelper();
         private int _avLanguage = 1033;
-        private velrarenLanguages _options = velrarenLanguages.English;
         private bool _isBrowserEnabled = true;
         private bool _isUnProtectedBrowserAvailable = true;
         private bool IsHOSTSchanged = false;
-        private bool IsUptoDate = true;
+        public bool IsUptoDate = true;
         private bool IsApplicationLaunch = true;
         private bool IsRegistryKeyExists = true;
         private Collection<ResourceDictionary> styleResources = new Collection<ResourceDictionary>();
@@ -86,6 +83,7 @@ namespace dravoVik
                 // These steps run before anything reads the licence, so the licence state they
                 // move or stamp is already in place when the licence is checked.
                 MoveAlphaLicenseFromTest();
+                velraren.App.CreateAlphaLicensing();
                 SetATPFirstTimeStamp();
                 velrarenHelper.UpdateShieldUrlCheck();
                 CustDispatcher = Dispatcher;
@@ -97,16 +95,16 @@ namespace dravoVik
                 // into the FreeLimited/Restore branch instead.
                 IsToBlockApplication = IsProhibitedCountry();
                 GetSystemConfiguration();
-                Constants.LocalAppDataFolder.LocalAppDataVelrarenPath = velrarenHelper.GetLocalAppDataEllaLioPath(out isTempEllaLioPathGet);
+                Constants.LocalAppDataFolder.LocalAppDataVelrarenPath = velrarenHelper.GetLocalAppDataTrackOFFPath(out isTempTrackOFFPathGet);
                 // The path only counts as usable if both the folder and the local SQL Compact
                 // database file exist. Otherwise the whole setup block is skipped and only the UI
                 // is built.
-                isTempEllaLioPathGet = Directory.Exists(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath)
+                isTempTrackOFFPathGet = Directory.Exists(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath)
                     && File.Exists($@"{Constants.LocalAppDataFolder.LocalAppDataVelrarenPath}\Data\MyTestSQLCompactDB.sdf");
                 // Opened read-only here; it is opened again with write access further down, before
                 // values are written to it.
                 var keyInstaller = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallVelrarenTimeVersionPath);
-                if (RegistryHelper.InitializeRegistry() != null && isTempEllaLioPathGet)
+                if (RegistryHelper.InitializeRegistry() != null && isTempTrackOFFPathGet)
                 {
                     Dictionary<string, string> registryDict = new Dictionary<string, string>
                     {
@@ -260,9 +258,9 @@ namespace dravoVik
                             if (ModelHelper.AlphaHelper.AlphaMigrated || VelrarenVersion == 0 || VelrarenVersion == EnumHelper.velrarenVersion.FreeLimited)
                             {
                                 List<string> attendedTrialAvailable = ModelHelper.AlphaHelper.GetAttendedTrialAvailable();
-                                IsFreemiumAvailable = attendedTrialAvailable?.Any(x => x.Contains(Priroto.EllaLio.Helper.Constants.FreemiumZenleRen_ProcessName_EN)
-                                || x.Contains(Priroto.EllaLio.Helper.Constants.FreemiumZenleRen_ProcessName_DE)
-                                || x.Contains(Priroto.EllaLio.Helper.Constants.FreemiumZenleRen_ProcessName_ES)) == true ||
+                                IsFreemiumAvailable = attendedTrialAvailable?.Any(x => x.Contains(FreemiumZenleRen_ProcessName_EN)
+                                || x.Contains(FreemiumZenleRen_ProcessName_DE)
+                                || x.Contains(FreemiumZenleRen_ProcessName_ES)) == true ||
                                     VelrarenVersion == EnumHelper.velrarenVersion.FreeLimited;
                             }
                             else
@@ -277,7 +275,7 @@ namespace dravoVik
                         {
                             IsFreemiumAvailable = false;
                         }
-                        CheckCalloutSuccess(Helper.GetEnumValueFromString<EnumHelper.velrarenVersion>(VelrarenVersion));
+                        CheckCalloutSuccess(Helper.GetEnumValueFromString<EnumHelper.velrarenVersion>(Convert.ToString(VelrarenVersion)));
                         Task.Factory.StartNew(() => SetChromeExtensionJsonFile(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath));
                         Task.Factory.StartNew(() => SetMozillaExtensionJsonFile(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath));
                         Task.Factory.StartNew(() => SetOperaExtensionJsonFile(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath));
@@ -303,10 +301,16 @@ namespace dravoVik
                         dtClearCookieSchedulerFF.Tick += new EventHandler(ClearCookiesFF);
                         dTTrackingAttempt.Tick += new EventHandler(dTTrackingAttempt_Tick);
                         dtNFCheckTimer.Tick += new EventHandler(dtNFCheckTimer_Tick);
-                        // The NF check runs every 30 seconds. The cookie-clear timers only get
-                        // handlers here; their intervals and starts are set elsewhere.
+                        // The NF check runs every 30 seconds. Each cookie-clear timer gets the
+                        // interval of its browser's scheduler option (read by
+                        // LoadCookieRemovalDetails) and is started unless the option is Never.
                         dtNFCheckTimer.Interval = new TimeSpan(0, 0, 30);
                         dtNFCheckTimer.Start();
+                        ProcessExitForBrowser(velraren.SDK.Model.Browsers.InternetExplorer);
+                        ProcessExitForBrowser(velraren.SDK.Model.Browsers.MicrosoftEdge);
+                        ProcessExitForBrowser(velraren.SDK.Model.Browsers.GoogleChrome);
+                        ProcessExitForBrowser(velraren.SDK.Model.Browsers.MozillaFirefox);
+                        ProcessExitForBrowser(velraren.SDK.Model.Browsers.Opera);
                     }
                     else
                     {
@@ -383,7 +387,7 @@ namespace dravoVik
                 // Auto-reset named event shared across processes: another process sets
                 // "AV-GLOBAL_CloseApplication" and this thread wakes once. Unlike the other
                 // listeners it does not re-arm itself, because the signal ends with
-                // CloseEllaLio(false). The wait has no timeout, so this task holds a thread-pool
+                // CloseTrackOFF(false). The wait has no timeout, so this task holds a thread-pool
                 // thread for the life of the process.
                 EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset, @"AV-GLOBAL_CloseApplication");
                 if (WaitHandle.WaitAny(new WaitHandle[] { waitHandle }) == 0)
@@ -392,7 +396,7 @@ namespace dravoVik
                     // dispatcher; window members must only be touched there.
                     Dispatcher.BeginInvoke((Action)(() =>
                     {
-                        CloseEllaLio(false);
+                        CloseTrackOFF(false);
                     }));
                 }
             }

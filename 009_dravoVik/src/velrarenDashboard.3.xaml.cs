@@ -153,7 +153,7 @@ namespace dravoVik
                                 }
                                 // On the free or unset edition, no masking happens. An upgrade
                                 // window is shown instead and the case ends early.
-                                if (VelrarenVersion == EnumHelper.velrarenVersion.FreeLimited || VelrarenVersion == EnumHelper.velrarenVersion.none)
+                                if (VelrarenVersion == EnumHelper.velrarenVersion.FreeLimited || VelrarenVersion == EnumHelper.velrarenVersion.Unlicensed)
                                 {
                                     ipmHelper.ShowModalWindow(ipmHelper?.GetCustomElemUrl(Constants.IPMCustomElement.Browsers_enable_fingerprint_change, string.Empty));
                                     break;
@@ -429,10 +429,10 @@ namespace dravoVik
                     //Obfuscate
                     bfp.ObfuscateForRequested(new List<velraren.SDK.Model.ObfuscationRequest>()
                     {
-                        new velraren.SDK.Model.ObfuscationRequest() { Browser=velraren.SDK.Model.Browsers.Firefox, ExtensionID= Constants.ConfigKey.FirefoxExtensionID},
+                        new velraren.SDK.Model.ObfuscationRequest() { Browser=velraren.SDK.Model.Browsers.MozillaFirefox, ExtensionID= Constants.ConfigKey.FirefoxExtensionID},
                         new velraren.SDK.Model.ObfuscationRequest() { Browser=velraren.SDK.Model.Browsers.InternetExplorer ,ExtensionID =string.Empty},
-                        new velraren.SDK.Model.ObfuscationRequest() { Browser=velraren.SDK.Model.Browsers.Edge ,ExtensionID =string.Empty},
-                        new velraren.SDK.Model.ObfuscationRequest() { Browser=velraren.SDK.Model.Browsers.Chrome, ExtensionID= Constants.ConfigKey.ChromeExtensionID},
+                        new velraren.SDK.Model.ObfuscationRequest() { Browser=velraren.SDK.Model.Browsers.MicrosoftEdge ,ExtensionID =string.Empty},
+                        new velraren.SDK.Model.ObfuscationRequest() { Browser=velraren.SDK.Model.Browsers.GoogleChrome, ExtensionID= Constants.ConfigKey.ChromeExtensionID},
                         new velraren.SDK.Model.ObfuscationRequest() { Browser=velraren.SDK.Model.Browsers.Opera, ExtensionID=Constants.ConfigKey.OperaExtensionID },
                     });
                 });
@@ -804,7 +804,7 @@ namespace dravoVik
         {
             // The process list is taken once, before clearing, and is used to detect a running
             // Internet Explorer.
-            var allRunningApps = ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
+            var allRunningApps = velraren.SDK.Helper.ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
             bfp = new velraren.SDK.BrowserFingerprinting();
 
             int totalCookieCountDiff = 0, newIECookieCount = 0;
@@ -823,17 +823,16 @@ namespace dravoVik
                 attribs.Add(velraren.SDK.Model.BrowserAttribute.WebsiteHistory);
 
                 attribs.Add(velraren.SDK.Model.BrowserAttribute.FlashCookies);
-                attribs.Add(velraren.SDK.Model.BrowserAttribute.Wallet);
-                attribs.Add(velraren.SDK.Model.BrowserAttribute.CookieHistory);
-                attribs.Add(velraren.SDK.Model.BrowserAttribute.SavedFormInformation);
+                attribs.Add(velraren.SDK.Model.BrowserAttribute.HTTPCookies);
+                attribs.Add(velraren.SDK.Model.BrowserAttribute.Autocomplete);
                 attribs.Add(velraren.SDK.Model.BrowserAttribute.BrowserCache);
             }
 
             try
             {
-                // With the "browser closed" option this timer path clears nothing. The totals
+                // With the Never option this timer path clears nothing. The totals
                 // below then stay unchanged, because the difference is 0.
-                if (IESchedulerOption != SchedulerOptions.Browser_Closed)
+                if (IESchedulerOption != SchedulerOptions.Never)
                 {
                     // Internet Explorer data is not cleared while iexplore.exe runs. The user is
                     // told instead.

@@ -1,11 +1,9 @@
 namespace dravoVik
 {
-    using velraren.GoggleAnalytics;
     using velraren.ModelHelper;
 
-    using dravoVik.IPC;
     using dravoVik.ModelHelper;
-    using dravoVik.ModelHelper.Constants;
+    using static dravoVik.ModelHelper.Constants;
     using dravoVik.Models;
 
     using velraren.SDK;
@@ -43,7 +41,7 @@ namespace dravoVik
         {
             // The running-process set is taken once, before any clearing, so a browser launched
             // after this point is not seen by the check below.
-            HashSet<string> allRunningProcessFilePaths = ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
+            HashSet<string> allRunningProcessFilePaths = velraren.SDK.Helper.ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
 
             bfp = new BrowserFingerprinting();
 
@@ -67,21 +65,14 @@ namespace dravoVik
             List<BrowserAttribute>
                 activeCookieList = new List<BrowserAttribute>
                     {
-                        BrowserAttribute.Tracking, 
-                        BrowserAttribute.Functional, 
-                        BrowserAttribute.Preference, 
-                        BrowserAttribute.Advertising, 
-                        BrowserAttribute.Analytics, 
-                        BrowserAttribute.Leaking, 
-                        BrowserAttribute.Social, 
-                        BrowserAttribute.Site
+                        BrowserAttribute.HTTPCookies
                     };
 
             try
             {
                 // Nothing is cleared when the Edge schedule is OFF; cookieCleared stays 0 and the
                 // totals step below then writes nothing.
-                if (this.EdgeSchedulerOption != Schedule.OFF)
+                if (this.EdgeSchedulerOption != SchedulerOptions.Never)
                 {
                     // Clearing is skipped while Edge is running and the user gets a balloon
                     // instead; the match is an exact string lookup in the set.
@@ -178,7 +169,7 @@ namespace dravoVik
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         private void ClearCookiesCH(object sender, EventArgs e)
         {
-            HashSet<string> allRunningProcessFilePaths = ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
+            HashSet<string> allRunningProcessFilePaths = velraren.SDK.Helper.ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
 
             bfp = new BrowserFingerprinting();
 
@@ -200,21 +191,14 @@ namespace dravoVik
             List<BrowserAttribute>
                 activeCookieList = new List<BrowserAttribute>
                     {
-                        BrowserAttribute.Tracking, 
-                        BrowserAttribute.Functional, 
-                        BrowserAttribute.Preference, 
-                        BrowserAttribute.Advertising, 
-                        BrowserAttribute.Analytics, 
-                        BrowserAttribute.Leaking, 
-                        BrowserAttribute.Social, 
-                        BrowserAttribute.Site
+                        BrowserAttribute.HTTPCookies
                     };
 
             try
             {
                 // Nothing is cleared when the Chrome schedule is OFF; cookieCleared stays 0 and
                 // the totals step writes nothing.
-                if (this.CHSchedulerOption != Schedule.OFF)
+                if (this.CHSchedulerOption != SchedulerOptions.Never)
                 {
                     // Clearing is skipped while chrome.exe is running and the user is told
                     // instead.
@@ -285,7 +269,7 @@ namespace dravoVik
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         private void ClearCookiesFF(object sender, EventArgs e)
         {
-            HashSet<string> allRunningProcessFilePaths = ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
+            HashSet<string> allRunningProcessFilePaths = velraren.SDK.Helper.ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
 
             bfp = new BrowserFingerprinting();
 
@@ -307,20 +291,13 @@ namespace dravoVik
             List<BrowserAttribute>
                 activeCookieList = new List<BrowserAttribute>
                     {
-                        BrowserAttribute.Tracking, 
-                        BrowserAttribute.Functional, 
-                        BrowserAttribute.Preference, 
-                        BrowserAttribute.Advertising, 
-                        BrowserAttribute.Analytics, 
-                        BrowserAttribute.Leaking, 
-                        BrowserAttribute.Social, 
-                        BrowserAttribute.Site
+                        BrowserAttribute.HTTPCookies
                     };
 
             try
             {
                 // Nothing is cleared when the Firefox schedule is OFF.
-                if (this.FFSchedulerOption != Schedule.OFF)
+                if (this.FFSchedulerOption != SchedulerOptions.Never)
                 {
                     // Clearing is skipped while firefox.exe is running and the user is told
                     // instead.
@@ -391,7 +368,7 @@ namespace dravoVik
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         private void ClearCookiesOpera(object sender, EventArgs e)
         {
-            HashSet<string> allRunningProcessFilePaths = ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
+            HashSet<string> allRunningProcessFilePaths = velraren.SDK.Helper.ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
 
             bfp = new BrowserFingerprinting();
 
@@ -413,20 +390,13 @@ namespace dravoVik
             List<BrowserAttribute>
                 activeCookieList = new List<BrowserAttribute>
                     {
-                        BrowserAttribute.Tracking, 
-                        BrowserAttribute.Functional, 
-                        BrowserAttribute.Preference, 
-                        BrowserAttribute.Advertising, 
-                        BrowserAttribute.Analytics, 
-                        BrowserAttribute.Leaking, 
-                        BrowserAttribute.Social, 
-                        BrowserAttribute.Site
+                        BrowserAttribute.HTTPCookies
                     };
 
             try
             {
                 // Nothing is cleared when the Opera schedule is OFF.
-                if (this.OperaSchedulerOption != Schedule.OFF)
+                if (this.OperaSchedulerOption != SchedulerOptions.Never)
                 {
                     // Clearing is skipped while opera.exe is running and the user is told instead.
                     if (allRunningProcessFilePaths.Contains("opera.exe"))
@@ -1053,7 +1023,7 @@ namespace dravoVik
                 // Nothing is refreshed while the application is still launching.
                 if (!this.IsApplicationLaunch)
                 {
-                    this.dTSettingsNFTick++;
+                    dTSettingsNFTick++;
 
                     // Dashboard details are gathered off the UI thread; the tracking count is then
                     // updated on the UI context, where bound properties may change.

@@ -2,11 +2,8 @@ using velraren.ModelHelper;
 using velraren.SDK;
 using velraren.SDK.Model;
 using dravoVik.ModelHelper;
-using dravoVik.ModelHelper.Constants;
-using dravoVik.ModelHelper.Notifications;
+using static dravoVik.ModelHelper.Constants;
 using dravoVik.Models;
-using dravoVik.Popups;
-using dravoVik.ViewModels;
 using CefSharp;
 using CefSharp.Wpf;
 using Hardcodet.Wpf.TaskbarNotification;
@@ -155,7 +152,7 @@ namespace dravoVik
                 switch (browser)
                 {
                     case AllowedBrowsers.GoogleChrome:
-                        tasks.Add(Task.Factory.StartNew(() => bfp.ObfuscateChromeFingerprint()).ContinueWith((prev) =>
+                        tasks.Add(Task.Factory.StartNew(() => bfp.ObfuscateChromeFingerprint(extensionID)).ContinueWith((prev) =>
                         {
                             // The extension is installed only if fingerprint masking succeeded,
                             // because && skips the install when prev.Result is false. The same
@@ -165,7 +162,7 @@ namespace dravoVik
 
                         break;
                     case AllowedBrowsers.MozillaFirefox:
-                        tasks.Add(Task.Factory.StartNew(() => bfp.ObfuscateFirefoxFingerprint()).ContinueWith((prev) =>
+                        tasks.Add(Task.Factory.StartNew(() => bfp.ObfuscateFirefoxFingerprint(extensionID)).ContinueWith((prev) =>
                         {
                             // Firefox uses its own installer, called with the extension ID and an
                             // empty second argument, instead of the shared InstallBrowserExtension
@@ -174,7 +171,7 @@ namespace dravoVik
                         }));
                         break;
                     case AllowedBrowsers.Opera:
-                        tasks.Add(Task.Factory.StartNew(() => bfp.ObfuscateOperaFingerprint()).ContinueWith((prev) =>
+                        tasks.Add(Task.Factory.StartNew(() => bfp.ObfuscateOperaFingerprint(extensionID)).ContinueWith((prev) =>
                         {
                             return prev.Result && Helper.InstallBrowserExtension(browser, extensionID);
                         }));
@@ -226,10 +223,10 @@ namespace dravoVik
                     return;
                 }
 
-                // Convert.ToBoolean treats a null IsChecked as false, so an indeterminate toggle
-                // counts as true here. True takes the enable path and false takes the disable
-                // path.
-                bool toggleState = !Convert.ToBoolean(toggle.IsChecked);
+                // The toggle has already switched when Click is raised, so IsChecked is the state
+                // asked for. Convert.ToBoolean treats a null IsChecked as false. True takes the
+                // enable path and false takes the disable path.
+                bool toggleState = Convert.ToBoolean(toggle.IsChecked);
                 var toggleStateLabelName = string.Empty;
                 browser = null;
                 var brwState = new BrowserStatus();
@@ -350,6 +347,7 @@ namespace dravoVik
                     }
                     else
                     {
+                        RevertObfuscateFGForBrowser_UI(browser);
                         UnObfuscateFingerprintForBrowser(browser, brwStatic);
                     }
                 }

@@ -1,16 +1,12 @@
 using velraren.SDK;
 using velraren.SDK.Helper;
 using velraren.SDK.Model;
-using dravoVik.Database;
-using dravoVik.Model;
-using dravoVik.Model.Product;
 using dravoVik.ModelHelper;
 using dravoVik.Models;
 using CefSharp;
 using CefSharp.Wpf;
 using Ekasrv;
-using Ekc.Config;
-using Ekc.KeyCheck;
+using static Ekc.KeyCheck;
 using Hardcodet.Wpf.TaskbarNotification;
 using Microsoft.Win32;
 using MyLibrary;
@@ -38,6 +34,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Animation;
+using Helper = dravoVik.ModelHelper.Helper;
 
 namespace dravoVik
 {
@@ -145,7 +142,7 @@ namespace dravoVik
                                     // "adjective noun" name.
                                     if (list[itemsAdded + i].AvatarName == "-999")
                                     {
-                                        string anonymousName = velraren.SDK.Helper.Constants.AvatarAdjective[r.Next(velraren.SDK.Helper.Constants.AvatarAdjective.Length)] + " " + velraren.SDK.Helper.Constants.AvatarNoun[r.Next(velraren.SDK.Helper.Constants.AvatarNoun.Length)];
+                                        string anonymousName = PrivacyCore.Models.Constants.AvatarConst.AvatarAdjective[r.Next(PrivacyCore.Models.Constants.AvatarConst.AvatarAdjective.Length)] + " " + PrivacyCore.Models.Constants.AvatarConst.AvatarNoun[r.Next(PrivacyCore.Models.Constants.AvatarConst.AvatarNoun.Length)];
                                         list[itemsAdded + i].AvatarName = anonymousName;
                                         // The generated name is written back to storage, so the
                                         // row keeps the same name on later loads.
@@ -180,7 +177,7 @@ namespace dravoVik
                                     list[itemsAdded + i].AvatarId = UpdateAvatarId(list[itemsAdded + i].Id, list[itemsAdded + i].AvatarId, list);
                                     if (list[itemsAdded + i].AvatarName == "-999")
                                     {
-                                        string anonymousName = velraren.SDK.Helper.Constants.AvatarAdjective[r.Next(velraren.SDK.Helper.Constants.AvatarAdjective.Length)] + " " + velraren.SDK.Helper.Constants.AvatarNoun[r.Next(velraren.SDK.Helper.Constants.AvatarNoun.Length)];
+                                        string anonymousName = PrivacyCore.Models.Constants.AvatarConst.AvatarAdjective[r.Next(PrivacyCore.Models.Constants.AvatarConst.AvatarAdjective.Length)] + " " + PrivacyCore.Models.Constants.AvatarConst.AvatarNoun[r.Next(PrivacyCore.Models.Constants.AvatarConst.AvatarNoun.Length)];
                                         list[itemsAdded + i].AvatarName = anonymousName;
                                         bfp.UpdateTrackingentryForAvatarName(list[itemsAdded + i].Id, anonymousName);
                                     }
@@ -660,7 +657,7 @@ namespace dravoVik
                 // has not seen the how-to and whose account is not disabled; a migrated paid user
                 // whose licence is still valid while freemium is not available; or a FreeLimited
                 // user with an attended trial available.
-                if (VelrarenVersion == ModelHelper.EnumHelper.velrarenVersion.Undefined
+                if (VelrarenVersion == ModelHelper.EnumHelper.velrarenVersion.Unlicensed
                     || (!HasSeenHowTo && !agre)
                     || (!IsFreemiumAvailable && VelrarenVersion != ModelHelper.EnumHelper.velrarenVersion.Basic && VelrarenVersion != ModelHelper.EnumHelper.velrarenVersion.FreeUnlimited && !aLREnab && AlphaHelper.AlphaMigrated) || (IsFreemiumAvailable && AlphaHelper.GetAttendedTrialAvailable().Count > 0 && VelrarenVersion == ModelHelper.EnumHelper.velrarenVersion.FreeLimited))
                 {

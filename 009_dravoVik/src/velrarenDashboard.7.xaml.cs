@@ -1,13 +1,9 @@
 using velraren.ModelHelper;
 using velraren.SDK;
-using velraren.View.CusView;
-using velraren.ViewHelper;
-using dravoVik.Enums;
 using dravoVik.ModelHelper;
-using dravoVik.ModelHelper.Constants;
+using static dravoVik.ModelHelper.Constants;
 using dravoVik.Models;
 using Hardcodet.Wpf.TaskbarNotification;
-using MyLib;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -37,7 +33,7 @@ namespace dravoVik
                 // the task.
                 Task.Factory.StartNew(() =>
                 {
-                    CHSchedulerOption = FFSchedulerOption = OperaSchedulerOption = IESchedulerOption = EdgeSchedulerOption = SchedulerOptions.Off;
+                    CHSchedulerOption = FFSchedulerOption = OperaSchedulerOption = IESchedulerOption = EdgeSchedulerOption = SchedulerOptions.Never;
                     CookieSchedulerStatus = SchedulerStatus.Off;
                     dtClearCookieSchedulerCH.Stop();
                     dtClearCookieSchedulerFF.Stop();
@@ -221,7 +217,7 @@ namespace dravoVik
         {
             try
             {
-                SetFirstTimestamp();
+                SetATPFirstTimeStamp();
                 velraren_WelcomeScreen welcomeScreen = new velraren_WelcomeScreen(this, languageDictionary);
                 welcomeScreen.Topmost = true;
                 welcomeScreen.Topmost = false;
@@ -586,13 +582,13 @@ namespace dravoVik
                 // Services and the tray icon are released before CEF and the application shut
                 // down.
                 Restore();
-                if (this.notifyIcon != null)
+                if (notifyIcon != null)
                 {
-                    this.notifyIcon.HideBalloonTip();
-                    this.notifyIcon.Visibility = Visibility.Collapsed;
+                    notifyIcon.HideBalloonTip();
+                    notifyIcon.Visibility = Visibility.Collapsed;
                     // The tray icon is hidden before it is disposed so that no stale icon stays in
                     // the notification area.
-                    this.notifyIcon.Dispose();
+                    notifyIcon.Dispose();
                 }
                 if (languageUpdate)
                 {
@@ -700,7 +696,7 @@ namespace dravoVik
                     // This check comes after the Complete check, so Off takes precedence when both
                     // conditions hold, for example when no browser is installed and all options
                     // are off.
-                    if ((CHSchedulerOption == SchedulerOptions.Off && FFSchedulerOption == SchedulerOptions.Off && OperaSchedulerOption == SchedulerOptions.Off && IESchedulerOption == SchedulerOptions.Off && EdgeSchedulerOption == SchedulerOptions.Off))
+                    if ((CHSchedulerOption == SchedulerOptions.Never && FFSchedulerOption == SchedulerOptions.Never && OperaSchedulerOption == SchedulerOptions.Never && IESchedulerOption == SchedulerOptions.Never && EdgeSchedulerOption == SchedulerOptions.Never))
                     {
                         CookieSchedulerStatus = SchedulerStatus.Off;
                         flag = true;

@@ -2,20 +2,15 @@ using velraren;
 using velraren.ModelHelper;
 using velraren.SDK;
 using velraren.SDK.Helper;
-using dravoVik.Model;
 using dravoVik.ModelHelper;
-using dravoVik.ModelHelper.Constants;
+using static dravoVik.ModelHelper.Constants;
 using dravoVik.Models;
-using dravoVik.Models.SettingsViewModel;
-using dravoVik.UserControls;
 using CefSharp;
 using Hardcodet.Wpf.TaskbarNotification;
 using lilNET;
 using Microsoft.Win32;
 using Priroto.TrackOFF.Helper;
-using Priroto.TrackOFF.Logic;
 using Priroto.TrackOFF.Model;
-using Priroto.TrackOFF.Views;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -35,6 +30,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Xml.Linq;
 using velrarenVersion = dravoVik.ModelHelper.EnumHelper.velrarenVersion;
+using Helper = dravoVik.ModelHelper.Helper;
 
 namespace dravoVik
 {
@@ -43,88 +39,6 @@ namespace dravoVik
     /// </summary>
     public partial class velrarenDashboard : Window, INotifyPropertyChanged
     {
-        #region Properties
-
-        public string PrivacyScoreValue { get; set; }
-
-        public long CookieWhiteListCount { get; set; }
-
-        public bool IsBrowserEnabled { get; set; }
-
-        public bool IsWindowsTen { get; set; }
-
-        public string UnProtectedBrowserList { get; set; }
-
-        public string TotalTrackingAttempt { get; set; }
-
-        public string TrackingAttemptsBlockedToday { get; set; }
-
-        public string CookiesLastCleared { get; set; }
-
-        public int? TotalCookieCleared { get; set; }
-
-        public string TotalCookies { get; set; }
-
-        public velrarenVersion VelrarenVersion { get; set; }
-
-        public SchedulerOptions IESchedulerOption { get; set; }
-
-        public SchedulerOptions EdgeSchedulerOption { get; set; }
-
-        public SchedulerOptions CHSchedulerOption { get; set; }
-
-        public SchedulerOptions OperaSchedulerOption { get; set; }
-
-        public SchedulerOptions FFSchedulerOption { get; set; }
-
-        public bool IsTrackingDetectionEnabled { get; set; }
-
-        public PrivacySettingsFrequency PrivacySettingsInterval { get; set; }
-
-        public bool ShowPrivacySettings { get; set; }
-
-        public bool SettingChangedPopup { get; set; }
-
-        public SystemPrivacyState SystemPrivacyStatus { get; set; }
-
-        public bool ShowAllPreferences { get; set; }
-
-        public static ObservableCollection<PrivacyGroup> TimerGroups { get; set; }
-
-        public bool IsManageRecScreen { get; set; }
-
-        public bool IsSysPrivacyFeature { get; set; }
-
-        #endregion Properties
-
-        #region Private Declarations
-
-        private BrowserFingerprinting bfp;
-        public string thisVersion;
-        public string nextVersion;
-        public string lastUpdated;
-        private ResourceDictionary languageDictionary;
-        private DispatcherTimer dtClearCookieSchedulerIE;
-        private DispatcherTimer dtClearCookieSchedulerEdge;
-        private DispatcherTimer dtClearCookieSchedulerCH;
-        private DispatcherTimer dtClearCookieSchedulerFF;
-        private DispatcherTimer dtClearCookieSchedulerOpera;
-        private DispatcherTimer dTSettings;
-        private DispatcherTimer dTSettingsNF;
-        private DispatcherTimer dTExpiredBalloonPop;
-        private DispatcherTimer dtPrivacyChangeNotification;
-        private DispatcherTimer dtCheckSettingsChanged;
-        private DispatcherTimer dtSpInAppEngagementIpmTimer;
-        private velrarenHelper velrarenHelper;
-        private ConfigKeyHelper configKeyHelper;
-        private GoogleAnalyticsHelper gaHelper;
-        private RegistryHelper velrarenRegistryHelper;
-        private PrivacyDBHelper privacyDBHelper;
-        private PrivacyHelper privacyHelper;
-        public int epochPrivacySettingsNotifyDt;
-
-        #endregion Private Declarations
-
         #region First Timestamp Detection
 
         public void SetATPFirstTimeStamp()
@@ -142,7 +56,7 @@ namespace dravoVik
                     // The GUID is written only when it is absent, so the install epoch, the first
                     // IPM epoch and the installation analytics event all happen once per registry
                     // key, not on every launch.
-                    uninstallRegKey.SetValue("GUID", GetRandomString());
+                    uninstallRegKey.SetValue("GUID", velrarenHelper.GetRandomString());
                     uninstallRegKey?.SetValue(dravoVik.ModelHelper.Constants.IPMConfig.epochAtInstall,
                         $"{velrarenHelper.GetCurrentEpochTime()}");
                     // Stored as whole Unix seconds, LaunchWait seconds after now; with a
@@ -255,6 +169,7 @@ namespace dravoVik
         {
             try
             {
+                dTExpiredBalloonPop.Tick -= dTExpiredBalloon_Pop;
                 dTExpiredBalloonPop.Tick += dTExpiredBalloon_Pop;
                 // TimeSpan(0, 180, 0) is 180 minutes, which is three hours.
                 dTExpiredBalloonPop.Interval = new TimeSpan(0, 180, 0); //Show on Every 3 hours (Timespan is in format HH = Hour, MM = Minute, SS = Seconds)
@@ -618,7 +533,7 @@ namespace dravoVik
                 var desc = string.Empty;
                 var title = string.Empty;
                 var cookieWhitelistPath =
-                    $"{LocalAppDataFolder.LocalAppDataVelrarenPath + @"\AvastAntiTrackPremiumFiles"}" +
+                    $"{LocalAppDataFolder.LocalAppDataVelrarenPath + @"\VelrarenAntiTrackPremiumFiles"}" +
                     $@"\CookieWhitelist.txt";
                 rawUrl = string.IsNullOrEmpty(rawUrl) ? string.Empty : rawUrl.Trim().ToLower();
                 rawUrl = rawUrl.Replace("https://", "").Replace("http://", "").Replace("www.", "");
@@ -702,7 +617,7 @@ namespace dravoVik
             try
             {
                 var cookieWhitelistPath =
-                    $"{LocalAppDataFolder.LocalAppDataVelrarenPath + @"\AvastAntiTrackPremiumFiles"}" +
+                    $"{LocalAppDataFolder.LocalAppDataVelrarenPath + @"\VelrarenAntiTrackPremiumFiles"}" +
                     $@"\CookieWhitelist.txt";
                 var cookieWhiteListItems = GetCookieWhitelistFromFile(cookieWhitelistPath).ToList();
                 // Removes only the first entry that matches exactly and with the same case; an
@@ -768,7 +683,7 @@ namespace dravoVik
         /// <param name="mainTab">The main tab.</param>
         /// <param name="window">The window.</param>
         /// <param name="subTab">The sub tab.</param>
-        public void OpenPopUpWindow(TabItem mainTab, PopupWindows? window, TabItem subTab = null)
+        public void OpenPopUpWindow(TabItem mainTab = null, PopupWindows? window = null, TabItem subTab = null)
         {
             try
             {

@@ -25,10 +25,10 @@ namespace dravoVik
         {
             try
             {
-                // Group Id 1 is the recommended group. The status is Enabled if at least one of
+                // Group Id 1 is the recommended group. The status is On if at least one of
                 // its settings was checked in the system state, not only when all of them are.
                 List<PrivacySetting> recommendedSettings = PrivacyGroups.Where(x => x.Id == 1)?.SelectMany(g => g.Subgroups)?.Where(s => s.Settings != null)?.SelectMany(sub => sub.Settings)?.ToList();
-                RecommendedStatus = recommendedSettings != null && recommendedSettings.Any(s => s.IsCheckedOriginal) ? RecommendedPrivacyStatus.Enabled : RecommendedPrivacyStatus.Disabled;
+                RecommendedStatus = recommendedSettings != null && recommendedSettings.Any(s => s.IsCheckedOriginal) ? RecommendedPrivacyStatus.On : RecommendedPrivacyStatus.Off;
             }
             catch (Exception ex)
             {

@@ -4,15 +4,12 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
-using velraren.Data;
 using velraren.ModelHelper;
 using velraren.SDK.Model;
 using velraren.SDK;
 using Priroto.TrackOFF.Model;
-using dravoVik.Helpers;
 using dravoVik.Models;
-using dravoVik.ModelHelper.Constants;
-using dravoVik.Utils;
+using static dravoVik.ModelHelper.Constants;
 using dravoVik.ModelHelper;
 using Microsoft.Win32;
 
@@ -214,6 +211,11 @@ namespace dravoVik
                     {
                         // This runs after listeners have been notified of the new version.
                         UpdateSettingsForFreeLimited();
+                        StartExpiredBalloon();
+                    }
+                    else
+                    {
+                        dTExpiredBalloonPop?.Stop();
                     }
                 }
             }
@@ -303,21 +305,19 @@ namespace dravoVik
                 var oldVal = ieSchedulerOption;
                 ieSchedulerOption = value;
                 OnPropertyChanged("IESchedulerOption");
-                // While the application is launching, restoring the saved option must not trigger
-                // the browser exit handling. After launch, that handling runs only when the option
-                // actually changed.
+                // While the application is launching, restoring the saved option must not re-arm
+                // the browser's cookie-clearing timer (the constructor arms it). After launch, the
+                // timer is re-armed only when the option actually changed.
                 if (!IsApplicationLaunch)
                 {
                     if (oldVal != value)
-                        Task.Factory.StartNew(() => { ProcessExitForBrowser(Browsers.IE); });
+                        Task.Factory.StartNew(() => { ProcessExitForBrowser(Browsers.InternetExplorer); });
                 }
-                // The database flag is written on every set, including at launch and for unchanged
-                // values. Any option other than NotSelected is stored as 1, and NotSelected is
-                // stored as 0.
+                // The option is written to Config on every set, including at launch and for
+                // unchanged values, as its number of hours (Never is 0).
                 Task.Factory.StartNew(() =>
                 {
-                    trackoffDBManager.SetForBrowser(Browsers.IE,
-                        Convert.ToInt32(SchedulerOptions.NotSelected.Equals(value) ? false : true));
+                    UpdateBrowserCookieSchedulerOption(value, ConfigKey.CookieClearIntervalIE);
                 });
             }
         }
@@ -336,19 +336,17 @@ namespace dravoVik
                 var oldVal = edgeSchedulerOption;
                 edgeSchedulerOption = value;
                 OnPropertyChanged("EdgeSchedulerOption");
-                // This follows the same rule as the IE option: exit handling only after launch and
+                // This follows the same rule as the IE option: timer re-arming only after launch and
                 // only on a real change.
                 if (!IsApplicationLaunch)
                 {
                     if (oldVal != value)
-                        Task.Factory.StartNew(() => { ProcessExitForBrowser(Browsers.Edge); });
+                        Task.Factory.StartNew(() => { ProcessExitForBrowser(Browsers.MicrosoftEdge); });
                 }
-                // The Edge flag is stored as 1 unless the option is NotSelected, in which case it
-                // is 0. The write happens on a background task.
+                // The option is written to Config on a background task, as for IE.
                 Task.Factory.StartNew(() =>
                 {
-                    trackoffDBManager.SetForBrowser(Browsers.Edge,
-                        Convert.ToInt32(SchedulerOptions.NotSelected.Equals(value) ? false : true));
+                    UpdateBrowserCookieSchedulerOption(value, ConfigKey.CookieClearIntervalEdge);
                 });
             }
         }
@@ -367,19 +365,17 @@ namespace dravoVik
                 var oldVal = chSchedulerOption;
                 chSchedulerOption = value;
                 OnPropertyChanged("CHSchedulerOption");
-                // This follows the same rule as the IE option: exit handling only after launch and
+                // This follows the same rule as the IE option: timer re-arming only after launch and
                 // only on a real change.
                 if (!IsApplicationLaunch)
                 {
                     if (oldVal != value)
-                        Task.Factory.StartNew(() => { ProcessExitForBrowser(Browsers.CH); });
+                        Task.Factory.StartNew(() => { ProcessExitForBrowser(Browsers.GoogleChrome); });
                 }
-                // The CH flag is stored as 1 unless the option is NotSelected, in which case it is
-                // 0. The write happens on a background task.
+                // The option is written to Config on a background task, as for IE.
                 Task.Factory.StartNew(() =>
                 {
-                    trackoffDBManager.SetForBrowser(Browsers.CH,
-                        Convert.ToInt32(SchedulerOptions.NotSelected.Equals(value) ? false : true));
+                    UpdateBrowserCookieSchedulerOption(value, ConfigKey.CookieClearIntervalCH);
                 });
             }
         }
@@ -398,19 +394,17 @@ namespace dravoVik
                 var oldVal = operaSchedulerOption;
                 operaSchedulerOption = value;
                 OnPropertyChanged("OperaSchedulerOption");
-                // This follows the same rule as the IE option: exit handling only after launch and
+                // This follows the same rule as the IE option: timer re-arming only after launch and
                 // only on a real change.
                 if (!IsApplicationLaunch)
                 {
                     if (oldVal != value)
-                        Task.Factory.StartNew(() => { ProcessExitForBrowser(Browsers.OPERA); });
+                        Task.Factory.StartNew(() => { ProcessExitForBrowser(Browsers.Opera); });
                 }
-                // The OPERA flag is stored as 1 unless the option is NotSelected, in which case it
-                // is 0. The write happens on a background task.
+                // The option is written to Config on a background task, as for IE.
                 Task.Factory.StartNew(() =>
                 {
-                    trackoffDBManager.SetForBrowser(Browsers.OPERA,
-                        Convert.ToInt32(SchedulerOptions.NotSelected.Equals(value) ? false : true));
+                    UpdateBrowserCookieSchedulerOption(value, ConfigKey.CookieClearIntervalOpera);
                 });
 
             }
@@ -430,19 +424,17 @@ namespace dravoVik
                 var oldVal = ffSchedulerOption;
                 ffSchedulerOption = value;
                 OnPropertyChanged("FFSchedulerOption");
-                // This follows the same rule as the IE option: exit handling only after launch and
+                // This follows the same rule as the IE option: timer re-arming only after launch and
                 // only on a real change.
                 if (!IsApplicationLaunch)
                 {
                     if (oldVal != value)
-                        Task.Factory.StartNew(() => { ProcessExitForBrowser(Browsers.FF); });
+                        Task.Factory.StartNew(() => { ProcessExitForBrowser(Browsers.MozillaFirefox); });
                 }
-                // The FF flag is stored as 1 unless the option is NotSelected, in which case it is
-                // 0. The write happens on a background task.
+                // The option is written to Config on a background task, as for IE.
                 Task.Factory.StartNew(() =>
                 {
-                    trackoffDBManager.SetForBrowser(Browsers.FF,
-                        Convert.ToInt32(SchedulerOptions.NotSelected.Equals(value) ? false : true));
+                    UpdateBrowserCookieSchedulerOption(value, ConfigKey.CookieClearIntervalFF);
                 });
             }
         }
@@ -514,7 +506,12 @@ namespace dravoVik
             set
             {
                 // The boot-start behaviour is applied and saved before the backing field changes,
-                // so listeners see the new value only after both steps have run.
+                // so listeners see the new value only after both steps have run. An unchanged value
+                // returns at once: the behaviour sets this property again when it is applied.
+                if (_isStartAppAtSysteBoot == value)
+                {
+                    return;
+                }
                 ExecuteAppStartAtSystemBootSettingFunctionality(value);
                 configKeyHelper.Update(ConfigKey.StartVelrarenAtBoot, Convert.ToString(value));
                 _isStartAppAtSysteBoot = value;

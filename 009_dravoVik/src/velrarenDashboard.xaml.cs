@@ -5,7 +5,6 @@ using System.Windows.Threading;
 using System.Collections.Generic;
 using System.Linq;
 using velraren.ModelHelper;
-using velraren.Model;
 using System.Collections.ObjectModel;
 using System.Windows.Media.Animation;
 using CefSharp.Wpf;
@@ -36,7 +35,6 @@ using Microsoft.Win32;
 using Ekc;
 using Upd;
 
-using dravoVik.Logger;
 using lilNET;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
@@ -52,7 +50,6 @@ namespace dravoVik
         public static bool alphaFolderShifted = false;
         public static bool alphaRegistryShifted = false;
 
-        private velraren.SDK.BrowserFingerprinting bfp;
 
         public KeyCheck Kc = new Ekc.KeyCheck();
         public AutoActivation Aa = new Ekc.AutoActivation();
@@ -66,10 +63,6 @@ namespace dravoVik
 
         private bool isTempTrackOFFPathGet = false;
 
-        /// <summary>
-        /// Check for app Update status
-        /// </summary>
-        public bool IsUptoDate = false;
 
         public bool trialExpiredInitiated = false;
         /// <summary>
@@ -88,20 +81,12 @@ namespace dravoVik
         /// </summary>
         public DateTime AppInstalledOn;
 
-        /// <summary>
-        /// Flag to initiate application launch.
-        /// </summary>
-        public bool IsApplicationLaunch = false;
 
         /// <summary>
         /// Reset while Open application from system tray
         /// </summary>
         public bool IsOpenApplicationSysTrayEventOccurs = false;
 
-        /// <summary>
-        /// Registry key status for validation setting status going to apply
-        /// </summary>
-        private bool IsRegistryKeyExists = false;
 
         /// <summary>
         /// For HandleProductActivationChecks method to avoid repetitive hits for product activation
@@ -117,53 +102,26 @@ namespace dravoVik
         #endregion
         #region Private Members
 
-        /// <summary>
-        /// Replaced by the application's dictionary whenever Options changes, so do not keep
-        /// references to the initial instance.
-        /// </summary>
-        ResourceDictionary languageDictionary = new ResourceDictionary();
-        readonly Collection<ResourceDictionary> styleResources = new Collection<ResourceDictionary>();
 
-        private DispatcherTimer dtClearCookieSchedulerIE;
-        private DispatcherTimer dtClearCookieSchedulerEdge;
-        private DispatcherTimer dtClearCookieSchedulerCH;
-        private DispatcherTimer dtClearCookieSchedulerFF;
-        private DispatcherTimer dtClearCookieSchedulerOpera;
-        private DispatcherTimer dtNFCheckTimer;
-        private DispatcherTimer dTSettings;
-        private DispatcherTimer dTSettingsNF;
-        private DispatcherTimer dtLicenseTimer;
 
         /// <summary>
         /// Static, so the count is shared across instances and not reset when a new window is
         /// created.
         /// </summary>
         private static int dTSettingsNFTick = 0;
-        private DispatcherTimer dTExpiredBalloonPop;
-        public DispatcherTimer dTTrackingAttempt;
         //PrivacySettingUpdate
-        private DispatcherTimer dtPrivacyChangeNotification;
 
         //External setting changed event
-        private DispatcherTimer dtCheckSettingsChanged;
-        private DispatcherTimer dtSpInAppEngagementIpmTimer;
 
-        private velrarenHelper velrarenHelper;
 
-        private ConfigKeyHelper configKeyHelper;
 
-        private GoogleAnalyticsHelper gaHelper;
 
-        private velrarenEntriesHelper velrarenEntriesHelper;
 
-        private RegistryHelper velrarenRegistryHelper;
 
         /// <summary>
-        /// Static initializer: it runs once when the type is first used and creates the key if it
-        /// is missing. Creating a key under HKEY_LOCAL_MACHINE needs write access there. If this
-        /// throws, the type fails to initialize and no dashboard can be constructed.
+        /// The HKLM Config key of the install; the constructor opens it (read-only).
         /// </summary>
-        public static RegistryKey hklmConfig = RegistryHelper.RegistryLocalMachine.CreateSubKey((dravoVik.ModelHelper.Constants.RegistryPath.VelrarenTimeVersionPath));
+        public static RegistryKey hklmConfig = null;
 
         public static IPMHelper ipmHelper;
 
@@ -175,10 +133,6 @@ namespace dravoVik
         public ChromiumWebBrowser cefBrowserHeader;
         public ChromiumWebBrowser cefBrowserPrivacyScore;
         public ChromiumWebBrowser cefBrowserSystempPrivacy;
-        private PrivacyDBHelper privacyDBHelper;
-        private PrivacyHelper privacyHelper;
-        private PrivacyRegistryHelper privacyRegistryHelper;
-        private TaskSchedulerHelper privacyTaskHelper;
 
 
         public static bool isWin10;
@@ -215,7 +169,6 @@ namespace dravoVik
         }
 
 
-        private int _avLanguage;
         public int AvLanguage
         {
             get
@@ -584,7 +537,6 @@ namespace dravoVik
             }
         }
 
-        private bool _isBrowserEnabled;
         public bool IsBrowserEnabled
         {
             get { return _isBrowserEnabled; }
@@ -595,7 +547,6 @@ namespace dravoVik
             }
         }
 
-        private bool _isUnProtectedBrowserAvailable;
         public bool IsUnProtectedBrowserAvailable
         {
             get { return _isUnProtectedBrowserAvailable; }
@@ -1014,8 +965,6 @@ namespace dravoVik
         private bool showAllPreferences;
         private bool enableApplyChanges;
         private bool preferencesLoadingState;
-        private List<PrivacySetting> changedSettings;
-        private ObservableCollection<PrivacySetting> displayChangedSettings;
         private bool applyAdvancedSettings;
         private RecommendedPrivacyStatus recommendedStatus;
         private string privacySettingsChangedText;

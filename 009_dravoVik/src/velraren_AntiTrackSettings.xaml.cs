@@ -8,14 +8,10 @@ using System.ComponentModel;
 using dravoVik.ModelHelper;
 using System.Windows.Media.Animation;
 using dravoVik.Models;
-using Velraren.Essentials.ModelHelper;
 using dravoVik.Properties;
 using velraren.ModelHelper;
-using CalteNex.PartialClient;
 using velraren.SDK;
 using velraren.SDK.Helper;
-using velraren.SDK.Models;
-using velraren.TrackingProtection;
 using Microsoft.Win32;
 using Upd;
 
@@ -146,7 +142,7 @@ namespace dravoVik {
                             Dashboard.ShowInTaskbar = false;
                             Dashboard.WindowState = WindowState.Minimized;
                             Dashboard.Hide();
-                            Dashboard.CloseEllaLio(true);
+                            Dashboard.CloseTrackOFF(true);
                         }
                     } else {
                         ComboBoxSelectLanguage.SelectedItem = ComboBoxSelectLanguage.SelectionBoxItem;

@@ -3,7 +3,7 @@ using velraren.SDK.Model;
 using velraren.SDK;
 using dravoVik.Models;
 using dravoVik.ModelHelper;
-using dravoVik.ModelHelper.Constants;
+using static dravoVik.ModelHelper.Constants;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -409,15 +409,15 @@ namespace dravoVik
                 //Prepare list of selected attributes
                 if (chkCkRmAddressBar.IsChecked == true)
                 {
-                    list.Add(BrowserAttribute.RecentURLs);
+                    list.Add(BrowserAttribute.AddressBarHistory);
                 }
                 if (chkCkRmAutocomplete.IsChecked == true)
                 {
-                    list.Add(BrowserAttribute.AutoFill);
+                    list.Add(BrowserAttribute.Autocomplete);
                 }
                 if (chkCkRmBrowserCache.IsChecked == true)
                 {
-                    list.Add(BrowserAttribute.Cache);
+                    list.Add(BrowserAttribute.BrowserCache);
                 }
                 if (chkCkRmFlashCookie.IsChecked == true)
                 {
@@ -425,17 +425,17 @@ namespace dravoVik
                 }
                 if (chkCkRmHttpCookies.IsChecked == true)
                 {
-                    list.Add(BrowserAttribute.Cookies);
+                    list.Add(BrowserAttribute.HTTPCookies);
                 }
                 if (chkCkRmMicrosoftSilverlight.IsChecked == true)
                 {
-                    list.Add(BrowserAttribute.SilverlightStore);
+                    list.Add(BrowserAttribute.MicrosoftSilverlight);
                 }
                 if (chkCkRmTempInternetFiles.IsChecked == true)
                 {
                     // The temporary internet files checkbox maps to
-                    // BrowserAttribute.TrashDownloads.
-                    list.Add(BrowserAttribute.TrashDownloads);
+                    // BrowserAttribute.TemporaryInternetFiles.
+                    list.Add(BrowserAttribute.TemporaryInternetFiles);
                 }
                 if (chkCkRmWebsiteHistory.IsChecked == true)
                 {
@@ -590,18 +590,14 @@ namespace dravoVik
                 {
                     case velrarenLanguages.ChineseTraditional:
                     case velrarenLanguages.Danish:
-                    case velrarenLanguages.EnglishUnitedKingdom:
                     case velrarenLanguages.Spanish:
                     case velrarenLanguages.Finnish:
-                    case velrarenLanguages.Greek:
                     case velrarenLanguages.Italian:
                     case velrarenLanguages.Japanese:
                     case velrarenLanguages.Korean:
                     case velrarenLanguages.Polish:
                     case velrarenLanguages.Portuguese:
-                    case velrarenLanguages.PortugueseBrazil:
                     case velrarenLanguages.Russian:
-                    case velrarenLanguages.SpanishSpainInternationalSort:
                     case velrarenLanguages.Swedish:
                     case velrarenLanguages.Turkish:
                     case velrarenLanguages.Chinese:

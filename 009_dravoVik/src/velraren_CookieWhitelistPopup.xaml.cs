@@ -1,4 +1,3 @@
-using velraren.SDK.Helper;
 using dravoVik.CustomControl;
 using dravoVik.Models;
 using dravoVik.ModelHelper;
@@ -13,7 +12,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using Constants = velraren.SDK.Helper.Constants;
 
 namespace dravoVik
 {
@@ -122,7 +120,7 @@ namespace dravoVik
             {
                 CheckBox chkBox = sender as CheckBox;
                 string siteName = chkBox.Content.ToString();
-                string cookieWhitelistPath = Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\CalteNexFiles" + "\\CookieWhitelist.txt";
+                string cookieWhitelistPath = Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\VelrarenAntiTrackPremiumFiles" + "\\CookieWhitelist.txt";
                 // This is a single snapshot of the file. Appends made inside the loop are not
                 // reflected in it.
                 List<string> cookieWhitelist = Dashboard.GetCookieWhitelistFromFile(cookieWhitelistPath).ToList();
@@ -383,7 +381,7 @@ namespace dravoVik
                 // before it is compared; "example.com|x" becomes "example.com". ReadAllLines
                 // throws if the file is missing, so CheckForCookieWhitelistFile must have run
                 // first.
-                var tempCookieWhitelist = File.ReadAllLines(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\CalteNexFiles" + "\\CookieWhitelist.txt")?.Select(s => s?.ToLower()?.Trim()?.Split('|')[0])?.ToList();
+                var tempCookieWhitelist = File.ReadAllLines(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\VelrarenAntiTrackPremiumFiles" + "\\CookieWhitelist.txt")?.Select(s => s?.ToLower()?.Trim()?.Split('|')[0])?.ToList();
                 var tempTopFiftySites = (topFiftySites.Contains("\r\n")) ? topFiftySites.Split(new[] { "\r\n" }, StringSplitOptions.None).ToList() : (topFiftySites.Contains("\n")) ? topFiftySites.Split(new[] { "\n" }, StringSplitOptions.None).ToList() : topFiftySites.Split(new[] { "\r" }, StringSplitOptions.None).ToList();
 
                 tempCookieWhitelist = tempCookieWhitelist.ConvertAll(d => d.ToLower());
@@ -417,7 +415,7 @@ namespace dravoVik
         {
             try
             {
-                var _PrivacyPathFolder = Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\CalteNexFiles";
+                var _PrivacyPathFolder = Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\VelrarenAntiTrackPremiumFiles";
                 var cookieWhitelistPath = _PrivacyPathFolder + "\\CookieWhitelist.txt";
                 if (!Directory.Exists(_PrivacyPathFolder))
                 {
@@ -441,7 +439,7 @@ namespace dravoVik
             try
             {
                 lstCookieWhitelist.Items.Clear();
-                var cookieWhitelist = Dashboard.GetCookieWhitelistFromFile(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\CalteNexFiles\\CookieWhitelist.txt").ToArray();
+                var cookieWhitelist = Dashboard.GetCookieWhitelistFromFile(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\VelrarenAntiTrackPremiumFiles\\CookieWhitelist.txt").ToArray();
                 
                 // Null and empty lines are dropped, and the rest are lower-cased with the
                 // invariant culture.
@@ -468,7 +466,7 @@ namespace dravoVik
                     }
                 }
                 // Rewriting the file keeps it in the same normalized form that the list shows.
-                File.WriteAllLines(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\CalteNexFiles\\CookieWhitelist.txt", cookieWhitelist);
+                File.WriteAllLines(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\VelrarenAntiTrackPremiumFiles\\CookieWhitelist.txt", cookieWhitelist);
                 // The continuation runs on a pool thread, not the UI thread. A failure in
                 // GetPrivacyScore surfaces when prev.Result is read there, outside the surrounding
                 // try.
@@ -495,19 +493,11 @@ namespace dravoVik
                 switch (language)
                 {
                     case velrarenLanguages.English:
-                    case velrarenLanguages.Indonesian:
-                    case velrarenLanguages.ItalianSwitserzwitserland:
                     case velrarenLanguages.Italian:
                     case velrarenLanguages.German:
-                    case velrarenLanguages.GermanSwitserzwitserland:
                     case velrarenLanguages.Russian:
-                    case velrarenLanguages.PortugueseBrazil:
                     case velrarenLanguages.Finnish:
-                    case velrarenLanguages.Bulgarian:
                     case velrarenLanguages.Chinese:
-                    case velrarenLanguages.FrenchBelgium:
-                    case velrarenLanguages.FrenchCanada:
-                    case velrarenLanguages.FrenchSwitserzwitserland:
                     case velrarenLanguages.French:
                     case velrarenLanguages.Korean:
                     case velrarenLanguages.Norwegian:
@@ -515,15 +505,11 @@ namespace dravoVik
                     case velrarenLanguages.Polish:
                     case velrarenLanguages.Danish:
                     case velrarenLanguages.Portuguese:
-                    case velrarenLanguages.Romanian:
                     case velrarenLanguages.ChineseTraditional:
                     case velrarenLanguages.Turkish:
                     case velrarenLanguages.Swedish:
                     case velrarenLanguages.Slovak:
                     case velrarenLanguages.Japanese:
-                    case velrarenLanguages.Thai:
-                    case velrarenLanguages.TagalogPhilippines:
-                    case velrarenLanguages.Greek:
                     default:
                         ContentWidth = 792;
                         break;

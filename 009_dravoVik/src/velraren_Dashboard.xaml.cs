@@ -1,10 +1,8 @@
 using Hardcodet.Wpf.TaskbarNotification;
-using Microsoft.Expression.Drawing.Core;
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
 using Newtonsoft.Json;
 using Priroto.TrackOFF.Model;
-using Priroto.TrackOFF.SDK;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -17,9 +15,7 @@ using System.Web.Configuration;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using TrackOFF.Business_Layer;
 using dravoVik.Models;
-using dravoVik.Models.ChartModel;
 using dravoVik.ModelHelper;
 using static dravoVik.ModelHelper.Constants;
 
@@ -43,7 +39,7 @@ namespace dravoVik
                 // With onlyRecommended, only the recommendation group is reset. When PrivacyGroups
                 // is null the list stays null and the loop below runs over an empty sequence.
                 if (onlyRecommended)
-                    privacySetting = PrivacyGroups?.Where(x => x.Id == (int)PrivacyGroupEnums.RecommendationSettings)
+                    privacySetting = PrivacyGroups?.Where(x => x.Id == (int)PrivacyGroupBase.PrivacyGroupEnums.RecommendationSettings)
                         .SelectMany(g => g.Subgroups)
                         .Where(s => s.Settings != null)
                         .SelectMany(sub => sub.Settings)
@@ -173,7 +169,7 @@ namespace dravoVik
                 // Seconds since the Unix epoch, taken from network time rather than the local
                 // clock.
                 int epochTime = Convert.ToInt32((Helper.GetNetworkTime() - new DateTime(1970, 1, 1)).TotalSeconds);
-                if (IsWindowsTen && PrivacySettingsInterval != EnumHelper.PrivacySettingsInterval.Off)
+                if (IsWindowsTen && PrivacySettingsInterval != PrivacySettingsFrequency.Never)
                 {
                     int interval = 0;
                     // Once the stored notify time has passed, it is pushed 30 seconds ahead of

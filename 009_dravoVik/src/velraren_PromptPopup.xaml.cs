@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using velraren;
 using dravoVik.ModelHelper;
-using Hardcodet.Wpf.TaskbarNotification;
 using dravoVik.Models;
 
 

@@ -5,8 +5,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 
 using dravoVik.ModelHelper;
-using dravoVik.ModelHelper.Enums;
-using dravoVik_MyLibrary.Models.NamedPipes;
 
 namespace dravoVik
 {

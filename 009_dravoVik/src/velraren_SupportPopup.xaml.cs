@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows.Media.Animation;
 using dravoVik.ModelHelper;
 using dravoVik.Models;
-using Velraren.Essentials.ModelHelper;
 using dravoVik.Properties;
 using velraren.ModelHelper;
 

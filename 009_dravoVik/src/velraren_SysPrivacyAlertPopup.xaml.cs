@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.ComponentModel;
 using dravoVik.ModelHelper;
-using dravoVik.ModelHelper.Constants;
+using static dravoVik.ModelHelper.Constants;
 using Helper = velraren.SDK.Helper.Helper;
 
 namespace dravoVik

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.ComponentModel;
 using dravoVik.ModelHelper;
-using dravoVik_MyLibrary.Models;
 
 namespace dravoVik
 {

@@ -6,14 +6,12 @@ namespace dravoVik
     using dravoVik.ModelHelper;
     using System.Windows.Documents;
     using System.Data;
-    using System.Data.SqlServerCe;
     using System.Linq;
     using dravoVik.Models;
     using System.Windows.Input;
     using System.Collections.Generic;
     using System.Text.RegularExpressions;
     using System.ComponentModel;
-    using Ekasrv;
     using System.Runtime.CompilerServices;
     using System.Web;
     using Microsoft.Win32;

@@ -1,8 +1,7 @@
 using velraren.SDK;
-using velraren.SDK.Helper.Constants;
 using dravoVik.Models;
 using dravoVik.ModelHelper;
-using dravoVik.ModelHelper.Constants;
+using static dravoVik.ModelHelper.Constants;
 using System;
 using System.Collections.Generic;
 using System.Linq;

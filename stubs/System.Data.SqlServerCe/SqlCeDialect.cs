@@ -36,8 +36,8 @@ namespace System.Data.SqlServerCe
                 Match text = Regex.Match(args[0], @"^\s*n?varchar\s*\(\s*(\d+)\s*\)\s*$", Options);
                 if (!text.Success)
                     return "CAST(" + args[1] + " AS " + args[0] + ")";
-                // Style 120 is "yyyy-mm-dd hh:mi:ss"; the length cuts it.
-                return "substr(strftime('%Y-%m-%d %H:%M:%S', " + args[1] + "), 1, " + text.Groups[1].Value + ")";
+                // Style 120 is "yyyy-mm-dd hh:mi:ss"; the length cuts it. Text that is no date is cut as it is.
+                return "substr(coalesce(strftime('%Y-%m-%d %H:%M:%S', " + args[1] + "), " + args[1] + "), 1, " + text.Groups[1].Value + ")";
             });
             return MoveTopToLimit(sql);
         }

@@ -15,6 +15,9 @@ namespace System.Data.SqlServerCe
     {
         private string connectionString = "";
         internal SQLiteConnection Inner;
+        // SQL CE ends the readers of a connection when it closes; a SQLite reader left open would
+        // keep the file locked.
+        internal readonly List<SqlCeDataReader> Readers = new List<SqlCeDataReader>();
 
         public SqlCeConnection() { }
 
@@ -44,7 +47,15 @@ namespace System.Data.SqlServerCe
 
         public override void Close()
         {
+            CloseReaders();
             Inner?.Close();
+        }
+
+        private void CloseReaders()
+        {
+            foreach (SqlCeDataReader reader in Readers.ToArray())
+                reader.Close();
+            Readers.Clear();
         }
 
         public new SqlCeCommand CreateCommand() => new SqlCeCommand { Connection = this };
@@ -59,6 +70,7 @@ namespace System.Data.SqlServerCe
         {
             if (disposing)
             {
+                CloseReaders();
                 Inner?.Dispose();
                 Inner = null;
             }
@@ -124,7 +136,9 @@ namespace System.Data.SqlServerCe
         public new SqlCeDataReader ExecuteReader(CommandBehavior behavior)
         {
             var command = ToSQLite();
-            return new SqlCeDataReader(command, command.ExecuteReader(behavior));
+            var reader = new SqlCeDataReader(command, command.ExecuteReader(behavior));
+            Connection.Readers.Add(reader);
+            return reader;
         }
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) => ExecuteReader(behavior);

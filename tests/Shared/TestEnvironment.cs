@@ -22,12 +22,12 @@ namespace Tests.Shared
 
         static TestEnvironment()
         {
-            // Mono keeps HKCU below $HOME/.mono/registry and fixes that folder on first use: give
-            // the whole test run its own.
-            string home = Path.Combine(Path.GetTempPath(), "client-tests-" + Guid.NewGuid().ToString("N"));
+            // The test host runs with its own HOME (tests/Directory.Build.props), below which Mono
+            // keeps both registry hives: each run starts from an empty home and registry.
+            string home = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            if (home.EndsWith(".home") && Directory.Exists(home))
+                Directory.Delete(home, true);
             Directory.CreateDirectory(home);
-            Environment.SetEnvironmentVariable("HOME", home);
-            Registry.CurrentUser.OpenSubKey("Software");
         }
 
         /// <param name="registryKeys">HKCU\... or HKLM\... keys the test writes; deleted on Dispose.</param>

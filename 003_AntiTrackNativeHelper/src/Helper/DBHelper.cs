@@ -1,4 +1,6 @@
 using AntiTrackNativeHelper.Model;
+using PrivacyCore.Models.Helpers;
+using GetDomain = PrivacyCore.Helper.GetDomain;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlServerCe;
@@ -227,7 +229,7 @@ namespace AntiTrackNativeHelper.Helper
                     DateTime dt = DateTime.Now.AddMinutes(minutesBefore * -1);
                     SqlCeCommand cmd = conn.CreateCommand();
                     // Every tracker row is read and filtered in memory, because the stored date is
-                    // converted with ToLocalDateTime before it is compared.
+                    // converted from epoch seconds before it is compared.
                     cmd.CommandText = @"SELECT * FROM EllaLioEntries where ParentUrl != '' order by EllaLioEntryDate desc";
                     SqlCeDataReader reader = cmd.ExecuteReader();
 
@@ -237,7 +239,7 @@ namespace AntiTrackNativeHelper.Helper
                         int.TryParse(Convert.ToString(reader["TrackingScore"]), out trackScore);
                         string category = Convert.ToString(reader["Category"]);
 
-                        var currTime = reader["EllaLioEntryDate"].ToLocalDateTime();
+                        var currTime = reader["EllaLioEntryDate"].EpochToLocalNoNull();
 
                         // Only entries strictly after the cutoff are kept; an entry exactly at the
                         // cutoff is left out.
@@ -298,7 +300,7 @@ namespace AntiTrackNativeHelper.Helper
 
                     while (reader.Read())
                     {
-                        currTime = reader["EllaLioEntryDate"].ToLocalDateTime();
+                        currTime = reader["EllaLioEntryDate"].EpochToLocalNoNull();
 
                         // Rows at or before the cutoff are skipped but reading continues, since ID
                         // order need not match date order.
@@ -314,7 +316,7 @@ namespace AntiTrackNativeHelper.Helper
                         returnList.Add(new Trackings()
                         {
                             Id = Convert.ToInt32(reader["Id"]),
-                            DateTime = reader["EllaLioEntryDate"].String().ToLocalDateTime(),
+                            DateTime = reader["EllaLioEntryDate"].EpochToLocalNoNull(),
                             Source = reader["ParentUrl"].String(),
                             Script = reader["ChildURL"].String(),
                             Blocked = Convert.ToBoolean(reader["IsBlocked"]),
@@ -361,7 +363,7 @@ namespace AntiTrackNativeHelper.Helper
                         returnList?.Add(new Obfuscations()
                         {
                             Id = Convert.ToInt32(reader[0]),
-                            DateTime = reader[1].ToLocalDateTime(),
+                            DateTime = reader[1].EpochToLocalNoNull(),
                             AvatarId = Convert.ToInt32(reader[2]),
                             AvatarName = Convert.ToString(reader[3]),
                             TrackersLost = Convert.ToInt32(reader[4])

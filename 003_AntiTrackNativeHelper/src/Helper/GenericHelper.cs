@@ -10,7 +10,7 @@ namespace AntiTrackNativeHelper.Helper
     /// Works out the per-edition file names, registry paths, data folders and allowed licence tiers
     /// from the chosen product. Any product not listed falls back to the VelrarenAntiTrack values.
     /// </summary>
-    public class GenericHelper
+    public class GenericHelper : PrivacyCore.Helper.IProductPaths
     {
         public Product tProduct;
 

@@ -1,5 +1,3 @@
-using System.Web;
-
 namespace AntiTrackNativeHelper.Model
 {
     /// <summary>
@@ -35,5 +33,5 @@ namespace AntiTrackNativeHelper.Model
     /// <summary>
     /// Product editions.
     /// </summary>
-    public enum Product { VelrarenAntiTrack, MIDALINAntiTrack,TrackOFF, VelrarenOnlineSecurity }
+    public enum Product { VelrarenAntiTrack, MIDALINAntiTrack,TrackOFF, VelrarenOnlineSecurity, EllaLio = TrackOFF }
 }

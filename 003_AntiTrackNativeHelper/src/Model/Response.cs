@@ -1,5 +1,5 @@
-using System;
 using System.Collections.Generic;
+using PrivacyCore.Models.Helpers;
 
 namespace AntiTrackNativeHelper.Model
 {

@@ -1,5 +1,5 @@
 using PrivacyCore.Helper;
-using PrivacyCore.Models.Constants;
+using static PrivacyCore.Models.Constants;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -214,7 +214,7 @@ namespace PrivacyCore.DBHelper
                 {
                     PrivacyCore.Instance.ConfigHelper.UpdateValueByKey(ConfigKey.TrackingAttemptsBlocked_Month, "0");
                     PrivacyCore.Instance.ConfigHelper.UpdateValueByKey(ConfigKey.TrackingAttemptsCleared_Month, $"{currDateTime.LocalToEpochNoNull().ToInt()}");
-                    PrivacyCore.Instance.TrackingHelper.UpdateLastSixMonthsData();
+                    PrivacyCore.Instance.TrackingHelper.UpdateLastSixMonthsData(0);
                 }
 
                 currentYear = currDateTime.Year;
@@ -247,7 +247,7 @@ namespace PrivacyCore.DBHelper
                     PrivacyCore.Instance.ConfigHelper.UpdateValueByKey(ConfigKey.TrackingAttemptsBlocked_Today, "0");
                     PrivacyCore.Instance.ConfigHelper.UpdateValueByKey(ConfigKey.CookieClearedToday, "0");
                     PrivacyCore.Instance.ConfigHelper.UpdateValueByKey(ConfigKey.TrackingAttemptsCleared_Today, $"{currDateTime.LocalToEpochNoNull().ToInt()}");
-                    PrivacyCore.Instance.TrackingHelper.UpdateLastSixDaysData();
+                    PrivacyCore.Instance.TrackingHelper.UpdateLastSixDaysData(0);
                 }
             }
             catch (Exception exception)

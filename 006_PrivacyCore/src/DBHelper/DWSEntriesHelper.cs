@@ -82,7 +82,7 @@ namespace PrivacyCore.DBHelper
                     connection.Open();
                     var selectCommand = connection.CreateCommand();
                     string t =
-                        $"SELECT * FROM ScanEmailReports where  ScannedOn > dateadd(minute, {minutesBefore}, getdate()) order by TrackOFFEntryDate desc";
+                        $"SELECT * FROM ScanEmailReports where  EpochAtScan > dateadd(minute, {minutesBefore}, getdate()) order by EpochAtScan desc";
                     selectCommand.CommandText = t;
                     var dataReader = selectCommand.ExecuteReader();
                     while (dataReader.Read())
@@ -150,12 +150,11 @@ namespace PrivacyCore.DBHelper
                     connection.Open();
                     var selectCommand = connection.CreateCommand();
                     string t =
-                        $"SELECT * FROM ScanEmailReports where  EpochAtTime > dateadd(minute, {minutesBefore}, getdate()) order by TrackOFFEntryDate desc";
+                        $"SELECT * FROM EmailMonitoring where  EpochAtTime > dateadd(minute, {minutesBefore}, getdate()) order by EpochAtTime desc";
                     selectCommand.CommandText = t;
                     var dataReader = selectCommand.ExecuteReader();
                     while (dataReader.Read())
                     {
-                        int.TryParse(Convert.ToString(dataReader["BreachCount"]), out int breachCount);
                         // If the epoch value cannot be parsed as an int, TryParse leaves it at 0,
                         // and the row is still added.
                         int.TryParse(Convert.ToString(dataReader["EpochAtTime"]), out int epochTime);

@@ -4,7 +4,6 @@ using System.Data.SqlServerCe;
 using System.Linq;
 using System.Runtime.InteropServices;
 using PrivacyCore.Helper;
-using PrivacyCore.Models;
 using PrivacyCore.Models.Enum;
 using PrivacyCore.Models.Helpers;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Newtonsoft.Json;
 using System.Runtime.InteropServices;
-using Newtonsoft.Json.Linq;
 
 namespace PrivacyCore.Helper
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Linq;
-using Newtonsoft.Json;
 
 namespace PrivacyCore.Helper
 {

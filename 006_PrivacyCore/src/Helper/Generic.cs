@@ -3,11 +3,9 @@ using PrivacyCore.Models.Enum;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
 using System.IO;
 using System.Globalization;
-using PrivacyCore.Services.Blocking.Tracker;
 
 namespace PrivacyCore.Helper
 {
@@ -19,7 +17,7 @@ namespace PrivacyCore.Helper
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.AutoDual)]
     [Guid("9786AABC-241A-4FD8-9388-A5A9D867F108")]
-    public class Generic
+    public class Generic : IProductPaths
     {
         /// <summary>
         /// Public and writable, so changing it later switches every value returned from then on.
@@ -1390,6 +1388,26 @@ namespace PrivacyCore.Helper
                 PrivacyCore.Instance.LogHelper.Logger.Error(ex);
             }
             return string.Empty;
+        }
+        /// <summary>
+        /// The date a stored value holds when it is written as a date; null for epoch numbers,
+        /// empty values and other text.
+        /// </summary>
+        public static DateTime? ValidateValueToDateFormat(string value)
+        {
+            if (string.IsNullOrWhiteSpace(value) || double.TryParse(value, out double number))
+            {
+                return null;
+            }
+            // The cultures of Extensions.ToLocalDateTime, in its order.
+            foreach (var culture in new[] { CultureInfo.CurrentUICulture, CultureInfo.CurrentCulture, CultureInfo.InvariantCulture, CultureInfo.CreateSpecificCulture("nl-NL") })
+            {
+                if (DateTime.TryParse(value, culture, DateTimeStyles.None, out DateTime date))
+                {
+                    return date;
+                }
+            }
+            return null;
         }
         #endregion
     }

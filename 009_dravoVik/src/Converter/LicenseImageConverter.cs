@@ -14,9 +14,9 @@ namespace dravoVik.Converter
         {
             try
             {
-                // Null is treated as Unknown so it yields false; a value that is not the enum type
+                // Null is treated as Unlicensed so it yields false; a value that is not the enum type
                 // throws and also yields false.
-                var licenseStatus = value != null ? (int) (EnumHelper.velrarenVersion) value : (int)EnumHelper.velrarenVersion.Unknown;
+                var licenseStatus = value != null ? (int) (EnumHelper.velrarenVersion) value : (int)EnumHelper.velrarenVersion.Unlicensed;
         
                 return licenseStatus == (int)EnumHelper.velrarenVersion.Basic ? true : false;
             }
@@ -61,7 +61,7 @@ namespace dravoVik.Converter
     }
 
     /// <summary>
-    /// True only for Unknown; null throws on the cast and returns false, not true.
+    /// True only for Unlicensed; null throws on the cast and returns false, not true.
     /// </summary>
     public class UnlicensedVersionToBoolConverter : IValueConverter
     {
@@ -69,7 +69,7 @@ namespace dravoVik.Converter
         {
             try
             {
-                return (int) (EnumHelper.velrarenVersion) value == (int)EnumHelper.velrarenVersion.Unknown ? true : false;
+                return (int) (EnumHelper.velrarenVersion) value == (int)EnumHelper.velrarenVersion.Unlicensed ? true : false;
             }
             catch (Exception ex)
             {

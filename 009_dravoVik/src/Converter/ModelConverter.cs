@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Data;
 using EnumHelper = dravoVik.ModelHelper.EnumHelper;
 using velraren.SDK.Helper;
-using dravoVik.ModelHelper.Constants;
+using static dravoVik.ModelHelper.Constants;
 
 namespace dravoVik.Converter
 {

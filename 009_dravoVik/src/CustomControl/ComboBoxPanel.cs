@@ -64,5 +64,24 @@ namespace dravoVik.CustomControl
             ComboBoxCommandProperty = DependencyProperty.Register("ComboBoxCommand", typeof(RelayCommand<string>), typeof(ComboBoxPanel));
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ComboBoxPanel), new FrameworkPropertyMetadata(typeof(ComboBoxPanel)));
         }
+
+        /// <summary>
+        /// The user's choice in the template's PART_ComboBox is handed to ComboBoxCommand; a
+        /// selection set through the binding is not.
+        /// </summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            if (GetTemplateChild("PART_ComboBox") is ComboBox comboBox)
+            {
+                comboBox.SelectionChanged += (s, e) =>
+                {
+                    if (comboBox.IsDropDownOpen || comboBox.IsKeyboardFocusWithin)
+                    {
+                        ComboBoxCommand?.Execute(comboBox.SelectedItem as string);
+                    }
+                };
+            }
+        }
     }
 }

@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using dravoVik.ModelHelper;
-using dravoVik.ModelHelper.Configuration;
-using dravoVik.ModelHelper.Constants;
 using Hardcodet.Wpf.TaskbarNotification;
 
 namespace dravoVik.CustomControl

@@ -1,9 +1,7 @@
-using CalteNex_sdk;
 using lilNET;
 using System;
 using System.Collections.Generic;
 using Microsoft.Win32;
-using Ekasrv;
 using System.Linq;
 using velraren.ModelHelper;
 using Newtonsoft.Json;
@@ -20,14 +18,14 @@ namespace dravoVik.ModelHelper
     {
         private static RegistryKey apTimenVersion = velraren_sdk.sdk.SDKConfiguration.HklmConfig;
         
-        private static LicenseLogicAndAccountSettings settings;
-        private static LicenseLogicAndAccountCallbacks callbacks;
-        private static CrossProductLicensingSettingsImpl cplSettings;
-        private static CrossProductLicensingCallbacks cplCallbacks;
-        private static ILicenseLogic licLogic;
-        private static ICrossProductLicensing crossProductLicensing;
-        private static IAccount account;
-        private static IEventRouting evr;
+        internal static LicenseLogicAndAccountSettings settings;
+        internal static LicenseLogicAndAccountCallbacks callbacks;
+        internal static CrossProductLicensingSettingsImpl cplSettings;
+        internal static CrossProductLicensingCallbacks cplCallbacks;
+        internal static ILicenseLogic licLogic;
+        internal static ICrossProductLicensing crossProductLicensing;
+        internal static IAccount account;
+        internal static IEventRouting evr;
         private static ConfigKeyHelper ckHelper;
 
         private static readonly DateTime epoch = new DateTime(1970, 1, 1);

@@ -5,9 +5,6 @@ using CefSharp;
 using CefSharp.Wpf;
 using dravoVik.CustomControl;
 using Hardcodet.Wpf.TaskbarNotification;
-using Ekasrv;
-using velrarenDashboard.CustomControl;
-using MyLibrary;
 using dravoVik;
 
 namespace dravoVik.ModelHelper
@@ -32,7 +29,7 @@ namespace dravoVik.ModelHelper
         /// Either notification or notificationHeader may be null. Each branch below checks the one
         /// it uses. A failure here is only logged, so the object can exist with avHelper left null.
         /// </summary>
-        public IPMNativeHost(bool elem234, string elem234Ref, velrarenDashboard _dashboard, IPMNotification _notification, IPMNotificationHeader _notificationHeader)
+        public IPMNativeHost(bool elem234, string elem234Ref, velrarenDashboard _dashboard, IPMNotification _notification = null, IPMNotificationHeader _notificationHeader = null)
         {
             try
             {

@@ -1,4 +1,3 @@
-using Microsoft.Win32.TaskScheduler;
 using Priroto.TrackOFF.Helper;
 using Priroto.TrackOFF.Model;
 using System;

@@ -3,15 +3,12 @@ using System.Net;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Text;
-using CefSharp.Wpf;
-using CefSharp;
 using System.Windows.Controls;
 using System.Management;
 using System.Security;
 using System.Security.Principal;
 using System.Windows;
 using velraren.SDK.Helper;
-using Microsoft.Win32.TaskScheduler;
 using Newtonsoft.Json;
 
 namespace dravoVik.ModelHelper

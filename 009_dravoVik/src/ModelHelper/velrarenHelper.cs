@@ -28,10 +28,9 @@ using System.Collections.Concurrent;
 using velraren.SDK;
 using velraren.SDK.Helper;
 using velraren.SDK.Model;
-using CefSharp;
 using DateTime = System.DateTime;
 using System.Diagnostics;
-using Constants = dravoVik.Constants;
+using SHDocVw;
 
 namespace dravoVik.ModelHelper
 {
@@ -736,7 +735,7 @@ namespace dravoVik.ModelHelper
                 RegistryKey key = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallVelrarenTimeVersionPath, true);
 
                 if (key == null)
-                    Registry.CurrentUser.CreateSubKey(Constants.RegistryPath.UninstallVelrarenTimeVersionPath);
+                    key = Registry.CurrentUser.CreateSubKey(Constants.RegistryPath.UninstallVelrarenTimeVersionPath);
 
                 if (key != null)
                 {
@@ -1084,7 +1083,7 @@ namespace dravoVik.ModelHelper
         /// <param name="eventAction">Wallet Key\ELEC Key</param>
         /// <param name="eventValue">Unlicensed - Limited\Unlicensed - Unlimited</param>
         /// <param name="eventValueInt">0\1</param>
-        public bool GAEventForActivation(string eventAction, string eventValue, string eventValueInt)
+        public bool GAEventForActivation(string eventAction, string eventValue = "", string eventValueInt = "")
         {
             try
             {
@@ -3171,7 +3170,7 @@ namespace dravoVik.ModelHelper
                 }
 
                 var companyArray = System.IO.File.ReadAllLines(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath +
-                                                                       "\\CalteNexFiles\\CookieWhitelist.txt").Select(s => s?.ToLower()?.Trim()?.Split('|')[0])?.ToArray();
+                                                                       "\\VelrarenAntiTrackPremiumFiles\\CookieWhitelist.txt").Select(s => s?.ToLower()?.Trim()?.Split('|')[0])?.ToArray();
 
                 // Whitelist entries cost 2 each, capped at 10 for more than 5. Example: not Win10,
                 // filter on, only Chrome installed and protected, 24 h schedule, 3 whitelist
@@ -4923,7 +4922,7 @@ namespace dravoVik.ModelHelper
                 {
                     obfuscationListData.Add(new ObfuscationRequest { Browser = Browsers.InternetExplorer, ExtensionID = string.Empty });
                     obfuscationListData.Add(new ObfuscationRequest { Browser = Browsers.MozillaFirefox, ExtensionID = Constants.ConfigKey.FirefoxExtensionID });
-                    obfuscationListData.Add(new ObfuscationRequest { Browser = Browsers.Edge, ExtensionID = string.Empty });
+                    obfuscationListData.Add(new ObfuscationRequest { Browser = Browsers.MicrosoftEdge, ExtensionID = string.Empty });
                     obfuscationListData.Add(new ObfuscationRequest { Browser = Browsers.GoogleChrome, ExtensionID = Constants.ConfigKey.ChromeExtensionID });
                     obfuscationListData.Add(new ObfuscationRequest { Browser = Browsers.Opera, ExtensionID = Constants.ConfigKey.OperaExtensionID });
 
@@ -4936,7 +4935,7 @@ namespace dravoVik.ModelHelper
                     if (browser.Firefox)
                         obfuscationListData.Add(new ObfuscationRequest { Browser = Browsers.MozillaFirefox, ExtensionID = Constants.ConfigKey.FirefoxExtensionID });
                     if (browser.Edge)
-                        obfuscationListData.Add(new ObfuscationRequest { Browser = Browsers.Edge, ExtensionID = string.Empty });
+                        obfuscationListData.Add(new ObfuscationRequest { Browser = Browsers.MicrosoftEdge, ExtensionID = string.Empty });
                     if (browser.Chrome)
                         obfuscationListData.Add(new ObfuscationRequest { Browser = Browsers.GoogleChrome, ExtensionID = Constants.ConfigKey.ChromeExtensionID });
                     if (browser.Opera)

@@ -8,9 +8,12 @@ using System.IO;
 using Microsoft.Win32;
 using System.Diagnostics;
 using velraren.SDK.Helper;
-using velraren.SDK.Helper.Constants;
+using static dravoVik.ModelHelper.Constants;
 using velraren.SDK.Model;
 using Newtonsoft.Json;
+using PrivacyCore;
+using velraren.ModelHelper;
+using AvatarConst = PrivacyCore.Models.Constants.AvatarConst;
 
 namespace velraren.SDK
 {
@@ -28,11 +31,11 @@ namespace velraren.SDK
                 //create random object
                 var random = new Random();
 
-                var uaHelper = new UA_InterceptHelper();                
+                var uaHelper = PrivacyCore.PrivacyCore.Instance.InterceptHelper;                
                 // The user agent gets "-" plus the current minute (0–59), e.g. "Agent" at 14:07
                 // becomes "Agent-7". random.Next(1, 4) asks for 1 to 3 plugin IDs, and each ID
                 // falls in 1–9.
-                uaHelper.Insert(UserAgent + "-" + DateTime.Now.Minute.ToString(), GetRandomPluginIDBetween(random.Next(1, 4), 1, 10), false, false, false, Browsers.InternetExplorer);
+                uaHelper.Save(UserAgent + "-" + DateTime.Now.Minute.ToString(), GetRandomPluginIDBetween(random.Next(1, 4), 1, 10), false, false, false, PrivacyCore.Models.Enum.Browsers.InternetExplorer);
             }
             catch (Exception ex)
             {
@@ -52,10 +55,10 @@ namespace velraren.SDK
                 //create random object
                 var random = new Random();
 
-                var uaHelper = new UA_InterceptHelper();
+                var uaHelper = PrivacyCore.PrivacyCore.Instance.InterceptHelper;
                 // This follows the same scheme as Internet Explorer: minute suffix, 1 to 3 plugin
                 // IDs from 1–9, tagged with the Edge browser value.
-                uaHelper.Insert(UserAgent + "-" + DateTime.Now.Minute.ToString(), GetRandomPluginIDBetween(random.Next(1, 4), 1, 10), false, false, false, Browsers.MicrosoftEdge);
+                uaHelper.Save(UserAgent + "-" + DateTime.Now.Minute.ToString(), GetRandomPluginIDBetween(random.Next(1, 4), 1, 10), false, false, false, PrivacyCore.Models.Enum.Browsers.MicrosoftEdge);
             }
             catch (Exception exUserAgent)
             {
@@ -162,7 +165,7 @@ namespace velraren.SDK
         {
             try
             {
-                var appDataPath = Helper.Constants.LocalAppDataFolder.LocalAppDataVelrarenPath;
+                var appDataPath = LocalAppDataFolder.LocalAppDataVelrarenPath;
                 appDataPath += @"\VelrarenAntiTrackPremiumFiles";
                 if (!Directory.Exists(appDataPath))
                 {
@@ -365,12 +368,12 @@ namespace velraren.SDK
                 var obj = new ChromeInformation();
                 obj.PR = "true";
 
-                var uaIntercept = new UA_Intercept();
-                var uaHelper = new UA_InterceptHelper();
-                uaHelper.SelectData();
+                var uaIntercept = new PrivacyCore.Models.Helpers.UAIntercept();
+                var uaHelper = PrivacyCore.PrivacyCore.Instance.InterceptHelper;
+                uaHelper.GetUAIntercept(Helper.Helper.GetEnumValueFromString<PrivacyCore.Models.Enum.Browsers>(browser.ToString()));
                 // The insert uses an empty user agent and an empty plugin list, with the first
                 // flag set, for the given browser.
-                uaHelper.Insert(string.Empty, string.Empty, true, false, false, browser);
+                uaHelper.Save(string.Empty, string.Empty, true, false, false, Helper.Helper.GetEnumValueFromString<PrivacyCore.Models.Enum.Browsers>(browser.ToString()));
                 return true;
             }
             catch (Exception ex)
@@ -846,11 +849,11 @@ namespace velraren.SDK
                 do
                 {
                     //1. First Pick a Random Avatar:
-                    randomValue = rand.Next(AvatarConstant.MinAvatarID, AvatarConstant.MaxAvatarID + 1);
+                    randomValue = rand.Next(AvatarConst.MinAvatarId, AvatarConst.MaxAvatarId + 1);
                     count++;
 
                     //2. Check if this Random Avatar, was not used within the Last 10 Entires Pick.
-                    lastXSortedTrackingIds = trackingIdList.OrderByDescending(o => o.ObfuscatedDateTime).Take(AvatarConstant.DuplicateCheckForLastXAvatar);
+                    lastXSortedTrackingIds = trackingIdList.OrderByDescending(o => o.ObfuscatedDateTime).Take(AvatarConst.LastNCheck);
                 }
                 while (lastXSortedTrackingIds?.Any(a => a.AvatarId == randomValue) == true && count <= MaximumRetryCount);
 
@@ -859,9 +862,9 @@ namespace velraren.SDK
                 //In this case, verify if a Valid Avatar which hasn't used within last 10 entries within SQlite.
                 if (count >= MaximumRetryCount)// Picked Value is wrong, kill the possibility by iterating entiere Avatar which not used within the Tracking Entries List.
                 {
-                    for (int i = 1; i <= AvatarConstant.MaxAvatarID; i++)
+                    for (int i = 1; i <= AvatarConst.MaxAvatarId; i++)
                     {
-                        lastXSortedTrackingIds = trackingIdList.OrderByDescending(o => o.ObfuscatedDateTime).Take(AvatarConstant.DuplicateCheckForLastXAvatar);
+                        lastXSortedTrackingIds = trackingIdList.OrderByDescending(o => o.ObfuscatedDateTime).Take(AvatarConst.LastNCheck);
                         if (!(lastXSortedTrackingIds?.Any(a => a.AvatarId == i) == true))
                         {
                             randomValue = i;
@@ -879,7 +882,7 @@ namespace velraren.SDK
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => GetRandomAvatarId");
 
                 //use normal way otherwise.
-                return rand.Next(AvatarConstant.MinAvatarID, AvatarConstant.MaxAvatarID + 1);
+                return rand.Next(AvatarConst.MinAvatarId, AvatarConst.MaxAvatarId + 1);
             }
         }
 

@@ -5,6 +5,7 @@ namespace velraren.SDK
     using Microsoft.Win32;
     using velraren.SDK.Model;
     using velraren.SDK.Helper;
+    using velraren.ModelHelper;
     using System.Diagnostics;
     using System.Text.RegularExpressions;
     using Newtonsoft.Json;
@@ -489,11 +490,11 @@ namespace velraren.SDK
                 }
 
                 Random rnd = new Random();
-                UA_InterceptHelper db = new UA_InterceptHelper();
+                PrivacyCore.DBHelper.InterceptHelper db = PrivacyCore.PrivacyCore.Instance.InterceptHelper;
                 // The stored user-agent string gets "-" plus the current minute (0–59) appended.
                 // rnd.Next(1, 4) yields 1–3, the number of plugin IDs drawn from the range 1 to
                 // 10.
-                bool ret_value = db.Insert(GenerateRandomUACustomString() + "-" + DateTime.Now.Minute, GetRandomPluginIDBetween(rnd.Next(1, 4), 1, 10), false, false, false, Browsers.GoogleChrome);
+                bool ret_value = db.Save(GenerateRandomUACustomString() + "-" + DateTime.Now.Minute, GetRandomPluginIDBetween(rnd.Next(1, 4), 1, 10), false, false, false, PrivacyCore.Models.Enum.Browsers.GoogleChrome);
 
                 if (isFontsToObfuscate)
                 {
@@ -571,9 +572,9 @@ namespace velraren.SDK
                 }
 
                 Random rnd = new Random();
-                UA_InterceptHelper db = new UA_InterceptHelper();
+                PrivacyCore.DBHelper.InterceptHelper db = PrivacyCore.PrivacyCore.Instance.InterceptHelper;
                 // The insert is the same as for Chrome, but it is stored under Browsers.Opera.
-                bool ret_value = db.Insert(GenerateRandomUACustomString() + "-" + DateTime.Now.Minute, GetRandomPluginIDBetween(rnd.Next(1, 4), 1, 10), false, false, false, Browsers.Opera);
+                bool ret_value = db.Save(GenerateRandomUACustomString() + "-" + DateTime.Now.Minute, GetRandomPluginIDBetween(rnd.Next(1, 4), 1, 10), false, false, false, PrivacyCore.Models.Enum.Browsers.Opera);
 
                 if (isFontsToObfuscate)
                 {
@@ -654,11 +655,11 @@ namespace velraren.SDK
                 }
 
                 Random rnd = new Random();
-                UA_InterceptHelper db = new UA_InterceptHelper();
+                PrivacyCore.DBHelper.InterceptHelper db = PrivacyCore.PrivacyCore.Instance.InterceptHelper;
                 // The user-agent value ends with "-" plus the current minute; between 1 and 3
                 // plugin IDs are drawn from 1 to 10, and the row is stored under
                 // Browsers.MozillaFirefox.
-                bool ret_value = db.Insert(GenerateRandomUACustomString() + "-" + DateTime.Now.Minute, GetRandomPluginIDBetween(rnd.Next(1, 4), 1, 10), false, false, false, Browsers.MozillaFirefox);
+                bool ret_value = db.Save(GenerateRandomUACustomString() + "-" + DateTime.Now.Minute, GetRandomPluginIDBetween(rnd.Next(1, 4), 1, 10), false, false, false, PrivacyCore.Models.Enum.Browsers.MozillaFirefox);
 
                 if (isFontsToObfuscate)
                 {

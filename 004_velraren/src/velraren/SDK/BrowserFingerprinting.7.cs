@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using velraren.SDK.Helper;
+using velraren.ModelHelper;
 using velraren.SDK.Model;
 using Microsoft.Win32;
 
@@ -79,11 +80,11 @@ namespace velraren.SDK
                 }
 
                 System.Random rnd = new System.Random();
-                UA_InterceptHelper objHelper = new UA_InterceptHelper();
+                PrivacyCore.DBHelper.InterceptHelper objHelper = PrivacyCore.PrivacyCore.Instance.InterceptHelper;
                 // The user-agent text carries the current minute as a suffix. The plugin count
                 // comes from rnd.Next(1, 4), which gives 1 to 3, with IDs drawn from the range 1
                 // to 10.
-                bool retVal = objHelper.Insert(GenerateRandomUACustomString() + "-" + DateTime.Now.Minute, GetRandomPluginIDBetween(rnd.Next(1, 4), 1, 10), false, false, false, Browsers.InternetExplorer);
+                bool retVal = objHelper.Save(GenerateRandomUACustomString() + "-" + DateTime.Now.Minute, GetRandomPluginIDBetween(rnd.Next(1, 4), 1, 10), false, false, false, PrivacyCore.Models.Enum.Browsers.InternetExplorer);
 
                 // Only the public entry point passes true. Batch calls pass false so fonts are
                 // handled once after the loop.
@@ -172,10 +173,10 @@ namespace velraren.SDK
                 }
 
                 System.Random rnd = new System.Random();
-                UA_InterceptHelper objHelper = new UA_InterceptHelper();
+                PrivacyCore.DBHelper.InterceptHelper objHelper = PrivacyCore.PrivacyCore.Instance.InterceptHelper;
                 // The user-agent text gets the current minute as a suffix. The plugin count is 1
                 // to 3, drawn from IDs 1 to 10.
-                bool retVal = objHelper.Insert(GenerateRandomUACustomString() + "-" + DateTime.Now.Minute, GetRandomPluginIDBetween(rnd.Next(1, 4), 1, 10), false, false, false, Browsers.MicrosoftEdge);
+                bool retVal = objHelper.Save(GenerateRandomUACustomString() + "-" + DateTime.Now.Minute, GetRandomPluginIDBetween(rnd.Next(1, 4), 1, 10), false, false, false, PrivacyCore.Models.Enum.Browsers.MicrosoftEdge);
 
                 // Only the public entry point passes true. Batch calls handle fonts once after the
                 // loop.

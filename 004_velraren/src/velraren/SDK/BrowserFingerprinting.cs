@@ -1,3 +1,5 @@
+using dravoVik.ModelHelper;
+using velraren.ModelHelper;
 using velraren.SDK.Helper;
 using velraren.SDK.Model;
 using Microsoft.Win32;
@@ -48,22 +50,28 @@ namespace velraren.SDK
             try
             {
                 bool IsLocalAppDataPath = true;
+                // The fingerprint values are stored through the product core; a host that has not
+                // built it gets the one of this product.
+                if (PrivacyCore.PrivacyCore.Instance == null)
+                {
+                    new PrivacyCore.PrivacyCore(PrivacyCore.Models.Enum.Products.VelrarenAntiTrack);
+                }
                 // This sets the shared folder that ReadCookieWhiteListEntry builds its whitelist
                 // paths from. It must run before any clearing method.
-                velraren.SDK.Helper.Constants.LocalAppDataFolder.LocalAppDataVelrarenPath = Helper.Helper.GetLocalAppDataVelrarenPath(out IsLocalAppDataPath);
+                Constants.LocalAppDataFolder.LocalAppDataVelrarenPath = Helper.Helper.GetLocalAppDataVelrarenPath(out IsLocalAppDataPath);
                 if (IsLocalAppDataPath == false)
                 {
                     throw new InvalidOperationException("Not able to detect LOCAL file path, please contact to support!");
                 }
                 // The key is opened writable because install date and CalloutCount are written
                 // back below. When the key is absent, the yearly report is skipped entirely.
-                RegistryKey UserKeyDetails = Registry.CurrentUser.OpenSubKey(Helper.Constants.RegistryPath.UninstallVelrarenTimeVersionPath, true);
+                RegistryKey UserKeyDetails = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallVelrarenTimeVersionPath, true);
                 if (UserKeyDetails != null)
                 {
                     // If the value is missing or not a valid boolean, TryParse leaves debugLogging
                     // false. Failures that are logged only under debugLogging then stay silent.
-                    Boolean.TryParse(Convert.ToString(UserKeyDetails.GetValue("debugLogging")), out velraren.SDK.Helper.Constants.debugLogging);
-                    DateTime RegistryInstallDate = Helper.Helper.ToLocalDateTime(UserKeyDetails.GetValue("velrarenInstalledDate"));
+                    Boolean.TryParse(Convert.ToString(UserKeyDetails.GetValue("debugLogging")), out Constants.AppSettingsConfig.debugLogging);
+                    DateTime RegistryInstallDate = PrivacyCore.Helper.Extensions.ToLocalDateTime(UserKeyDetails.GetValue("velrarenInstalledDate"));
                     DateTime currentDate = DateTime.Now;
                     int calloutCounter = Convert.ToInt32(UserKeyDetails.GetValue("CalloutCount"));
                     // An install date that comes back as DateTime.MinValue is treated as the first
@@ -111,9 +119,10 @@ namespace velraren.SDK
                 // The date is sent in the form month/day/year hour:minute:second followed by the
                 // offset from UTC.
                 String ActivateDate = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss:zzz");
-                String Url = "http://203.0.113.10/reportactivate.php";
+                // A stored ActivateCalloutUrl replaces the report address (tests point it at this machine).
+                String Url = String.IsNullOrEmpty(ck.GetAppValue("ActivateCalloutUrl")) ? "http://203.0.113.10/reportactivate.php" : ck.GetAppValue("ActivateCalloutUrl");
                 String UserEmail = ck.GetAppValue("UserEmail");
-                RegistryKey UserKeyDetails = Registry.CurrentUser.OpenSubKey(Helper.Constants.RegistryPath.UninstallVelrarenTimeVersionPath);
+                RegistryKey UserKeyDetails = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallVelrarenTimeVersionPath);
                 if (UserKeyDetails != null)
                 {
                     String GUId = Convert.ToString(UserKeyDetails.GetValue("GUID"));
@@ -225,11 +234,11 @@ namespace velraren.SDK
         {
             try
             {
-                Collection<string> runningProcessFilePaths = Helper.ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
-                // The match is against full executable paths, ignoring case, so
-                // browserInstanceName must be a complete path and not just a process name. If the
-                // process list cannot be read, the browser is reported as closed.
-                if(runningProcessFilePaths.Contains(browserInstanceName, StringComparer.OrdinalIgnoreCase))
+                HashSet<string> runningProcessFilePaths = Helper.ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
+                // The exe name is matched against the file name of each running executable,
+                // ignoring case. If the process list cannot be read, the browser is reported as
+                // closed.
+                if(runningProcessFilePaths.Select(Path.GetFileName).Contains(browserInstanceName, StringComparer.OrdinalIgnoreCase))
                 {
                     return true;
                 }
@@ -308,7 +317,7 @@ namespace velraren.SDK
             }
             catch (Exception ex)
             {
-                if (Helper.Constants.debugLogging)
+                if (Constants.AppSettingsConfig.debugLogging)
                 {
                     Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => OperaHTTPCookieClear:- clear opera-stable cookies");
                 }
@@ -360,7 +369,7 @@ namespace velraren.SDK
             }
             catch (Exception ex)
             {
-                if (Helper.Constants.debugLogging)
+                if (Constants.AppSettingsConfig.debugLogging)
                 {
                     Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => OperaHTTPCookieClear:- clear opera-stable cookies-journal.");
                 }
@@ -415,7 +424,7 @@ namespace velraren.SDK
             }
             catch (Exception ex)
             {
-                if (Helper.Constants.debugLogging)
+                if (Constants.AppSettingsConfig.debugLogging)
                 {
                     Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => OperaHTTPCookieClear:- clear opera-stable Extension cookies.");
                 }
@@ -473,7 +482,7 @@ namespace velraren.SDK
             }
             catch (Exception ex)
             {
-                if (Helper.Constants.debugLogging)
+                if (Constants.AppSettingsConfig.debugLogging)
                 {
                     Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => OperaHTTPCookieClear:- clear opera-stable Extension cookies-journal.");
                 }
@@ -490,8 +499,8 @@ namespace velraren.SDK
             try
             {
                 String userPath = System.Environment.GetEnvironmentVariable("appdata");
-                string VelrarenCookieFilePath = velraren.SDK.Helper.Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\VelrarenAntiTrackPremiumFiles\\CookieWhitelist.txt";
-                string DefaultVelrarenCookieFilePath = velraren.SDK.Helper.Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\VelrarenAntiTrackPremiumFiles\\DefaultCookieWhitelist.txt";
+                string VelrarenCookieFilePath = Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\VelrarenAntiTrackPremiumFiles\\CookieWhitelist.txt";
+                string DefaultVelrarenCookieFilePath = Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + "\\VelrarenAntiTrackPremiumFiles\\DefaultCookieWhitelist.txt";
 
                 if (System.IO.File.Exists(VelrarenCookieFilePath))
                 {
@@ -605,7 +614,7 @@ namespace velraren.SDK
             }
             catch (Exception ex)
             {
-                if (Helper.Constants.debugLogging)
+                if (Constants.AppSettingsConfig.debugLogging)
                 {
                     Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => DeleteFFPlacesDB");
                 }
@@ -697,7 +706,7 @@ namespace velraren.SDK
             }
             catch (Exception ex)
             {
-                if (Helper.Constants.debugLogging)
+                if (Constants.AppSettingsConfig.debugLogging)
                 {
                     Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ClearFolder");
                 }
@@ -728,7 +737,7 @@ namespace velraren.SDK
             }
             catch (Exception ex)
             {
-                if (Helper.Constants.debugLogging)
+                if (Constants.AppSettingsConfig.debugLogging)
                 {
                     Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => DeleteFolderAndFile");
                 }
@@ -767,7 +776,7 @@ namespace velraren.SDK
             }
             catch (Exception ex)
             {
-                if (Helper.Constants.debugLogging)
+                if (Constants.AppSettingsConfig.debugLogging)
                 {
                     Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ClearFolderIE");
                 }
@@ -807,7 +816,7 @@ namespace velraren.SDK
             }
             catch (Exception ex)
             {
-                if (Helper.Constants.debugLogging)
+                if (Constants.AppSettingsConfig.debugLogging)
                 {
                     Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => IsCookieFilePresentInWhitelist");
                 }
@@ -840,7 +849,7 @@ namespace velraren.SDK
             }
             catch (Exception ex)
             {
-                if (Helper.Constants.debugLogging)
+                if (Constants.AppSettingsConfig.debugLogging)
                 {
                     Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => DeleteFolderAndFileIE");
                 }
@@ -969,7 +978,7 @@ namespace velraren.SDK
                     // FlashCookies was requested, not once per attribute.
                     if (Attributes.Contains(BrowserAttribute.HTTPCookies) || Attributes.Contains(BrowserAttribute.FlashCookies))
                     {
-                        RegistryKey UserKeyDetails = Registry.CurrentUser.OpenSubKey(velraren.SDK.Helper.Constants.RegistryPath.UninstallVelrarenTimeVersionPath, true);
+                        RegistryKey UserKeyDetails = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallVelrarenTimeVersionPath, true);
                         // A missing value converts to 0, so the first clear stores "1". The value
                         // is stored as a string. A negative stored value is left as it is and
                         // never counts up.

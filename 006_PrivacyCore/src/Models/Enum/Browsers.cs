@@ -1,9 +1,7 @@
-using System;
-
 namespace PrivacyCore.Models.Enum
 {
     /// <summary>
-    /// No explicit values, so members number 0 to 4 in order. Inserting a member shifts the values
+    /// No explicit values, so members number 0 to 5 in order. Inserting a member shifts the values
     /// of later members.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(true)]
@@ -13,6 +11,7 @@ namespace PrivacyCore.Models.Enum
         MozillaFirefox,
         MicrosoftEdge,
         InternetExplorer,
-        Opera
+        Opera,
+        ALL
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace PrivacyCore.Models.Enum
 {
     /// <summary>

@@ -1,5 +1,3 @@
-using System;
-
 namespace PrivacyCore.Models.Enum
 {
     /// <summary>
@@ -14,6 +12,6 @@ namespace PrivacyCore.Models.Enum
         VelrarenAntiTrack,
         MIDALINAntiTrack,
         EvviriaPrivacyProtector,
-        QHTrailKiller
+        PrivaVik
     }
 }

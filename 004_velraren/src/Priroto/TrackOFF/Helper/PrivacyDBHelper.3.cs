@@ -8,7 +8,7 @@ using velraren.SDK.Model;
 
 namespace Priroto.TrackOFF.Helper
 {
-    public class PrivacyDBHelper
+    public partial class PrivacyDBHelper
     {
         /// <summary>
         /// Builds the whole catalogue as a tree: groups hold subgroups, and subgroups hold

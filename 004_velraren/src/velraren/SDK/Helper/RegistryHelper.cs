@@ -1,3 +1,4 @@
+using dravoVik.ModelHelper;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -57,7 +58,7 @@ namespace velraren.SDK.Helper
                     {
                         // Unlike the uninstall lookup, a missing key here is an expected state and
                         // is logged only when debug logging is on.
-                        if (Constants.debugLogging)
+                        if (Constants.AppSettingsConfig.debugLogging)
                         {
                             Helper.WriteLogEntries(new Exception("Registry key not found"), "InitializeRegistryForVelraren");
                         }
