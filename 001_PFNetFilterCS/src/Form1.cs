@@ -69,8 +69,10 @@ namespace PFNetFilterCS
                 return;
             }
 
-            // The main app stops the filter by setting this event (StopVelrarenFilter).
+            // The main app stops the filter by setting this event (StopVelrarenFilter); a set left
+            // from the last stop is cleared.
             EventWaitHandle closeEvent = new EventWaitHandle(false, EventResetMode.ManualReset, PrivacyCore.PrivacyCore.Instance.CommonHelper.GetEventWaitForNFClose());
+            closeEvent.Reset();
             closeWait = ThreadPool.RegisterWaitForSingleObject(closeEvent, (state, timedOut) => BeginInvoke(new Action(Close)), null, -1, true);
         }
 

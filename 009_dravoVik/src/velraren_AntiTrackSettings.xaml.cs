@@ -14,6 +14,7 @@ using velraren.SDK;
 using velraren.SDK.Helper;
 using Microsoft.Win32;
 using Upd;
+using Helper = dravoVik.ModelHelper.Helper;
 
 namespace dravoVik {
     /// <summary>

@@ -1,5 +1,4 @@
 using velraren.ModelHelper;
-using velraren.SDK.Helper;
 using dravoVik.ModelHelper;
 using dravoVik.Models;
 using Microsoft.Win32;

@@ -54,6 +54,8 @@ namespace pfapinet
 
         public uint write(IntPtr buffer, uint length)
         {
+            if (length == 0)
+                return 0;
             byte[] bytes = new byte[length];
             Marshal.Copy(buffer, bytes, 0, (int)length);
             int overwrite = Math.Min(bytes.Length, data.Count - position);

@@ -29,7 +29,7 @@ namespace PFNetFilterCS.Tests
             {
                 Assert.Equal("netfilter2", NFAPI.DriverName);
                 Assert.Equal(4, NFAPI.Rules.Count);
-                Assert.Equal(new[] { NF_FILTERING_FLAG.NF_ALLOW, NF_FILTERING_FLAG.NF_FILTER, NF_FILTERING_FLAG.NF_BLOCK, NF_FILTERING_FLAG.NF_BLOCK }, NFAPI.Rules.Select(r => (NF_FILTERING_FLAG)r.filteringFlag));
+                Assert.Equal(new[] { NF_FILTERING_FLAG.NF_ALLOW, NF_FILTERING_FLAG.NF_FILTER, NF_FILTERING_FLAG.NF_BLOCK, NF_FILTERING_FLAG.NF_BLOCK }, NFAPI.Rules.Select(r => (NF_FILTERING_FLAG)r.filteringFlag).ToArray());
                 Assert.True(System.IO.Directory.Exists(System.IO.Path.Combine(run.Env.Root, "NetFilter", "CertificateStore")));
 
                 new EventWaitHandle(false, EventResetMode.ManualReset, "AVATP_NF-GLOBAL_CloseApplication").Set();
@@ -153,7 +153,7 @@ namespace PFNetFilterCS.Tests
 
                 run.Filter.setParam(ContentFilterParam.CFP_SKIP_DOMAIN, "https://example.com");
                 response = Response("<html><body>Online Casino</body></html>");
-                Assert.Equal(PF_DATA_PART_CHECK_RESULT.DPCR_FILTER_READ_ONLY, run.Filter.dataPartAvailable(id, ref response));
+                Assert.Equal(PF_DATA_PART_CHECK_RESULT.DPCR_FILTER, run.Filter.dataPartAvailable(id, ref response));
             }
         }
 

@@ -11,7 +11,6 @@ using CefSharp;
 using System.Dynamic;
 using System.Windows.Threading;
 using Microsoft.Win32;
-using velraren.SDK.Helper;
 
 namespace dravoVik.CustomControl
 {

@@ -1,4 +1,3 @@
-using velraren.SDK.Helper;
 using dravoVik.ModelHelper;
 using CefSharp;
 using CefSharp.Wpf;

@@ -47,7 +47,7 @@ namespace dravoVik.ModelHelper
             }
         }
 
-        public static T GetEnumValueFromString<T>(string value)
+        public static T GetEnumValueFromString<T>(string value) where T : struct
         {
             return velraren.SDK.Helper.Helper.GetEnumValueFromString<T>(value);
         }

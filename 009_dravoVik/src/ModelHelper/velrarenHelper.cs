@@ -1,4 +1,5 @@
 using velraren.ModelHelper;
+using PrivacyCore;
 using dravoVik.Models;
 using Ekasrv.Server;
 using Microsoft.Win32;

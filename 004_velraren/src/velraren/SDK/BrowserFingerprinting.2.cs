@@ -819,7 +819,9 @@ namespace velraren.SDK
                     // added.
                     if (!newfontList.Contains(System.IO.Path.GetFileName(FullFileNameWithDirectory)))
                     {
-                        AddFontResource(FullFileNameWithDirectory);
+                        // The font table is gdi32's, so fonts are only loaded on Windows.
+                        if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                            AddFontResource(FullFileNameWithDirectory);
                         Marshal.GetLastWin32Error();
                         newfontList.Add(System.IO.Path.GetFileName(FullFileNameWithDirectory));
                     }

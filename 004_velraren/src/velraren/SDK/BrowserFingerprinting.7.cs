@@ -808,7 +808,8 @@ namespace velraren.SDK
                         // Removal is spaced 120 ms apart per font.
                         Thread.Sleep(120);
                         string sourcePath = (Path.Combine(_destinationPath, item.ToString()));
-                        if (File.Exists(sourcePath))
+                        // Only Windows has gdi32's font table to remove the font from.
+                        if (File.Exists(sourcePath) && Environment.OSVersion.Platform == PlatformID.Win32NT)
                         {
                             // Each existing font file gets at most five calls. The loop ends early
                             // as soon as a call returns 0.
