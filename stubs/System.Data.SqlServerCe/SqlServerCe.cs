@@ -111,9 +111,15 @@ namespace System.Data.SqlServerCe
         // and parameters while a reader from an earlier execution is still open.
         private SQLiteCommand ToSQLite()
         {
-            var command = new SQLiteCommand(SqlCeDialect.Translate(CommandText), Connection.Inner);
+            string text = SqlCeDialect.Translate(CommandText);
+            var command = new SQLiteCommand(text, Connection.Inner);
+            // SQL Server CE matches parameter names without regard to case, SQLite with it: bind
+            // each under the spelling the text uses.
             foreach (SqlCeParameter parameter in parameters)
-                command.Parameters.AddWithValue(parameter.ParameterName, parameter.Value ?? DBNull.Value);
+            {
+                var used = System.Text.RegularExpressions.Regex.Match(text, System.Text.RegularExpressions.Regex.Escape(parameter.ParameterName) + @"\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                command.Parameters.AddWithValue(used.Success ? used.Value : parameter.ParameterName, parameter.Value ?? DBNull.Value);
+            }
             return command;
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for pfapinet, the C# wrapper of the ProtocolFilters library (native, not available
 // here). Written from the calls in 001 Filter.cs. No traffic reaches it: it keeps the filters
 // attached to each connection, parses and writes headers in real stream bytes, and keeps what is
-// posted in PostedObjects (the stand-in's outgoing side). It makes no certificates.
+// posted in PostedObjects (the stand-in's outgoing side). It makes no certificates and writes
+// nothing to the certificate store folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -100,14 +101,6 @@ namespace pfapinet
         {
             if (EventHandler != null || pHandler == null)
                 return false;
-            try
-            {
-                Directory.CreateDirectory(dataFolder);
-            }
-            catch (Exception)
-            {
-                return false;
-            }
             EventHandler = pHandler;
             DataFolder = dataFolder;
             return true;

@@ -30,7 +30,7 @@ namespace PFNetFilterCS.Tests
                 Assert.Equal("netfilter2", NFAPI.DriverName);
                 Assert.Equal(4, NFAPI.Rules.Count);
                 Assert.Equal(new[] { NF_FILTERING_FLAG.NF_ALLOW, NF_FILTERING_FLAG.NF_FILTER, NF_FILTERING_FLAG.NF_BLOCK, NF_FILTERING_FLAG.NF_BLOCK }, NFAPI.Rules.Select(r => (NF_FILTERING_FLAG)r.filteringFlag).ToArray());
-                Assert.True(System.IO.Directory.Exists(System.IO.Path.Combine(run.Env.Root, "NetFilter", "CertificateStore")));
+                Assert.Equal(run.Env.Root + @"\NetFilter\CertificateStore", PFAPI.DataFolder);
 
                 new EventWaitHandle(false, EventResetMode.ManualReset, "AVATP_NF-GLOBAL_CloseApplication").Set();
                 for (int i = 0; i < 100 && !run.Form.IsDisposed; i++)

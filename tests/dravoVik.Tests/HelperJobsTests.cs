@@ -33,8 +33,8 @@ namespace dravoVik.Tests
         private static TestEnvironment NewAppEnvironment(params string[] keys)
         {
             var env = new TestEnvironment(keys);
-            env.CreateDatabase("CalteNex");
-            Constants.LocalAppDataFolder.LocalAppDataVelrarenPath = Path.Combine(env.LocalAppData, "CalteNex");
+            env.CreateDatabase("VelrarenAntiTrackPremium");
+            Constants.LocalAppDataFolder.LocalAppDataVelrarenPath = Path.Combine(env.LocalAppData, "VelrarenAntiTrackPremium");
             return env;
         }
 

@@ -22,11 +22,10 @@ namespace velraren.SDK.Tests
         private const string MachineKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\CalteNex";
         private const string BrowsersKey = @"SOFTWARE\Clients\StartMenuInternet";
 
-        /// <summary>A fresh HOME with the product's two databases, the user key and the product core built for it.</summary>
+        /// <summary>A fresh HOME with the product's database, the user key and the product core built for it.</summary>
         private static TestEnvironment NewEnvironment(params string[] moreKeys)
         {
             var env = new TestEnvironment(new[] { @"HKCU\" + UserKey, @"HKCU\" + BrowsersKey, @"HKLM\" + MachineKey }.Concat(moreKeys).ToArray());
-            env.CreateDatabase("CalteNex");
             env.CreateDatabase("VelrarenAntiTrackPremium");
             Registry.CurrentUser.CreateSubKey(UserKey).Close();
             new PrivacyCore.PrivacyCore(PrivacyCore.Models.Enum.Products.VelrarenAntiTrack);
@@ -70,7 +69,7 @@ namespace velraren.SDK.Tests
                     Assert.NotNull(key.GetValue("velrarenInstalledDate"));
                     Assert.Equal("1", Convert.ToString(key.GetValue("CalloutCount")));
                 }
-                Assert.EndsWith("CalteNex", dravoVik.ModelHelper.Constants.LocalAppDataFolder.LocalAppDataVelrarenPath);
+                Assert.EndsWith("VelrarenAntiTrackPremium", dravoVik.ModelHelper.Constants.LocalAppDataFolder.LocalAppDataVelrarenPath);
                 Assert.False(request.Wait(500));
 
                 Assert.True(sdk.UpdateUserDetails("Ann", "ann@example.com"));
@@ -85,21 +84,30 @@ namespace velraren.SDK.Tests
         [Fact]
         public void Detection_FindsChromeAndItsEnabledExtensionInTheProfile()
         {
-            using (var env = NewEnvironment())
+            // The SDK looks for Chrome's profiles below the user profile folder, which Mono fixes at start.
+            string google = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "AppData", "Local", "Google");
+            string userData = Path.Combine(google, "Chrome", "User Data");
+            using (NewEnvironment())
             {
-                RegisterBrowser("Google Chrome", "Google Chrome");
-                string userData = Path.Combine(env.LocalAppData, "Google", "Chrome", "User Data");
-                Directory.CreateDirectory(Path.Combine(userData, "Default", "Extensions", "abcdef", "1.0"));
-                File.WriteAllText(Path.Combine(userData, "Local State"), "{\"profile\":{\"info_cache\":{\"Default\":{}}}}");
-                File.WriteAllText(Path.Combine(userData, "Default", "Preferences"), "{\"extensions\":{\"settings\":{\"abcdef\":{\"state\":1}}}}");
-                var sdk = new BrowserFingerprinting();
+                try
+                {
+                    RegisterBrowser("Google Chrome", "Google Chrome");
+                    Directory.CreateDirectory(Path.Combine(userData, "Default", "Extensions", "abcdef", "1.0"));
+                    File.WriteAllText(Path.Combine(userData, "Local State"), "{\"profile\":{\"info_cache\":{\"Default\":{}}}}");
+                    File.WriteAllText(Path.Combine(userData, "Default", "Preferences"), "{\"extensions\":{\"settings\":{\"abcdef\":{\"state\":1}}}}");
+                    var sdk = new BrowserFingerprinting();
 
-                Assert.True(sdk.IsChromeBrowserInstalled());
-                Assert.True(sdk.IsChromeExtensionEnabled("abcdef"));
-                Assert.False(sdk.IsChromeExtensionInstalled("ghijkl"));
-                Assert.Equal(4, sdk.ErrorCode);
-                Assert.False(sdk.IsOperaBrowserInstalled());
-                Assert.Equal(3, sdk.ErrorCode);
+                    Assert.True(sdk.IsChromeBrowserInstalled());
+                    Assert.True(sdk.IsChromeExtensionEnabled("abcdef"));
+                    Assert.False(sdk.IsChromeExtensionInstalled("ghijkl"));
+                    Assert.Equal(4, sdk.ErrorCode);
+                    Assert.False(sdk.IsOperaBrowserInstalled());
+                    Assert.Equal(3, sdk.ErrorCode);
+                }
+                finally
+                {
+                    Directory.Delete(google, true);
+                }
             }
         }
 
@@ -122,12 +130,12 @@ namespace velraren.SDK.Tests
         }
 
         [Fact]
-        public void ObfuscateAndRestoreIE_WriteTheUserAgentRowTheChangeRowAndTheCounters()
+        public void ObfuscateIE_WritesTheUserAgentRowTheChangeRowAndTheCounters()
         {
             using (var env = NewEnvironment())
             {
                 RegisterBrowser("IEXPLORE.EXE", "Internet Explorer");
-                string database = Path.Combine(env.LocalAppData, "CalteNex", "Data", "MyTestSQLCompactDB.sdf");
+                string database = Path.Combine(env.LocalAppData, "VelrarenAntiTrackPremium", "Data", "MyTestSQLCompactDB.sdf");
                 string uaDatabase = Path.Combine(env.LocalAppData, "VelrarenAntiTrackPremium", "Data", "MyTestSQLCompactDB.sdf");
                 using (RegistryKey key = Registry.LocalMachine.CreateSubKey(MachineKey))
                     key.SetValue("DBRelativePath", "\"" + database + "\"");
@@ -140,9 +148,20 @@ namespace velraren.SDK.Tests
                 Assert.Contains("AvatarName", Convert.ToString(Scalar(database, "SELECT Value FROM Config WHERE [Key] = 'TrackignDetailsAutomatic'")));
                 using (RegistryKey key = Registry.CurrentUser.OpenSubKey(UserKey))
                     Assert.Equal("1", key.GetValue("p_atfpc"));
+            }
+        }
+
+        [Fact]
+        public void RestoreIE_MarksTheUserAgentRowRestored()
+        {
+            using (var env = NewEnvironment())
+            {
+                RegisterBrowser("IEXPLORE.EXE", "Internet Explorer");
+                var sdk = new BrowserFingerprinting();
 
                 Assert.True(sdk.IERestoreToDefault());
-                Assert.Equal("", Scalar(uaDatabase, "SELECT UserAgent FROM UA_Intercept WHERE BrowserFor = 'InternetExplorer' AND IsRestore = 1"));
+                Assert.Equal(0, sdk.ErrorCode);
+                Assert.Equal("", Scalar(Path.Combine(env.LocalAppData, "VelrarenAntiTrackPremium", "Data", "MyTestSQLCompactDB.sdf"), "SELECT UserAgent FROM UA_Intercept WHERE BrowserFor = 'InternetExplorer' AND IsRestore = 1"));
             }
         }
 
@@ -160,7 +179,7 @@ namespace velraren.SDK.Tests
                     connection.Open();
                     new SQLiteCommand("CREATE TABLE cookies (host_key TEXT); INSERT INTO cookies VALUES ('.keep.example'), ('.tracker.example');", connection).ExecuteNonQuery();
                 }
-                string files = Path.Combine(env.LocalAppData, "CalteNex", "VelrarenAntiTrackPremiumFiles");
+                string files = Path.Combine(env.LocalAppData, "VelrarenAntiTrackPremium", "VelrarenAntiTrackPremiumFiles");
                 Directory.CreateDirectory(files);
                 File.WriteAllText(Path.Combine(files, "CookieWhitelist.txt"), "Keep.example|note\n");
                 var sdk = new BrowserFingerprinting();

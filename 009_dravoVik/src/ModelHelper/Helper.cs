@@ -36,7 +36,7 @@ namespace dravoVik.ModelHelper
                 string folder = Constants.LocalAppDataFolder.LocalAppDataVelrarenPath;
                 if (string.IsNullOrEmpty(folder))
                 {
-                    folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CalteNex");
+                    folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "VelrarenAntiTrackPremium");
                 }
                 Directory.CreateDirectory(folder);
                 File.AppendAllText(Path.Combine(folder, "Log.txt"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + method + ": " + message + Environment.NewLine);

@@ -2281,12 +2281,12 @@ namespace dravoVik.ModelHelper
                 {
                     isSucced = true;
                     localAppDataTrackOffPath = System.IO.Path.Combine(System.Environment.GetEnvironmentVariable("LOCALAPPDATA"),
-                        "CalteNex");
+                        "VelrarenAntiTrackPremium");
                     return localAppDataTrackOffPath;
                 }
                 isSucced = true;
                 localAppDataTrackOffPath = System.IO.Path.Combine(System.IO.Directory.GetParent(System.Environment.GetEnvironmentVariable("TEMP")).FullName,
-                    "CalteNex");
+                    "VelrarenAntiTrackPremium");
                 return localAppDataTrackOffPath;
             }
             catch (Exception ex)

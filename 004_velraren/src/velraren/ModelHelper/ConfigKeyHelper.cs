@@ -1,11 +1,9 @@
 using System;
 using System.Data;
 using System.Data.SqlServerCe;
-using dravoVik.ModelHelper;
 using velraren.SDK.Model;
 using velraren.SDK.Helper;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace velraren.ModelHelper
 {

@@ -2,17 +2,13 @@ using Microsoft.Win32;
 using System;
 using System.Runtime.InteropServices;
 using System.IO;
-using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Newtonsoft.Json;
 using System.Threading;
 using static dravoVik.ModelHelper.Constants;
-using velraren.SDK.Helper;
 using velraren.ModelHelper;
 using System.Globalization;
-using Microsoft.Win32.TaskScheduler;
 using System.Data;
 
 namespace velraren.SDK

@@ -3,7 +3,6 @@ using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
-using System.Data.OleDb;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Management;
 using System.IO;
-using velraren.SDK.Helper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -4,7 +4,6 @@ namespace velraren.SDK
     using System.IO;
     using Microsoft.Win32;
     using velraren.SDK.Model;
-    using velraren.SDK.Helper;
     using velraren.ModelHelper;
     using System.Diagnostics;
     using System.Text.RegularExpressions;

@@ -1,18 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Data.SqlServerCe;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Management;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
-using velraren.SDK.Helper;
 using velraren.ModelHelper;
 using velraren.SDK.Model;
-using Microsoft.Win32;
 
 namespace velraren.SDK
 {

@@ -1,11 +1,9 @@
 using System;
 using velraren.SDK.Enum;
-using velraren.SDK.Helper;
 using velraren.SDK.Model;
 using Microsoft.Win32.TaskScheduler;
 using System.Diagnostics;
 using System.IO;
-using System.Management;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Threading;

@@ -1,11 +1,9 @@
 using dravoVik.ModelHelper;
 using velraren.ModelHelper;
-using velraren.SDK.Helper;
 using velraren.SDK.Model;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Data.SQLite;
 using System.Diagnostics;
@@ -15,7 +13,6 @@ using System.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
-using Win32 = Microsoft.Win32.TaskScheduler;
 
 namespace velraren.SDK
 {

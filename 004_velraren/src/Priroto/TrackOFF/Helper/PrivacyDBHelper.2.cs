@@ -1,4 +1,3 @@
-using velraren.SDK.Helper;
 using velraren.SDK.Model;
 using Microsoft.Win32.TaskScheduler;
 using Priroto.TrackOFF.Model;
@@ -6,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data.SqlServerCe;
-using System.IO;
 using System.Linq;
 
 namespace Priroto.TrackOFF.Helper

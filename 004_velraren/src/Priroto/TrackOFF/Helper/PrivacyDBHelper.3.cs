@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using velraren.SDK.Helper;
 using Microsoft.Win32.TaskScheduler;
 using Priroto.TrackOFF.Model;
 using velraren.SDK.Model;

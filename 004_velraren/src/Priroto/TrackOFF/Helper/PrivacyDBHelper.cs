@@ -1,4 +1,3 @@
-using velraren.SDK.Helper;
 using velraren.SDK.Model;
 using System;
 using System.Linq;

@@ -157,7 +157,7 @@ namespace velraren.SDK.Helper
         {
             string localAppDataPath = GetLocalAppDataPath();
             isSucceed = !string.IsNullOrEmpty(localAppDataPath);
-            return isSucceed ? Path.Combine(localAppDataPath, "CalteNex") : string.Empty;
+            return isSucceed ? Path.Combine(localAppDataPath, "VelrarenAntiTrackPremium") : string.Empty;
         }
     }
 

@@ -1,4 +1,3 @@
-using velraren.SDK.Enum;
 
 namespace velraren.SDK.Model
 {

@@ -1,4 +1,3 @@
-using velraren.SDK.Helper;
 using System;
 
 namespace velraren.SDK.Model
