@@ -62,6 +62,28 @@ namespace dravoVik.ModelHelper
 
         #region GA Config
 
+        /// <summary>The IPM elements that the dashboard opens by name.</summary>
+        public static class IPMCustomElement
+        {
+            public static readonly int Browsers_enable_fingerprint_change = IPMConfig.elmWindow;
+        }
+
+        /// <summary>The -destination= values of a command, as ViewMore dispatches them.</summary>
+        public static class ViewMoreDestination
+        {
+            public const string settings = "settings";
+            public const string dashboard = "dashboard";
+            public const string mytracks = "mytracks";
+            public const string cookiewhitelist = "cookiewhitelist";
+            public const string browsers = "browsers";
+            public const string systemprivacy = "systemprivacy";
+            public const string TrackingActivity = "trackingactivity";
+            public const string reportstrackingactivity = "reportstrackingactivity";
+            public const string reportsfingerprintchanges = "reportsfingerprintchanges";
+            public const string TrackingID = "trackingid";
+            public const string reportsprivacyscore = "reportsprivacyscore";
+        }
+
         public static class GAConfig
         {
             public static readonly string EndUri = "https://www.google-analytics.com";
