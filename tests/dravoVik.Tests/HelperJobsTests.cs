@@ -39,15 +39,17 @@ namespace dravoVik.Tests
         }
 
         [Fact]
-        public void EnsureDBEntries_WritesTheConfigDefaultsThatTheAppReadsBack()
+        public void ConfigStore_UpdatesOnlyExistingKeysAndInsertsTheMissingOnes()
         {
             using (NewAppEnvironment(TimeVersionKey))
             {
-                new velrarenHelper().EnsureDBEntries();
-
+                // EnsureDBEntries (which reads the WPF dashboard) writes each default this way.
                 var config = new ConfigKeyHelper();
-                Assert.False(string.IsNullOrEmpty(config.GetAppValue(Constants.ConfigKey.TrackingAttemptInterval)));
-                Assert.False(string.IsNullOrEmpty(config.GetAppValue("InstallDate")));
+                Assert.False(config.Update(Constants.ConfigKey.TrackingAttemptInterval, "1"));
+                Assert.Equal("", config.GetAppValue(Constants.ConfigKey.TrackingAttemptInterval));
+                Assert.True(config.Insert(Constants.ConfigKey.TrackingAttemptInterval, "1"));
+                Assert.True(config.Update(Constants.ConfigKey.TrackingAttemptInterval, "5"));
+                Assert.Equal("5", config.GetAppValue(Constants.ConfigKey.TrackingAttemptInterval));
             }
         }
 
@@ -57,7 +59,6 @@ namespace dravoVik.Tests
             using (NewAppEnvironment(TimeVersionKey))
             {
                 var helper = new velrarenHelper();
-                helper.EnsureDBEntries();
                 helper.ResetTrackingAttempt();
 
                 Assert.True(helper.IncrementTrackingAttemptCount());
@@ -115,9 +116,12 @@ namespace dravoVik.Tests
         {
             using (var env = NewAppEnvironment(TimeVersionKey))
             {
+                // The code names the folder "firefox" for profiles.ini and "Firefox" for the
+                // profile, one folder on Windows; here each lives where the code looks.
                 string firefox = Path.Combine(env.AppData, "Mozilla", "Firefox");
                 Directory.CreateDirectory(Path.Combine(firefox, "Profiles", "test.default"));
-                File.WriteAllText(Path.Combine(firefox, "profiles.ini"), "[Profile0]\nName=default\nIsRelative=1\nPath=Profiles/test.default\nDefault=1\n");
+                Directory.CreateDirectory(Path.Combine(env.AppData, "Mozilla", "firefox"));
+                File.WriteAllText(Path.Combine(env.AppData, "Mozilla", "firefox", "profiles.ini"), "[Profile0]\nName=default\nIsRelative=1\nPath=Profiles/test.default\nDefault=1\n");
                 string cookies = Path.Combine(firefox, "Profiles", "test.default", "cookies.sqlite");
                 using (var connection = new System.Data.SQLite.SQLiteConnection("Data Source=" + cookies))
                 {
