@@ -2,11 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using dravoVik.ModelHelper;
-using velraren.SDK.Model;
 
 namespace dravoVik
 {

@@ -1,16 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 using dravoVik.ModelHelper;
-using System.Windows.Media.Animation;
 using dravoVik.Models;
-using dravoVik.Properties;
 using velraren.ModelHelper;
-using velraren.SDK;
 using velraren.SDK.Helper;
 using Microsoft.Win32;
 using Upd;

@@ -1,4 +1,3 @@
-using velraren;
 using velraren.SDK.Model;
 using velraren.SDK;
 using dravoVik.Models;
@@ -7,13 +6,10 @@ using static dravoVik.ModelHelper.Constants;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Data;
 using System.Globalization;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Animation;

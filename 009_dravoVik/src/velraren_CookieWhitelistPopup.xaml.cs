@@ -1,7 +1,5 @@
-using dravoVik.CustomControl;
 using dravoVik.Models;
 using dravoVik.ModelHelper;
-using dravoVik.Properties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -2,18 +2,14 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Controls;
 using System.ComponentModel;
 using System.Windows.Documents;
 using System.Windows.Navigation;
-using System.Windows.Media.Animation;
 using System.Security.Authentication;
 using dravoVik.ModelHelper;
 using dravoVik.Models;
-using System.Collections.Generic;
 using System.Windows.Threading;
 using System.Text.RegularExpressions;
-using velraren.ModelHelper;
 
 namespace dravoVik
 {

@@ -1,10 +1,7 @@
 using System;
 using System.Windows;
-using System.Windows.Controls;
 using System.ComponentModel;
-using System.Windows.Media.Animation;
 using dravoVik.ModelHelper;
-using dravoVik.Models;
 using dravoVik.Properties;
 using velraren.ModelHelper;
 

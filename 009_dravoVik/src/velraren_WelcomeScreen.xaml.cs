@@ -2,20 +2,16 @@ namespace dravoVik
 {
     using System;
     using System.Windows;
-    using System.Windows.Controls.Primitives;
     using dravoVik.ModelHelper;
     using System.Windows.Documents;
-    using System.Data;
     using System.Linq;
     using dravoVik.Models;
     using System.Windows.Input;
     using System.Collections.Generic;
     using System.Text.RegularExpressions;
     using System.ComponentModel;
-    using System.Runtime.CompilerServices;
     using System.Web;
     using Microsoft.Win32;
-    using System.Net.NetworkInformation;
     using System.Threading.Tasks;
     using System.Windows.Controls;
 

@@ -1,5 +1,4 @@
 using dravoVik.Models;
-using dravoVik.ModelHelper;
 using Priroto.TrackOFF.Model;
 
 namespace dravoVik.CustomControl

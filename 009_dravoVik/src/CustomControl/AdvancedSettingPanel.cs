@@ -2,7 +2,6 @@ using Priroto.TrackOFF.Model;
 using dravoVik.Models;
 using System.Windows;
 using System.Windows.Controls;
-using dravoVik.ModelHelper;
 
 namespace dravoVik.CustomControl
 {

@@ -1,5 +1,4 @@
 using dravoVik.Models;
-using dravoVik.ModelHelper;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -4,11 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using dravoVik.ModelHelper;
-using dravoVik.CustomControl;
 using Hardcodet.Wpf.TaskbarNotification;
 using CefSharp.Wpf;
 using CefSharp;
-using System.Dynamic;
 using System.Windows.Threading;
 using Microsoft.Win32;
 

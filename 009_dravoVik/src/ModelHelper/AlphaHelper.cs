@@ -2,7 +2,6 @@ using lilNET;
 using System;
 using System.Collections.Generic;
 using Microsoft.Win32;
-using System.Linq;
 using velraren.ModelHelper;
 using Newtonsoft.Json;
 using static dravoVik.ModelHelper.EnumHelper;

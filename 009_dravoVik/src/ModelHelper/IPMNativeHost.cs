@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using CefSharp;
-using CefSharp.Wpf;
 using dravoVik.CustomControl;
 using Hardcodet.Wpf.TaskbarNotification;
-using dravoVik;
 
 namespace dravoVik.ModelHelper
 {

@@ -1,5 +1,4 @@
 using System;
-using dravoVik.ModelHelper;
 
 namespace dravoVik.Models
 {

@@ -1,8 +1,6 @@
-using dravoVik;
 using dravoVik.ModelHelper;
 using System;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
 
 namespace velraren
