@@ -1,5 +1,4 @@
 using System;
-using System.Web;
 using System.Windows;
 using System.Windows.Input;
 using System.Threading.Tasks;
@@ -11,19 +10,15 @@ using Hardcodet.Wpf.TaskbarNotification;
 using CefSharp;
 using CefSharp.Wpf;
 using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using System.Collections.Generic;
-using velraren.SDK.Helper;
 using System.Timers;
 using Constants = dravoVik.ModelHelper.Constants;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
-using System.Windows.Threading;
 using System.Diagnostics.Eventing.Reader;
 using System.Windows.Controls.Primitives;
 using Priroto.TrackOFF.Model;
-using System.Management;
 using Microsoft.Win32;
 using Helper = dravoVik.ModelHelper.Helper;
 

@@ -4,7 +4,6 @@ namespace dravoVik
 
     using dravoVik.ModelHelper;
     using static dravoVik.ModelHelper.Constants;
-    using dravoVik.Models;
 
     using velraren.SDK;
     using velraren.SDK.Model;
@@ -16,13 +15,11 @@ namespace dravoVik
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
-    using System.Data;
     using System.Linq;
     using System.Runtime.CompilerServices;
     using System.Threading;
     using System.Threading.Tasks;
     using System.Windows;
-    using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using System.Windows.Media.Animation;
     using System.Windows.Threading;

@@ -3,7 +3,6 @@ using velraren.SDK;
 using dravoVik.ModelHelper;
 using static dravoVik.ModelHelper.Constants;
 using dravoVik.Models;
-using Hardcodet.Wpf.TaskbarNotification;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Controls;
 using static dravoVik.ModelHelper.EnumHelper;
 using static Priroto.TrackOFF.Model.PrivacyGroupBase;
 namespace dravoVik

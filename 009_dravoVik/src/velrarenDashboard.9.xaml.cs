@@ -1,4 +1,3 @@
-using velraren.ModelHelper;
 using dravoVik.ModelHelper;
 using System;
 using System.Collections.Generic;
@@ -8,7 +7,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Priroto.TrackOFF.Helper;
 using Priroto.TrackOFF.Model;
 
 namespace dravoVik

@@ -1,31 +1,22 @@
 using System;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Collections.Generic;
-using System.Linq;
 using velraren.ModelHelper;
 using System.Collections.ObjectModel;
-using System.Windows.Media.Animation;
 using CefSharp.Wpf;
-using velraren.SDK;
 
 using System.Windows.Markup;
 
 using Ekasrv;
 using velraren.SDK.Helper;
 using Priroto.TrackOFF.Model;
-using Priroto.TrackOFF.Helper;
 using dravoVik.Models;
 using System.ComponentModel;
-using dravoVik.CustomControl;
 using dravoVik.ModelHelper;
-using MyLibrary;
 using System.Runtime.CompilerServices;
 using static dravoVik.ModelHelper.EnumHelper;
-using System.Threading;
 using Hardcodet.Wpf.TaskbarNotification;
-using System.Diagnostics.Eventing.Reader;
 using Microsoft.Win32.TaskScheduler;
 using static Priroto.TrackOFF.Helper.TaskSchedulerHelper;
 using System.Windows.Interop;
@@ -35,7 +26,6 @@ using Microsoft.Win32;
 using Ekc;
 using Upd;
 
-using lilNET;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
 

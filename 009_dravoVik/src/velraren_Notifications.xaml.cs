@@ -5,10 +5,8 @@ using System.Windows;
 using System.ComponentModel;
 using System.Windows.Documents;
 using System.Windows.Navigation;
-using System.Security.Authentication;
 using dravoVik.ModelHelper;
 using dravoVik.Models;
-using System.Windows.Threading;
 using System.Text.RegularExpressions;
 
 namespace dravoVik

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using velraren;
 using dravoVik.ModelHelper;
 using dravoVik.Models;
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.ComponentModel;
 using dravoVik.ModelHelper;
-using dravoVik.Properties;
 using velraren.ModelHelper;
 
 namespace dravoVik

@@ -10,7 +10,6 @@ namespace dravoVik
     using System.Collections.Generic;
     using System.Text.RegularExpressions;
     using System.ComponentModel;
-    using System.Web;
     using Microsoft.Win32;
     using System.Threading.Tasks;
     using System.Windows.Controls;

@@ -7,7 +7,6 @@ using dravoVik.ModelHelper;
 using Hardcodet.Wpf.TaskbarNotification;
 using CefSharp.Wpf;
 using CefSharp;
-using System.Windows.Threading;
 using Microsoft.Win32;
 
 namespace dravoVik.CustomControl

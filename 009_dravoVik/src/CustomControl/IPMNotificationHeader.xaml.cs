@@ -3,7 +3,6 @@ using CefSharp;
 using CefSharp.Wpf;
 using System;
 using System.ComponentModel;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

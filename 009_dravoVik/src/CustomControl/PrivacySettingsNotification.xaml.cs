@@ -3,7 +3,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using dravoVik.ModelHelper;
 using Helper = velraren.SDK.Helper.Helper;
 
 namespace dravoVik.CustomControl

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Management;
-using Task = System.Threading.Tasks.Task;
 
 namespace dravoVik.ModelHelper
 {

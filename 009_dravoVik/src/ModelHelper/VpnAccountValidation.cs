@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.Windows.Controls;
 using System.Management;
 using System.Security;
 using System.Security.Principal;
