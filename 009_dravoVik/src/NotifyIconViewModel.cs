@@ -218,7 +218,7 @@ namespace dravoVik
             {
                 // Kills every process with this name. An exception on one ends the loop and leaves
                 // the rest running, and it is only logged.
-                foreach (Process p in Process.GetProcessesByName("CalteNexFilter"))
+                foreach (Process p in Process.GetProcessesByName("VelrarenAntiTrackPremiumFilter"))
                 {
                     p.Kill();
                 }

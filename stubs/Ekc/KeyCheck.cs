@@ -1,6 +1,7 @@
 // Stand-in for the Ekc licence-key client and its key server (outside code, not served).
-// Written from the calls that MyLibrary (008) and the main app (009) make. As a licence server it
-// always refuses: no key opens, nothing is registered, every activation fails with an error.
+// Written from the calls that MyLibrary (008) and the main app (009) make. The local key service
+// opens and loads its key file, with no key registered in it. As a licence server it always
+// refuses: nothing is registered, no licence is made, every activation fails with an error.
 namespace Ekc
 {
     public class KeyCheck
@@ -28,11 +29,11 @@ namespace Ekc
             return false;
         }
 
-        public bool OpenKeySrv(int mode) => Refuse(TErrType.KeyServer, "The key server is not available.");
+        public bool OpenKeySrv(int mode) => true;
 
         public bool CloseKeySrv(int mode) => true;
 
-        public bool InitLicKey() => Refuse(TErrType.KeyString, "No licence key is installed.");
+        public bool InitLicKey() => true;
 
         public bool IsRegistered() => false;
 

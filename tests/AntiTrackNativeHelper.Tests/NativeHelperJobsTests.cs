@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Data.SqlServerCe;
 using System.IO;
 using System.Linq;
+using System.Resources;
 using AntiTrackNativeHelper.Helper;
 using AntiTrackNativeHelper.Model;
 using PrivacyCore.Helper;
@@ -112,6 +114,14 @@ namespace AntiTrackNativeHelper.Tests
                 Assert.True(removed);
                 Assert.Empty(File.ReadAllLines(file));
             }
+        }
+
+        [Fact]
+        public void TheStartWindowIsCompiledWhereAppXamlsStartupUriPoints()
+        {
+            using (Stream resources = typeof(GenericHelper).Assembly.GetManifestResourceStream("AntiTrackNativeHelper.g.resources"))
+            using (var reader = new ResourceReader(resources))
+                Assert.Contains("index.baml", reader.Cast<DictionaryEntry>().Select(entry => (string)entry.Key));
         }
     }
 }

@@ -23,6 +23,12 @@ namespace PFNetFilterCS.Tests
             "HTTP/1.1 200 OK\r\n", "Content-Type: text/html\r\nX-EXHDR-REQUEST-HOST: example.com\r\nX-EXHDR-REQUEST: GET /page HTTP/1.1\r\n\r\n", body);
 
         [Fact]
+        public void TheFilterIsBuiltUnderTheNameTheAppStartsAndStops()
+        {
+            Assert.Equal(new PrivacyCore.Helper.Generic(PrivacyCore.Models.Enum.Products.VelrarenAntiTrack).GetNetFilterAppName(), typeof(Form1).Assembly.GetName().Name);
+        }
+
+        [Fact]
         public void ShowingTheFormStartsTheFilterAndTheCloseEventStopsIt()
         {
             using (var run = new FilterRun())

@@ -10,13 +10,15 @@ using Xunit;
 namespace Tests.Shared
 {
     /// <summary>
-    /// Gives a test its own HOME, LOCALAPPDATA, APPDATA, USERPROFILE and TEMP below a new temporary
+    /// Gives a test its own HOME, LOCALAPPDATA, APPDATA (in every spelling), USERPROFILE and TEMP below a new temporary
     /// folder, builds a fresh database from database/schema.sql on request, and on Dispose restores
     /// the variables and deletes the folder and the registry keys the test named.
     /// </summary>
     public sealed class TestEnvironment : IDisposable
     {
-        private static readonly string[] Variables = { "HOME", "USERPROFILE", "LOCALAPPDATA", "APPDATA", "TEMP", "TMP", "XDG_DATA_HOME", "XDG_CONFIG_HOME" };
+        private static readonly string[] Variables = { "HOME", "USERPROFILE", "LOCALAPPDATA", "APPDATA", "TEMP", "TMP", "XDG_DATA_HOME", "XDG_CONFIG_HOME",
+            // the spellings the code also reads: Windows ignores the case of a variable's name, Linux does not
+            "localappdata", "LocalAppData", "appdata", "Appdata" };
         private readonly string[] saved = new string[Variables.Length];
         private readonly string[] registryKeys;
 
@@ -41,7 +43,7 @@ namespace Tests.Shared
             Temp = Path.Combine(LocalAppData, "Temp");
             foreach (string folder in new[] { LocalAppData, AppData, Temp })
                 Directory.CreateDirectory(folder);
-            string[] values = { Home, Home, LocalAppData, AppData, Temp, Temp, LocalAppData, AppData };
+            string[] values = { Home, Home, LocalAppData, AppData, Temp, Temp, LocalAppData, AppData, LocalAppData, LocalAppData, AppData, AppData };
             for (int i = 0; i < Variables.Length; i++)
             {
                 saved[i] = Environment.GetEnvironmentVariable(Variables[i]);

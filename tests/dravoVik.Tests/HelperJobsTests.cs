@@ -39,6 +39,12 @@ namespace dravoVik.Tests
         }
 
         [Fact]
+        public void TheAppIsBuiltUnderTheNameTheNativeHostStarts()
+        {
+            Assert.Equal(new PrivacyCore.Helper.Generic(PrivacyCore.Models.Enum.Products.VelrarenAntiTrack).GetMainAppName(), typeof(velrarenHelper).Assembly.GetName().Name + ".exe");
+        }
+
+        [Fact]
         public void ConfigStore_UpdatesOnlyExistingKeysAndInsertsTheMissingOnes()
         {
             using (NewAppEnvironment(TimeVersionKey))

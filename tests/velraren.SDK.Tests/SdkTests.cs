@@ -166,18 +166,22 @@ namespace velraren.SDK.Tests
         }
 
         [Fact]
-        public void ClearChromeCookies_DeletesAllButTheWhitelistedHosts()
+        public void ClearChromeAndOperaCookies_DeleteAllButTheWhitelistedHosts()
         {
             using (var env = NewEnvironment())
             {
                 RegisterBrowser("Google Chrome", "Google Chrome");
-                string profile = Path.Combine(env.LocalAppData, "Google", "Chrome", "User Data", "Default");
-                Directory.CreateDirectory(profile);
-                string cookies = Path.Combine(profile, "Cookies");
-                using (var connection = new SQLiteConnection("Data Source=" + cookies))
+                RegisterBrowser("OperaStable", "Opera Stable");
+                string chrome = Path.Combine(env.LocalAppData, "Google", "Chrome", "User Data", "Default", "Cookies");
+                string opera = Path.Combine(env.AppData, "Opera Software", "Opera Stable", "Cookies");
+                foreach (string cookies in new[] { chrome, opera })
                 {
-                    connection.Open();
-                    new SQLiteCommand("CREATE TABLE cookies (host_key TEXT); INSERT INTO cookies VALUES ('.keep.example'), ('.tracker.example');", connection).ExecuteNonQuery();
+                    Directory.CreateDirectory(Path.GetDirectoryName(cookies));
+                    using (var connection = new SQLiteConnection("Data Source=" + cookies))
+                    {
+                        connection.Open();
+                        new SQLiteCommand("CREATE TABLE cookies (host_key TEXT); INSERT INTO cookies VALUES ('.keep.example'), ('.tracker.example');", connection).ExecuteNonQuery();
+                    }
                 }
                 string files = Path.Combine(env.LocalAppData, "VelrarenAntiTrackPremium", "VelrarenAntiTrackPremiumFiles");
                 Directory.CreateDirectory(files);
@@ -185,10 +189,14 @@ namespace velraren.SDK.Tests
                 var sdk = new BrowserFingerprinting();
 
                 Assert.True(sdk.ClearChromeHistoryAndStoredData(new List<BrowserAttribute> { BrowserAttribute.HTTPCookies }));
-                Assert.Equal(1L, Scalar(cookies, "SELECT COUNT(*) FROM cookies"));
-                Assert.Equal(".keep.example", Scalar(cookies, "SELECT host_key FROM cookies"));
+                Assert.True(sdk.ClearOperaHistoryAndStoredData(new List<BrowserAttribute> { BrowserAttribute.HTTPCookies }));
+                foreach (string cookies in new[] { chrome, opera })
+                {
+                    Assert.Equal(1L, Scalar(cookies, "SELECT COUNT(*) FROM cookies"));
+                    Assert.Equal(".keep.example", Scalar(cookies, "SELECT host_key FROM cookies"));
+                }
                 using (RegistryKey key = Registry.CurrentUser.OpenSubKey(UserKey))
-                    Assert.Equal("1", key.GetValue("TotalCookieClears"));
+                    Assert.Equal("2", key.GetValue("TotalCookieClears"));
             }
         }
 
