@@ -27,3 +27,18 @@ INSERT INTO Config ([Key], [Value]) VALUES
   ('Fonts_Path', ''), ('FF_PluginPath', ''), ('FontList', ''),
   ('TrackignDetailsAutomatic', ''), ('TrackignDetailsGoogleChrome', ''), ('TrackignDetailsMozillaFirefox', ''), ('TrackignDetailsOpera', '');
 INSERT INTO Config ([Key], [Value]) VALUES ('CookiesLastCleared', '');
+-- The random fingerprint-change interval, in minutes (the range SetRandomTimer falls back to).
+INSERT INTO Config ([Key], [Value]) VALUES ('TimerStart', '30'), ('TimerEnd', '60');
+
+-- The plugins fingerprint obfuscation picks from (IDs 1-10).
+INSERT INTO Standard_Plugins ([ID], [PluginName], [PluginFileName], [PluginDesc], [MimeDesc], [MimeSuffix], [MimeType]) VALUES
+  (1, 'Document Viewer', 'docview.dll', 'Portable Document Format', 'Portable Document Format', 'pdf', 'application/pdf'),
+  (2, 'Media Player Plug-in', 'mediaplay.dll', 'Plays video in pages', 'MP4 video', 'mp4', 'video/mp4'),
+  (3, 'Audio Player Plug-in', 'audioplay.dll', 'Plays audio in pages', 'MP3 audio', 'mp3', 'audio/mpeg'),
+  (4, 'Vector Graphics Viewer', 'vecview.dll', 'Scalable vector graphics', 'SVG image', 'svg', 'image/svg+xml'),
+  (5, 'Native Module Host', 'nativehost.dll', 'Runs native modules', 'Native module', 'nexe', 'application/x-nacl'),
+  (6, 'Spreadsheet Viewer', 'sheetview.dll', 'Shows spreadsheets', 'Spreadsheet', 'xls', 'application/vnd.ms-excel'),
+  (7, 'Slide Show Viewer', 'slideview.dll', 'Shows presentations', 'Presentation', 'ppt', 'application/vnd.ms-powerpoint'),
+  (8, 'Word Document Viewer', 'wordview.dll', 'Shows text documents', 'Word document', 'doc', 'application/msword'),
+  (9, 'Applet Runner', 'appletrun.dll', 'Runs applets', 'Applet', 'class', 'application/x-java-applet'),
+  (10, 'Rich Text Viewer', 'rtfview.dll', 'Shows rich text', 'Rich Text Format', 'rtf', 'application/rtf');

@@ -612,6 +612,23 @@ namespace PFNetFilterCS
         }
 
         /// <summary>
+        /// A whole script response is scored and recorded as a tracking attempt of the page that
+        /// loaded it, the Referer of the script's request on this connection.
+        /// </summary>
+        private void recordTrackingScript(UInt64 id, PFObject pObject)
+        {
+            string strContentType = PFAPI.pf_readHeader(pObject.getStream(1))["Content-Type"];
+            RequestTrack tracker = AppHelper.RequestTracker?.FirstOrDefault(f => f.id == id);
+            if (strContentType == null || !strContentType.Contains("script") || tracker == null)
+            {
+                return;
+            }
+
+            int score = new PrivacyCore.Helper.FilterHelper().GetScore(this.loadString(pObject.getStream(2), true));
+            new VelrarenEntriesHelper().Insert(DateTime.Now, tracker.referer, this.getHttpUrl(id, pObject), AppHelper.GetBrowserFromUserAgent(tracker.userAgent), score);
+        }
+
+        /// <summary>
         /// Rewrites the request headers in place and records the Referer and User-Agent per
         /// connection id for the response side. It always returns false, so requests are never
         /// blocked here.
@@ -952,6 +969,7 @@ namespace PFNetFilterCS
                     {
                         /*  text / html  */
                         case PF_ObjectType.OT_HTTP_RESPONSE:
+                            recordTrackingScript(id, o);
                             forbidden = filterHTTPResponse(id, o);
                             break;
 
@@ -1022,6 +1040,12 @@ namespace PFNetFilterCS
                     {
                         // Without a Content-Type the rest of the response is only observed.
                         return PF_DATA_PART_CHECK_RESULT.DPCR_FILTER_READ_ONLY;
+                    }
+
+                    if (strContentType.Contains("script"))
+                    {
+                        // Scripts are sent back whole to dataAvailable, which scores and records them.
+                        return PF_DATA_PART_CHECK_RESULT.DPCR_FILTER;
                     }
 
                     if (strContentType.Contains("text/html"))

@@ -11,10 +11,10 @@ using PrivacyCore.Models.Helpers;
 namespace PFNetFilterCS
 {
     /// <summary>
-    /// The filter's window. When shown it reads the per-browser switches (Config GlobalFGChanges*),
-    /// the plugins, the default whitelist and the category thresholds, sets the filter parameters
-    /// and starts the Filter; closing it, or the main app's close event, stops the Filter. It lists
-    /// the filtered connections and the objects passed through them.
+    /// The filter's window. When shown it reads the plugins, the default whitelist and the category
+    /// thresholds, sets the filter parameters and starts the Filter (the per-browser switches,
+    /// Config GlobalFGChanges*, are read when asked); closing it, or the main app's close event,
+    /// stops the Filter. It lists the filtered connections and the objects passed through them.
     /// </summary>
     public class Form1 : Form
     {
@@ -23,11 +23,13 @@ namespace PFNetFilterCS
         private readonly ListView objectList = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true };
         private RegisteredWaitHandle closeWait;
 
-        public bool IE { get; private set; }
-        public bool Chrome { get; private set; }
-        public bool Firefox { get; private set; }
-        public bool Opera { get; private set; }
-        public bool Edge { get; private set; }
+        // Read on every request, as UA_Intercept is: the main app turns browsers on and off while
+        // the filter runs.
+        public bool IE => IsOn("GlobalFGChangesIE");
+        public bool Chrome => IsOn("GlobalFGChangesCH");
+        public bool Firefox => IsOn("GlobalFGChangesFF");
+        public bool Opera => IsOn("GlobalFGChangesOPERA");
+        public bool Edge => IsOn("GlobalFGChangesEDGE");
         public IEnumerable<Plugin> Plugins { get; private set; } = new List<Plugin>();
 
         public Form1()
@@ -48,14 +50,6 @@ namespace PFNetFilterCS
 
         private void StartFilter()
         {
-            Dictionary<string, string> config = new[] { "GlobalFGChangesIE", "GlobalFGChangesCH", "GlobalFGChangesFF", "GlobalFGChangesOPERA", "GlobalFGChangesEDGE" }.ToDictionary(k => k, k => "");
-            new ConfigKeyHelper().GetAppConfigItemValues(ref config, AppHelper.GetConnectionString());
-            bool on(string key) => config.TryGetValue(key, out string value) && value.Trim().ToLower() == "true";
-            IE = on("GlobalFGChangesIE");
-            Chrome = on("GlobalFGChangesCH");
-            Firefox = on("GlobalFGChangesFF");
-            Opera = on("GlobalFGChangesOPERA");
-            Edge = on("GlobalFGChangesEDGE");
             Plugins = PrivacyCore.PrivacyCore.Instance.InterceptHelper.GetPlugins();
             VelrarenEntriesHelper.DefaultDomainWhitelist = PrivacyCore.PrivacyCore.Instance.WhitelistHelper.GetDefaultCookieWhitelist().ToList();
             AppHelper.CategoryThreshold = PrivacyCore.PrivacyCore.Instance.CommonHelper.GetCategoryThreshold();
@@ -74,6 +68,13 @@ namespace PFNetFilterCS
             EventWaitHandle closeEvent = new EventWaitHandle(false, EventResetMode.ManualReset, PrivacyCore.PrivacyCore.Instance.CommonHelper.GetEventWaitForNFClose());
             closeEvent.Reset();
             closeWait = ThreadPool.RegisterWaitForSingleObject(closeEvent, (state, timedOut) => BeginInvoke(new Action(Close)), null, -1, true);
+        }
+
+        private static bool IsOn(string key)
+        {
+            Dictionary<string, string> config = new Dictionary<string, string> { { key, "" } };
+            new ConfigKeyHelper().GetAppConfigItemValues(ref config, AppHelper.GetConnectionString());
+            return config.TryGetValue(key, out string value) && value.Trim().ToLower() == "true";
         }
 
         private void StopFilter()

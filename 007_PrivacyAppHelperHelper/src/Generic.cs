@@ -19,11 +19,13 @@ namespace PrivacyAppHelper.Helper
 
         /// <summary>
         /// Each named HKLM value that holds a date is written again as epoch seconds under its name
-        /// followed by "Epoch"; the date value stays for the programs that read it.
+        /// followed by "Epoch"; the date value stays for the programs that read it. The key is
+        /// opened writable, in GetHKLMAppRegistryKey's order (WOW6432Node first).
         /// </summary>
         public static void SetNewHKLMRegistryKeyToEpoch(ArrayList keyNames)
         {
-            using (RegistryKey key = PrivacyCore.PrivacyCore.Instance.CommonHelper.GetHKLMAppRegistryKey())
+            var helper = PrivacyCore.PrivacyCore.Instance.CommonHelper;
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(helper.GetHKLMWow64Path(), true) ?? Registry.LocalMachine.OpenSubKey(helper.GetHKLMPath(), true))
             {
                 SetNewRegistryKeyToEpoch(key, keyNames);
             }

@@ -102,6 +102,7 @@ namespace velraren
                 AlphaHelper.account = new Account(AlphaHelper.settings, AlphaHelper.callbacks);
                 AlphaHelper.crossProductLicensing = new CrossProductLicensing(AlphaHelper.cplSettings, AlphaHelper.cplCallbacks);
                 AlphaHelper.evr = new EventRouting();
+                AlphaHelper.ckHelper = new velraren.ModelHelper.ConfigKeyHelper();
             }
             catch (Exception ex)
             {

@@ -56,7 +56,7 @@ namespace dravoVik
                     }
                     // ErrorStatus is treated as success when true: a false value means the update
                     // service failed and its ErrorMessage is shown.
-                    var updateStatus = Uc.OpenUpdateSrv(UpdateResultProc);
+                    var updateStatus = CustDispatcher.Invoke(() => Uc.OpenUpdateSrv(UpdateResultProc));
                     if (!updateStatus.ErrorStatus)
                     {
                         ShowCheckForUpdateNotification(Convert.ToString(languageDictionary["Error"]), updateStatus.ErrorMessage, dravoVik.Models.NotificationsType.Error);

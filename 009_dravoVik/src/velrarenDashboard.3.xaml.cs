@@ -331,13 +331,19 @@ namespace dravoVik
                         }));
                         break;
                     case Constants.ViewMoreDestination.dashboard:
-                        LoadDashboardDetails(false);
-                        tabItmDashboard.IsSelected = true;
+                        Dispatcher.BeginInvoke(new Action(() =>
+                        {
+                            LoadDashboardDetails(false);
+                            tabItmDashboard.IsSelected = true;
+                        }));
                         CurrentScreenName = "dashboard";
                         break;
                     case Constants.ViewMoreDestination.mytracks:
-                        LoadCookieRemovalDetails();
-                        tabItmCookieRemoval.IsSelected = true;
+                        Dispatcher.BeginInvoke(new Action(() =>
+                        {
+                            LoadCookieRemovalDetails();
+                            tabItmCookieRemoval.IsSelected = true;
+                        }));
                         CurrentScreenName = "my tracks";
                         break;
                     case Constants.ViewMoreDestination.cookiewhitelist:
@@ -393,8 +399,11 @@ namespace dravoVik
                         CurrentScreenName = "reports fingerprint changes";
                         break;
                     case Constants.ViewMoreDestination.reportsprivacyscore:
-                        LoadReportDetails();
-                        tabReportPrivacyScore.IsSelected = true;
+                        Dispatcher.BeginInvoke(new Action(() =>
+                        {
+                            LoadReportDetails();
+                            tabReportPrivacyScore.IsSelected = true;
+                        }));
                         CurrentScreenName = "reports privacy score";
                         break;
                 }

@@ -190,7 +190,7 @@ namespace dravoVik {
                         return;
                     }
 
-                    ReturnStatus result = Dashboard.Uc.OpenUpdateSrv(new UpdateCheck.evResultProcUpd(Dashboard.UpdateResultProc));
+                    ReturnStatus result = Dispatcher.Invoke(() => Dashboard.Uc.OpenUpdateSrv(new UpdateCheck.evResultProcUpd(Dashboard.UpdateResultProc)));
 
                     // Here a false ErrorStatus marks failure, and its ErrorMessage is shown.
                     if (!result.ErrorStatus) {

@@ -56,6 +56,8 @@ namespace AntiTrackNativeHelper.Tests
                 var pageTrackers = dbHelper.GetTrackersMinutesBefore(43200).Where(t => t.Source.ToLower().Contains(domain)).ToList();
 
                 Assert.Equal("example.com", domain);
+                // A tab without a host (about:blank, about:newtab) has no domain and still gets a reply.
+                Assert.Equal("", GetDomain.GetDomainFromUrl("about:blank"));
                 Assert.Equal("news", Assert.Single(pageTrackers).Category);
                 var change = Assert.Single(dbHelper.GetLastNObfuscationHistory(10));
                 Assert.Equal(93, change.AvatarId);

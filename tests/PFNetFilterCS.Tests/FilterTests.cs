@@ -13,8 +13,7 @@ namespace PFNetFilterCS.Tests
     public class FilterTests
     {
         private const string TagChrome = "UPDATE Config SET [Value] = 'true' WHERE [Key] = 'GlobalFGChangesCH';"
-            + "INSERT INTO UA_Intercept (UserAgent, Plugins, BrowserFor) VALUES ('TAG1', '1', 'GoogleChrome');"
-            + "INSERT INTO Standard_Plugins (PluginName, PluginFileName, PluginDesc, MimeDesc, MimeSuffix, MimeType) VALUES ('PDF Viewer', 'pdf.dll', 'Portable', 'PDF', 'pdf', 'application/pdf');";
+            + "INSERT INTO UA_Intercept (UserAgent, Plugins, BrowserFor) VALUES ('TAG1', '1', 'GoogleChrome');";
 
         private static PFObject Request(string agent) => FilterRun.Object(PF_ObjectType.OT_HTTP_REQUEST,
             "GET /page HTTP/1.1\r\n", "Host: example.com\r\nUser-Agent: " + agent + "\r\nAccept-Language: en-US,en;q=0.9\r\n\r\n");
@@ -98,6 +97,12 @@ namespace PFNetFilterCS.Tests
                 Assert.Matches(@"^en-US,en;q=0\.9, [a-z]{2};q=0\.0*1$", headers["Accept-Language"]);
                 Assert.Equal("example.com", headers["Host"]);
                 Assert.Equal(FilterRun.ChromeAgent, AppHelper.RequestTracker.Single(t => t.id == id).userAgent);
+
+                // The main app turns the browser off while the filter runs: the next request is left as it is.
+                run.Sql("UPDATE Config SET [Value] = 'false' WHERE [Key] = 'GlobalFGChangesCH';");
+                request = Request(FilterRun.ChromeAgent);
+                run.Filter.dataPartAvailable(id, ref request);
+                Assert.Equal(FilterRun.ChromeAgent, PFAPI.pf_readHeader(request.getStream(1))["User-Agent"]);
             }
         }
 
@@ -117,14 +122,14 @@ namespace PFNetFilterCS.Tests
                 Assert.StartsWith("<html><head><script type='text/javascript'>", body);
                 Assert.EndsWith("</script><title>X</title></head><body>hello</body></html>", body);
                 Assert.Contains("return __toUserAgent + '/TAG1';", body);
-                Assert.Contains("if({'name':'PDF Viewer', 'description': 'Portable', 'filename': 'pdf.dll','0':{'type': 'application/pdf', 'suffixes': 'pdf', 'description': 'PDF'} }) testPlugins.push(", body);
+                Assert.Contains("if({'name':'Document Viewer', 'description': 'Portable Document Format', 'filename': 'docview.dll','0':{'type': 'application/pdf', 'suffixes': 'pdf', 'description': 'Portable Document Format'} }) testPlugins.push(", body);
             }
         }
 
         [Fact]
         public void WithoutAConfiguredPluginTheScriptHasNoEmptyCondition()
         {
-            using (var run = new FilterRun(TagChrome + "UPDATE UA_Intercept SET Plugins = '7';"))
+            using (var run = new FilterRun(TagChrome + "UPDATE UA_Intercept SET Plugins = '70';"))
             {
                 ulong id = run.Connect(FilterRun.Chrome);
                 PFObject request = Request(FilterRun.ChromeAgent);
@@ -202,18 +207,26 @@ namespace PFNetFilterCS.Tests
         }
 
         [Fact]
-        public void ATrackerHitIsRecordedOnceAnHourWithCountersAndRegistry()
+        public void AFingerprintingScriptLoadedByAPageIsRecordedOnceAnHourWithCountersAndRegistry()
         {
             using (var run = new FilterRun("UPDATE Config SET [Value] = 'true' WHERE [Key] = 'GlobalFGChangesCH';"))
             {
-                var entries = new VelrarenEntriesHelper();
-                DateTime now = DateTime.Now;
+                ulong id = run.Connect(FilterRun.Chrome);
+                PFObject request = FilterRun.Object(PF_ObjectType.OT_HTTP_REQUEST, "GET /t.js HTTP/1.1\r\n",
+                    "Host: tracker.example.net\r\nUser-Agent: " + FilterRun.ChromeAgent + "\r\nReferer: https://www.cnn.com/world\r\n\r\n");
+                run.Filter.dataPartAvailable(id, ref request);
+                for (int i = 0; i < 2; i++)
+                {
+                    PFObject script = FilterRun.Object(PF_ObjectType.OT_HTTP_RESPONSE, "HTTP/1.1 200 OK\r\n",
+                        "Content-Type: application/javascript\r\nX-EXHDR-REQUEST-HOST: tracker.example.net\r\nX-EXHDR-REQUEST: GET /t.js HTTP/1.1\r\n\r\n",
+                        "var a = navigator.userAgent, p = navigator.plugins, l = navigator.language;");
+                    Assert.Equal(PF_DATA_PART_CHECK_RESULT.DPCR_FILTER, run.Filter.dataPartAvailable(id, ref script));
+                    run.Filter.dataAvailable(id, ref script);
+                }
+                // Below its category's threshold a tracker is not recorded.
+                Assert.False(new VelrarenEntriesHelper().Insert(DateTime.Now, "https://shop.example.org/", "https://tracker.example.net/t.js", "GoogleChrome", 45));
 
-                Assert.True(entries.Insert(now, "https://www.cnn.com/world", "https://tracker.example.net/t.js", "GoogleChrome", 45));
-                Assert.True(entries.Insert(now, "https://www.cnn.com/world", "https://tracker.example.net/t.js", "GoogleChrome", 45));
-                Assert.False(entries.Insert(now, "https://shop.example.org/", "https://tracker.example.net/t.js", "GoogleChrome", 45));
-
-                Assert.Equal("news|1|GoogleChrome", run.Sql("SELECT Category, IsBlocked, BrowserFor FROM TrackOFFEntries;"));
+                Assert.Equal("https://www.cnn.com/world|https://tracker.example.net/t.js|news|45|1|GoogleChrome", run.Sql("SELECT ParentURL, ChildURL, Category, TrackingScore, IsBlocked, BrowserFor FROM TrackOFFEntries;"));
                 Assert.Equal("1|1|1", run.Sql("SELECT group_concat([Value], '|') FROM Config WHERE [Key] IN ('TrackingAttemptsBlocked', 'TrackingAttemptsBlocked_Today', 'TrackingAttemptsBlocked_Year');"));
                 Assert.Equal("1", Registry.CurrentUser.OpenSubKey(FilterRun.UserKey.Substring(5)).GetValue("p_atta"));
             }

@@ -10,7 +10,8 @@ namespace PrivacyCoreTests
     public sealed class CoreFixture : IDisposable
     {
         public const string HKCU = @"Software\Microsoft\Windows\CurrentVersion\Uninstall\ElvedorVersion";
-        public const string HKLM = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\EllaLio";
+        /// <summary>The uninstall key of a 64-bit install, the one the code reads first.</summary>
+        public const string HKLM = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall\EllaLio";
 
         public TestEnvironment Env { get; }
         public PrivacyCore.PrivacyCore Core { get; }

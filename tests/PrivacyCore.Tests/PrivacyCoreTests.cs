@@ -178,9 +178,9 @@ namespace PrivacyCoreTests
                 Assert.Equal("", f.Core.InterceptHelper.GetUAIntercept(Browsers.Opera).UserAgent);
                 Assert.Equal("P-2", f.Core.InterceptHelper.GetUAInterceptMultipleValues(new[] { "GoogleChrome" })["GoogleChrome"].Plugins);
 
-                f.Execute("INSERT INTO Standard_Plugins (PluginName, MimeType) VALUES ('PDF Viewer', 'application/pdf')");
-                Assert.Equal("application/pdf", f.Core.InterceptHelper.GetPlugins().Single().MT);
-                Assert.Equal("PDF Viewer", f.Core.InterceptHelper.GetPluginByID(1).PN);
+                // The plugins fingerprint obfuscation picks from ship with the database: IDs 1 to 10.
+                Assert.Equal(Enumerable.Range(1, 10).Select(id => id.ToString()), f.Core.InterceptHelper.GetPlugins().Select(plugin => plugin.ID));
+                Assert.Equal("application/pdf", f.Core.InterceptHelper.GetPluginByID(1).MT);
             }
         }
 

@@ -56,6 +56,9 @@ namespace dravoVik.Tests
                 Assert.True(config.Insert(Constants.ConfigKey.TrackingAttemptInterval, "1"));
                 Assert.True(config.Update(Constants.ConfigKey.TrackingAttemptInterval, "5"));
                 Assert.Equal("5", config.GetAppValue(Constants.ConfigKey.TrackingAttemptInterval));
+                // The fingerprint timer's range (SetRandomTimer) ships with the database.
+                Assert.Equal(30, Convert.ToInt32(config.GetAppValue("TimerStart")));
+                Assert.Equal(60, Convert.ToInt32(config.GetAppValue("TimerEnd")));
             }
         }
 

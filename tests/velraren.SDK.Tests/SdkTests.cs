@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -9,6 +10,7 @@ using System.Threading.Tasks;
 using Microsoft.Win32;
 using Priroto.TrackOFF.Helper;
 using Tests.Shared;
+using velraren.SDK.Helper;
 using velraren.ModelHelper;
 using velraren.SDK;
 using velraren.SDK.Model;
@@ -59,7 +61,13 @@ namespace velraren.SDK.Tests
                 port.Stop();
                 listener.Prefixes.Add(url);
                 listener.Start();
-                Task<HttpListenerContext> request = listener.GetContextAsync();
+                // The listener answers from its own thread, so the callout's upload gets its reply at once.
+                Task<string> request = listener.GetContextAsync().ContinueWith(context =>
+                {
+                    string posted = new StreamReader(context.Result.Request.InputStream).ReadToEnd();
+                    context.Result.Response.Close();
+                    return posted;
+                });
                 new ConfigKeyHelper().Insert("ActivateCalloutUrl", url);
 
                 var sdk = new BrowserFingerprinting();
@@ -75,9 +83,7 @@ namespace velraren.SDK.Tests
                 Assert.True(sdk.UpdateUserDetails("Ann", "ann@example.com"));
                 sdk.ActivateCallout();
                 Assert.True(request.Wait(5000));
-                string body = new StreamReader(request.Result.Request.InputStream).ReadToEnd();
-                request.Result.Response.Close();
-                Assert.Contains("Email=ann@example.com", body);
+                Assert.Contains("Email=ann@example.com", request.Result);
             }
         }
 
@@ -197,6 +203,29 @@ namespace velraren.SDK.Tests
                 }
                 using (RegistryKey key = Registry.CurrentUser.OpenSubKey(UserKey))
                     Assert.Equal("2", key.GetValue("TotalCookieClears"));
+            }
+        }
+
+        [Fact]
+        public void RunningProcesses_AreListedByPathAndByTheFileNameTheDashboardLooksFor()
+        {
+            using (var env = NewEnvironment())
+            {
+                string chrome = Path.Combine(env.Temp, "chrome.exe");
+                File.Copy("/bin/sleep", chrome);
+                using (Process browser = Process.Start(chrome, "30"))
+                {
+                    try
+                    {
+                        HashSet<string> running = ProcessFileNameFinderClass.GetAllRunningProcessFilePaths();
+                        Assert.True(running.Contains(chrome));
+                        Assert.True(running.Contains("chrome.exe"));
+                    }
+                    finally
+                    {
+                        browser.Kill();
+                    }
+                }
             }
         }
 

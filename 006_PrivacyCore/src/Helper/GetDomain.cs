@@ -18,7 +18,8 @@ namespace PrivacyCore.Helper
             {
                 url = "http://" + url;
             }
-            return GetDomainFromUrl(new Uri(url));
+            // A URL without a host, such as about:blank, belongs to no site.
+            return Uri.TryCreate(url, UriKind.Absolute, out Uri uri) ? GetDomainFromUrl(uri) : string.Empty;
         }
 
         public static string GetDomainFromUrl(Uri uri)

@@ -25,7 +25,7 @@ namespace dravoVik.ModelHelper
         internal static ICrossProductLicensing crossProductLicensing;
         internal static IAccount account;
         internal static IEventRouting evr;
-        private static ConfigKeyHelper ckHelper;
+        internal static ConfigKeyHelper ckHelper;
 
         private static readonly DateTime epoch = new DateTime(1970, 1, 1);
         #region Alpha Helper

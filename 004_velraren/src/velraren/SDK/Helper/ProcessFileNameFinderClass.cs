@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 
 namespace velraren.SDK.Helper
 {
     /// <summary>
-    /// Full executable paths of the running processes; processes whose image cannot be read are skipped.
+    /// Full executable paths of the running processes, and their file names ("chrome.exe"), which the
+    /// dashboard's browser checks look for; processes whose image cannot be read are skipped.
     /// </summary>
     public static class ProcessFileNameFinderClass
     {
@@ -20,6 +22,7 @@ namespace velraren.SDK.Helper
                     if (!string.IsNullOrEmpty(fileName))
                     {
                         paths.Add(fileName);
+                        paths.Add(Path.GetFileName(fileName));
                     }
                 }
                 catch (Exception)
