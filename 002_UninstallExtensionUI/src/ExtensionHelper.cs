@@ -486,7 +486,7 @@ namespace UninstallExtension.UI
                 chromeBaseDirectory = Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
                     (configMachine.IndexOf("Windows XP", StringComparison.InvariantCultureIgnoreCase) > -1)
-                        ? @"\Local Settings\Application Data\Google\Chrome\User Data\"
+                        ? @"Local Settings\Application Data\Google\Chrome\User Data\"
                         : @"AppData\Local\Google\Chrome\User Data\");
 
                 // The Local State file must exist; if it does not, the exception makes the method
@@ -517,11 +517,9 @@ namespace UninstallExtension.UI
                                     if (Directory.Exists(profileFolder))
                                     {
                                         // The match is on folder name, searched recursively below
-                                        // Extensions. If an existing profile folder has no
-                                        // Extensions subfolder, this call throws and the catch
-                                        // returns false for the whole check, so the remaining
-                                        // profiles are not looked at.
-                                        if (Directory.GetDirectories(profileFolder + "\\Extensions", ExtensionID, SearchOption.AllDirectories)?.Length > 0)
+                                        // Extensions. A profile folder without an Extensions
+                                        // subfolder is skipped.
+                                        if (Directory.Exists(profileFolder + "\\Extensions") && Directory.GetDirectories(profileFolder + "\\Extensions", ExtensionID, SearchOption.AllDirectories)?.Length > 0)
                                         {
                                             return true;
                                         }
@@ -755,7 +753,7 @@ namespace UninstallExtension.UI
                 chromeBaseDirectory = Path.Combine(
                     Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
                     (configMachine.IndexOf("Windows XP", StringComparison.InvariantCultureIgnoreCase) > -1)
-                        ? @"\Local Settings\Application Data\Google\Chrome\User Data\"
+                        ? @"Local Settings\Application Data\Google\Chrome\User Data\"
                         : @"AppData\Local\Google\Chrome\User Data\");
 
                 var profileInfomation = Path.Combine(chromeBaseDirectory, "Local State");
@@ -834,11 +832,14 @@ namespace UninstallExtension.UI
                 string directoryPath = string.Empty;
                 string destFilePath = string.Empty;
 
-                // Directory.Delete throws when the folder is missing, and the method then returns
-                // false before Preferences is touched. Both folders must exist for the JSON
-                // cleanup to run.
+                // Directory.Delete throws when the Extensions folder is missing, and the method
+                // then returns false before Preferences is touched. A missing Local Extension
+                // Settings folder is skipped.
                 Directory.Delete($"{Environment.GetEnvironmentVariable("appdata")}\\Opera Software\\Opera Stable\\Extensions\\{ExtensionID}", true);
-                Directory.Delete($"{Environment.GetEnvironmentVariable("appdata")}\\Opera Software\\Opera Stable\\Local Extension Settings\\{ExtensionID}", true);
+                if (Directory.Exists($"{Environment.GetEnvironmentVariable("appdata")}\\Opera Software\\Opera Stable\\Local Extension Settings\\{ExtensionID}"))
+                {
+                    Directory.Delete($"{Environment.GetEnvironmentVariable("appdata")}\\Opera Software\\Opera Stable\\Local Extension Settings\\{ExtensionID}", true);
+                }
 
                 Thread.Sleep(500);
 
