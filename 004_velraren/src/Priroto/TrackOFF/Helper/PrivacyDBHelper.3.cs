@@ -1276,7 +1276,7 @@ namespace Priroto.TrackOFF.Helper
                                                                                     // This setting defines only an on value.
                                                                                     RootKey = RootKeys.HKEY_CURRENT_USER,
                                                                                     Path = @"Software\Microsoft\Windows\CurrentVersion\Policies\Explorer",
-                                                                                    Key = "NoRecentDocsHood",
+                                                                                    Key = "NoRecentDocsNetHood",
                                                                                     KeyType = KeyTypes.REG_DWORD,
                                                                                     OnValue = 1
                                                                                 },
