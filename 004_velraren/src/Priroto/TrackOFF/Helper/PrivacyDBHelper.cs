@@ -290,19 +290,17 @@ namespace Priroto.TrackOFF.Helper
                                     cmd.Parameters.AddWithValue("@order", privacySetting.Order);
                                     cmd.Parameters.AddWithValue("@restart", privacySetting.IsRestart);
 
-                                    // A top-level setting is matched on title and help keys only,
-                                    // with no parent column. The same keys anywhere in
-                                    // PrivacySetting, including under a subgroup or another group,
-                                    // count as already present, and the lookup below returns that
-                                    // row's id.
-                                    cmd.CommandText = "Select count(*) from [PrivacySetting] where [title_key] = @title and [help_key] = @helpKey";
+                                    // A top-level setting is matched on title, help keys and its
+                                    // parent group, so the same keys under a subgroup or another
+                                    // group give a separate row.
+                                    cmd.CommandText = "Select count(*) from [PrivacySetting] where [title_key] = @title and [help_key] = @helpKey and [group_id] = @groupId";
                                     if (Convert.ToInt32(cmd.ExecuteScalar()) < 1)
                                     {
                                         cmd.CommandText = "Insert into [PrivacySetting]([id],[group_id],[subgroup_id],[title_key],[help_key],[display_order],[restart_required]) values (@id,@groupId,@subgroupId,@title,@helpKey,@order,@restart)";
                                         cmd.ExecuteNonQuery();
                                     }
 
-                                    cmd.CommandText = "Select id from [PrivacySetting] where [title_key] = @title and [help_key] = @helpKey";
+                                    cmd.CommandText = "Select id from [PrivacySetting] where [title_key] = @title and [help_key] = @helpKey and [group_id] = @groupId";
                                     settingId = Convert.ToInt32(cmd.ExecuteScalar());
 
                                     cmd.Parameters.Clear();
