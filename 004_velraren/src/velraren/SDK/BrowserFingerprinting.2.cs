@@ -136,9 +136,9 @@ namespace velraren.SDK
                             #endregion
                             case velraren.SDK.Model.BrowserAttribute.MicrosoftSilverlight:
                                 #region code
-                                // Built on the LocalAppData variable, whereas the other browsers
-                                // build this path on its parent, to reach LocalLow.
-                                string pathForVersions = _strWindowsPath + "\\LocalLow\\Microsoft\\Silverlight\\is";
+                                // Built on the parent of the LocalAppData variable, as the other
+                                // browsers do, to reach LocalLow.
+                                string pathForVersions = Directory.GetParent(_strWindowsPath).FullName + "\\LocalLow\\Microsoft\\Silverlight\\is";
                                 DeleteFolderAndFile(pathForVersions, true);
                                 break;
                             #endregion
@@ -632,7 +632,7 @@ namespace velraren.SDK
                         {
                             case velraren.SDK.Model.BrowserAttribute.AddressBarHistory:
                                 #region code
-                                DeleteFFPlacesDB("Data Source=" + appData + "\\places.sqlite");
+                                DeleteFFPlacesDB("Data Source=" + pathProfileRoaming + "\\places.sqlite");
                                 appData = pathProfileRoaming + "\\sessionstore-backups";
                                 DeleteFolderAndFile(appData, true);
                                 appData = pathProfileRoaming + "\\formhistory.sqlite";
@@ -719,7 +719,7 @@ namespace velraren.SDK
                             #endregion
                             case velraren.SDK.Model.BrowserAttribute.WebsiteHistory:
                                 #region code
-                                DeleteFFPlacesDB("Data Source=" + appData + "\\places.sqlite");
+                                DeleteFFPlacesDB("Data Source=" + pathProfileRoaming + "\\places.sqlite");
                                 appData = pathProfileRoaming + "\\formhistory.sqlite";
                                 DeleteFolderAndFile(appData, false);
                                 appData = pathProfileRoaming + "\\sessionstore-backups";
