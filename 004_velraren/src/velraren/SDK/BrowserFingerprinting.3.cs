@@ -1050,7 +1050,7 @@ namespace velraren.SDK
                 _ExtensionContent.Append(@"""updateKey"":null,""optionsURL"":null,""optionsType"":null,""aboutURL"":null,""iconURL"":null,""icon64URL"":null,");
                 _ExtensionContent.Append(@"""defaultLocale"":{""name"":""VelrarenAntiTrackPremium"",""description"":""a basic add-on"",""creator"":null,""homepageURL"":null},""visible"":true,""active"":true,""userDisabled"":false,");
                 _ExtensionContent.Append(@"""appDisabled"":false,""descriptor"":""");
-                _ExtensionContent.Append(Path.Combine(_DestinationFilePath, ExtensionID));
+                _ExtensionContent.Append(Path.Combine(_DestinationFilePath, ExtensionID).Replace(@"\", @"\\"));
                 _ExtensionContent.Append(@""",""installDate"":");
                 // installDate and updateDate are written as bare local-time digits, e.g.
                 // 2:05:09.1234 PM on a date gives "…140509" followed by "1234".
@@ -1059,7 +1059,7 @@ namespace velraren.SDK
                 _ExtensionContent.Append(DateTime.Now.ToString("yyyyMMddHHmmssffff"));
                 _ExtensionContent.Append(@",""applyBackgroundUpdates"":1,""bootstrap"":true, ""size"":19495,");
                 _ExtensionContent.Append(@"""sourceURI"":""");
-                _ExtensionContent.Append("file:///" + Path.Combine(_DestinationFilePath, ExtensionID));
+                _ExtensionContent.Append(("file:///" + Path.Combine(_DestinationFilePath, ExtensionID)).Replace(@"\", @"\\"));
                 _ExtensionContent.Append(@""",""releaseNotesURI"":null,""softDisabled"":false,""foreignInstall"":false,""hasBinaryComponents"":false,""strictCompatibility"":false,""locales"":[],");
                 _ExtensionContent.Append(@"""targetApplications"":[{""id"":""{ec8030f7-c20a-464f-9b0e-13a3a9e97384}"",""minVersion"":""26.0"",""maxVersion"":""30.0""}],""targetPlatforms"":[],""multiprocessCompatible"":false}");
 
