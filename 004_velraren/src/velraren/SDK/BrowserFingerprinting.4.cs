@@ -339,9 +339,8 @@ namespace velraren.SDK
                                         // ExtensionID is used as a GetDirectories search pattern,
                                         // matched against folder names at any depth under
                                         // Extensions, and wildcards in it are honoured. If
-                                        // Extensions is missing, GetDirectories throws and the
-                                        // catch reports an Exception status.
-                                        if (Directory.GetDirectories(p1 + @"\Extensions", ExtensionID, SearchOption.AllDirectories)?.Length < 1)
+                                        // Extensions is missing, the profile counts as a miss.
+                                        if (!Directory.Exists(p1 + @"\Extensions") || Directory.GetDirectories(p1 + @"\Extensions", ExtensionID, SearchOption.AllDirectories)?.Length < 1)
                                         {
                                             // A miss only records the status, and the loop goes on
                                             // to the next profile. The last profile checked
