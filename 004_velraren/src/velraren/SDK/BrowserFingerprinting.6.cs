@@ -229,9 +229,9 @@ namespace velraren.SDK
                 Process.Start(ExtensionPath);
 
                 UpdateCodeAndDescription(0, "Added extension to Opera now to make your browsing safe and secure.");
-                // This path returns false even though code 0 is set, so callers must read the code
-                // to tell success from failure.
-                return false;
+                // This path returns true together with code 0, so the result and the code agree
+                // on success.
+                return true;
             }
             catch (Exception ExThrown)
             {
