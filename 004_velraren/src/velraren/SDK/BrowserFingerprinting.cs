@@ -514,9 +514,9 @@ namespace velraren.SDK
                     }
 
                 }
-                // This removes null entries so the later string operations on each entry cannot
-                // meet a null.
-                CookieWhitelist = (CookieWhitelist.Where(c => c != null)).ToList();
+                // This removes null and empty entries so the later string operations on each entry
+                // cannot meet a null and no entry matches every host.
+                CookieWhitelist = (CookieWhitelist.Where(c => !string.IsNullOrEmpty(c))).ToList();
             }
             catch (Exception ex)
             {
@@ -797,9 +797,8 @@ namespace velraren.SDK
                 foreach (string s in CookieWhitelist)
                 {
                     // The entry is cut at its last dot, so "example.com" gives "example" for the
-                    // file-name pattern. An entry with no dot makes Substring throw, and the catch
-                    // then returns false for the whole file.
-                    var domainName = s.Substring(0, s.LastIndexOf("."));
+                    // file-name pattern. An entry with no dot is used whole.
+                    var domainName = s.LastIndexOf(".") >= 0 ? s.Substring(0, s.LastIndexOf(".")) : s;
                     string pattern = @"w*(" + domainName + @"[[0-9]*].xml)$";
                     // A file is kept if either its name fits the pattern or its content contains
                     // the full entry.
