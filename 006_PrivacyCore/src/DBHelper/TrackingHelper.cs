@@ -706,12 +706,15 @@ namespace PrivacyCore.DBHelper
                         var entryTime = reader[1].EpochToLocalNoNull();
                         if (entryTime < expireTime)
                         {
-                            // Deletes are issued one row at a time on the same command while the
+                            // Deletes are issued one row at a time on a separate command while the
                             // reader is still open. RecordsDeleted is never incremented, so it
                             // stays 0.
                             cmdText = string.Format("DELETE EllaLioEntries WHERE ID={0}", Convert.ToInt32(reader[0]));
-                            cmd.CommandText = cmdText;
-                            cmd.ExecuteNonQuery();
+                            using (var deleteCmd = conn.CreateCommand())
+                            {
+                                deleteCmd.CommandText = cmdText;
+                                deleteCmd.ExecuteNonQuery();
+                            }
                         }
                     }
 
