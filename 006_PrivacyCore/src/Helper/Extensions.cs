@@ -64,6 +64,8 @@ namespace PrivacyCore.Helper
         public static DateTime? ToLocalDateTimeNull(this object date)
         {
             DateTime? newData = null;
+            if (date == null)
+                return newData;
             try
             {
                 try
