@@ -653,11 +653,11 @@ namespace PrivacyCore.Helper
                 int languageCode = 1033;
                 if (Product == Products.talneniaPrivacyGuardian)
                 {
-                    int.TryParse(Convert.ToString(PrivacyCore.Instance?.RegistryHelper?.GetHKCUKeyValue("InstallerLanguage")), out languageCode);
+                    if (!int.TryParse(Convert.ToString(PrivacyCore.Instance?.RegistryHelper?.GetHKCUKeyValue("InstallerLanguage")), out languageCode)) languageCode = 1033;
                 }
                 else
                 {
-                    int.TryParse(Convert.ToString(PrivacyCore.Instance?.RegistryHelper?.GetHKLMKeyValue("InstallerLanguage")), out languageCode);
+                    if (!int.TryParse(Convert.ToString(PrivacyCore.Instance?.RegistryHelper?.GetHKLMKeyValue("InstallerLanguage")), out languageCode)) languageCode = 1033;
                 }
                 return languageCode;
             }
