@@ -3804,21 +3804,21 @@ namespace dravoVik.ModelHelper
                 string edgePath = Environment.GetEnvironmentVariable("LocalAppData") +
                                   "\\Packages\\Microsoft.MicrosoftEdge_8wekyb3d8bbwe";
                 string cookiesPath = edgePath + @"\AC\#!001\MicrosoftEdge\Cookies";
-                if (System.IO.Directory.Exists(edgePath))
+                if (System.IO.Directory.Exists(cookiesPath))
                 {
                     total = total + (System.IO.Directory.GetFiles(cookiesPath, "*",
                                System.IO.SearchOption.AllDirectories)).Length;
                 }
 
                 cookiesPath = edgePath + @"\AC\#!002\MicrosoftEdge\Cookies";
-                if (System.IO.Directory.Exists(edgePath))
+                if (System.IO.Directory.Exists(cookiesPath))
                 {
                     total = total + (System.IO.Directory.GetFiles(cookiesPath, "*",
                                System.IO.SearchOption.AllDirectories)).Length;
                 }
 
                 cookiesPath = edgePath + @"\AC\MicrosoftEdge\Cookies";
-                if (System.IO.Directory.Exists(edgePath))
+                if (System.IO.Directory.Exists(cookiesPath))
                 {
                     total = total + (System.IO.Directory.GetFiles(cookiesPath, "*",
                                System.IO.SearchOption.AllDirectories)).Length;
