@@ -339,6 +339,10 @@ namespace velraren.ModelHelper
                 Helper.WriteLogEntries(ex, "velrarenEntriesHelper => CheckIfTrackingBlockedForLastNRecords");
                 return false;
             }
+            finally
+            {
+                ConnectionClose();
+            }
         }
 
         /// <summary>
@@ -594,6 +598,10 @@ namespace velraren.ModelHelper
             {
                 Helper.WriteLogEntries(ef, "velrarenEntriesHelper => GetTopFiveTrackingWebsites");
                 return lstTrackingWebsites;
+            }
+            finally
+            {
+                ConnectionClose();
             }
         }
 
