@@ -258,6 +258,8 @@ namespace dravoVik
                     RedirectStandardOutput = true
                 };
                 var process = Process.Start(processInfo);
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
                 // Blocks the calling thread until the command exits.
                 process.WaitForExit();
                 process.Close();
