@@ -461,7 +461,7 @@ namespace dravoVik
                 SaveSettingsStatusToDB();
 
                 BrowserFingerprinting val = new BrowserFingerprinting();
-                Storyboard board3 = (Storyboard)FindResource("cookie_finish");
+                Storyboard board3 = Dispatcher.Invoke(() => (Storyboard)FindResource("cookie_finish"));
                 int cleared = 0;
                 int newCount = 0;
 
