@@ -85,8 +85,8 @@ namespace dravoVik
         }
         /// <summary>
         /// With isParentDashboard true, _parentPopup must be the dashboard, or the cast throws. A
-        /// null Dashboard throws at the sizing step, so title and message are never set and the
-        /// dialog shows empty. Both failures are only logged.
+        /// null Dashboard skips the sizing step and the window keeps its default size. The cast
+        /// failure is only logged.
         /// </summary>
         public velraren_Notifications(object _parentPopup, string _title, string _message, NotificationsType _notification, bool isParentDashboard = false, velrarenDashboard dashboard = null, string linkName = "here")
         {
@@ -98,8 +98,11 @@ namespace dravoVik
                 Dashboard = isParentDashboard ? (velrarenDashboard)_parentPopup : dashboard;
                 this.ShowInTaskbar = false;
 
-                this.Height = Dashboard.ActualHeight;
-                this.Width = Dashboard.ActualWidth;
+                if (Dashboard != null)
+                {
+                    this.Height = Dashboard.ActualHeight;
+                    this.Width = Dashboard.ActualWidth;
+                }
 
                 this.isCloseClickHandle = false;
 
