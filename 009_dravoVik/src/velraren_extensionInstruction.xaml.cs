@@ -238,7 +238,7 @@ namespace dravoVik
                         // thread. Invoke blocks until the user answers.
                         Dashboard.Dispatcher.Invoke(
                           () => isToCloseFirefox = IsBrowserAlreadyRunning(isToCloseFirefox, out message, out processToKill, out isBrowserRunning));
-                        Dashboard.IsFireFoxBrowserEnabled = isToCloseFirefox;
+                        Dashboard.IsFireFoxBrowserEnabled = isToCloseFirefox || !isBrowserRunning;
 
                         
 
