@@ -123,6 +123,17 @@ namespace UninstallExtension.UI.Tests
         }
 
         [Fact]
+        public void MissingExtensionFoldersAreSkipped()
+        {
+            Directory.Delete(Path.Combine(chrome, "Default", "Extensions"), true);
+            Directory.Delete(Path.Combine(opera, "Local Extension Settings", Id), true);
+
+            Assert.True(ExtensionHelper.IsChromeExtensionInstalled(Id));
+            Assert.True(ExtensionHelper.OperaRemoveExtension(Id));
+            Assert.DoesNotContain(Id, File.ReadAllText(Path.Combine(opera, "Preferences")));
+        }
+
+        [Fact]
         public void FirefoxRemovalClearsTheXpiAndAddonEntryOfEveryProfile()
         {
             ExtensionHelper.ShutdownBrowserProcess("firefox.exe");

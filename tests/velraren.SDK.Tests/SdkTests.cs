@@ -191,7 +191,8 @@ namespace velraren.SDK.Tests
                 }
                 string files = Path.Combine(env.LocalAppData, "VelrarenAntiTrackPremium", "VelrarenAntiTrackPremiumFiles");
                 Directory.CreateDirectory(files);
-                File.WriteAllText(Path.Combine(files, "CookieWhitelist.txt"), "Keep.example|note\n");
+                // The blank line must not whitelist every host.
+                File.WriteAllText(Path.Combine(files, "CookieWhitelist.txt"), "Keep.example|note\n\n");
                 var sdk = new BrowserFingerprinting();
 
                 Assert.True(sdk.ClearChromeHistoryAndStoredData(new List<BrowserAttribute> { BrowserAttribute.HTTPCookies }));
@@ -203,6 +204,29 @@ namespace velraren.SDK.Tests
                 }
                 using (RegistryKey key = Registry.CurrentUser.OpenSubKey(UserKey))
                     Assert.Equal("2", key.GetValue("TotalCookieClears"));
+            }
+        }
+
+        [Fact]
+        public void ClearFirefoxHistory_EmptiesThePlacesDatabaseAlsoAfterTheCache()
+        {
+            using (var env = NewEnvironment())
+            {
+                RegisterBrowser("FIREFOX.EXE", "Mozilla Firefox");
+                string firefox = Path.Combine(env.AppData, "Mozilla", "firefox");
+                string places = Path.Combine(firefox, "Profiles", "a1.default", "places.sqlite");
+                Directory.CreateDirectory(Path.GetDirectoryName(places));
+                File.WriteAllText(Path.Combine(firefox, "profiles.ini"), "[Profile0]\nName=default\nPath=Profiles/a1.default\nDefault=1\n");
+                using (var connection = new SQLiteConnection("Data Source=" + places))
+                {
+                    connection.Open();
+                    new SQLiteCommand("CREATE TABLE moz_historyvisits (id); CREATE TABLE moz_hosts (id); CREATE TABLE moz_inputhistory (id); CREATE TABLE moz_keywords (id); "
+                        + "CREATE TABLE moz_places (id, foreign_count); INSERT INTO moz_historyvisits VALUES (1); INSERT INTO moz_places VALUES (1, 0);", connection).ExecuteNonQuery();
+                }
+
+                Assert.True(new BrowserFingerprinting().ClearFirefoxHistoryAndStoredData(new List<BrowserAttribute> { BrowserAttribute.BrowserCache, BrowserAttribute.WebsiteHistory }));
+                Assert.Equal(0L, Scalar(places, "SELECT COUNT(*) FROM moz_historyvisits"));
+                Assert.Equal(0L, Scalar(places, "SELECT COUNT(*) FROM moz_places"));
             }
         }
 
