@@ -1,5 +1,5 @@
 // Stand-in for CefSharp (the Chromium Embedded Framework binding): a renderer that cannot run
-// here. It holds only the types and members the main app (009) calls; nothing renders, no page
+// here. It holds only the types and members the main app (dravoVik) calls; nothing renders, no page
 // loads and no script runs.
 using System;
 using System.Threading.Tasks;

@@ -1,5 +1,5 @@
 // Stand-in for the Ekc licence-key client and its key server (outside code, not served).
-// Written from the calls that MyLibrary (008) and the main app (009) make. The local key service
+// Written from the calls that MyLibrary and the main app (dravoVik) make. The local key service
 // opens and loads its key file, with no key registered in it. As a licence server it always
 // refuses: nothing is registered, no licence is made, every activation fails with an error.
 namespace Ekc

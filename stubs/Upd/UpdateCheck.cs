@@ -1,5 +1,5 @@
 // Stand-in for the Upd update-server client (outside code, its server cannot be had). Written from
-// the main app's (009) calls: opening the service succeeds and reports, through the callback, that
+// the main app's (dravoVik) calls: opening the service succeeds and reports, through the callback, that
 // the running version is the newest one. It never finds, downloads or starts an update.
 using System.Reflection;
 

@@ -1,5 +1,5 @@
 // Stand-in for nfapinet, the C# wrapper of the NetFilter network driver (a device, not available
-// here). Written from the calls in 001 Filter.cs. No traffic reaches it: it keeps the driver state
+// here). Written from the calls in PFNetFilterCS Filter.cs. No traffic reaches it: it keeps the driver state
 // (open driver, rules, TCP timeout) in memory, and names a connection's process from the process
 // table below or, failing that, from the running process with that id.
 using System;

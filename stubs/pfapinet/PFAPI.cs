@@ -1,5 +1,5 @@
 // Stand-in for pfapinet, the C# wrapper of the ProtocolFilters library (native, not available
-// here). Written from the calls in 001 Filter.cs. No traffic reaches it: it keeps the filters
+// here). Written from the calls in PFNetFilterCS Filter.cs. No traffic reaches it: it keeps the filters
 // attached to each connection, parses and writes headers in real stream bytes, and keeps what is
 // posted in PostedObjects (the stand-in's outgoing side). It makes no certificates and writes
 // nothing to the certificate store folder.

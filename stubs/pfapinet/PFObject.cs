@@ -1,5 +1,5 @@
 // Stand-in for the objects and streams of pfapinet, the C# wrapper of the ProtocolFilters library
-// (native, not available here). Written from the calls in 001 Filter.cs. A stream holds its bytes
+// (native, not available here). Written from the calls in PFNetFilterCS Filter.cs. A stream holds its bytes
 // in memory, so the filter's own code reads and rewrites real data.
 using System;
 using System.Collections.Generic;
