@@ -473,13 +473,13 @@ namespace dravoVik
                 // The timer is stopped first and restarted only for a positive span, so a zero or
                 // negative value disables further ticks.
                 dtPrivacyChangeNotification.Stop();
-                int timespanInMin = GetPrivacySettingsTimespan();
-                if (timespanInMin > 0)
+                int timespanInSec = GetPrivacySettingsTimespan();
+                if (timespanInSec > 0)
                 {
 
-                    // The constructor is hours, minutes, seconds, so the value is used as seconds
-                    // despite the variable name; 5 gives an interval of 5 seconds.
-                    dtPrivacyChangeNotification.Interval = new TimeSpan(0, 0, timespanInMin);
+                    // The constructor is hours, minutes, seconds, so the value is used as seconds,
+                    // as GetPrivacySettingsTimespan returns them; 5 gives an interval of 5 seconds.
+                    dtPrivacyChangeNotification.Interval = new TimeSpan(0, 0, timespanInSec);
                     dtPrivacyChangeNotification.Start();
                 }
                 // The next notify time is written to config on every tick, even when no
