@@ -386,8 +386,7 @@ namespace UninstallExtension.UI
         {
             try
             {
-                bool response = false;
-                response = IsBrowserKeyExistsInRegistry("Opera");
+                bool response = IsBrowserKeyExistsInRegistry("Opera");
 
                 if (!response)
                 {
@@ -509,10 +508,9 @@ namespace UninstallExtension.UI
                             {
                                 foreach (JProperty info in profile.Value)
                                 {
-                                    var profileFolder = string.Empty;
                                     // info.Name is the profile folder name, e.g. "Default" or
                                     // "Profile 1", taken from the info_cache keys.
-                                    profileFolder = $"{chromeBaseDirectory}{info?.Name}";
+                                    var profileFolder = $"{chromeBaseDirectory}{info?.Name}";
 
                                     if (Directory.Exists(profileFolder))
                                     {
@@ -756,9 +754,9 @@ namespace UninstallExtension.UI
                         ? @"Local Settings\Application Data\Google\Chrome\User Data\"
                         : @"AppData\Local\Google\Chrome\User Data\");
 
-                var profileInfomation = Path.Combine(chromeBaseDirectory, "Local State");
+                var localStatePath = Path.Combine(chromeBaseDirectory, "Local State");
 
-                foreach (string item in GetChromeProfiles(profileInfomation))
+                foreach (string item in GetChromeProfiles(localStatePath))
                 {
                     //remvoe from user specific preference MACs registry entry
                     RegistryKey userMACsSetting = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Google\Chrome\PreferenceMACs\" + item + @"\extensions.settings", true);
@@ -900,14 +898,14 @@ namespace UninstallExtension.UI
                     // must have an extensions.json or the parse throws.
                     File.Delete(extensionPath);
                     filePath = $@"{item}\{"extensions.json"}";
-                    JObject tmpExemptionDetails = JObject.Parse(File.ReadAllText(filePath));
+                    JObject extensionsJson = JObject.Parse(File.ReadAllText(filePath));
 
-                    if (tmpExemptionDetails != null)
+                    if (extensionsJson != null)
                     {
 
                         // Only the first add-on whose id matches is removed. The break also ends
                         // the enumeration right after the array has been modified.
-                        foreach (JObject byIndex in tmpExemptionDetails["addons"])
+                        foreach (JObject byIndex in extensionsJson["addons"])
                         {
                             if (byIndex.Property("id") != null)
                             {
@@ -928,7 +926,7 @@ namespace UninstallExtension.UI
                     // Whatever still contains the extension file name, or that name without its
                     // extension, is blanked out everywhere in the JSON text, not only in the
                     // removed add-on entry.
-                    File.WriteAllText(filePath, tmpExemptionDetails.ToString().Replace(ExtensionID, "").Replace(tmpExtnId, ""));
+                    File.WriteAllText(filePath, extensionsJson.ToString().Replace(ExtensionID, "").Replace(tmpExtnId, ""));
 
                 }
 
