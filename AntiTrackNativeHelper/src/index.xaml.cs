@@ -286,8 +286,7 @@ namespace AntiTrackNativeHelper
                         // separator required.
                         response.Whitelisted = App.whitelistHelper.GetCookieWhitelistFromFile()?.Any(a => a.String().StartsWith(response.Domain) || request.activeUrl.Contains(a)) ?? false;
                     }
-                    string key = string.Empty;
-                    key = $"TrackignDetails{App.tBrowser.Value}";
+                    string key = $"TrackignDetails{App.tBrowser.Value}";
                     // The stored avatar JSON is keyed per browser by its enum name, for example
                     // TrackignDetailsGoogleChrome.
                     ObfuscationAvatarDetails avatarDetails = JsonConvert.DeserializeObject<ObfuscationAvatarDetails>(App.dbHelper.GetValue(key));
@@ -460,7 +459,7 @@ namespace AntiTrackNativeHelper
                     // the extension is asked to show a notification instead.
                     if (App.genericHelper.IsApplicationRunning())
                     {
-                        ExecuteRaiseEventListner(command);
+                        ExecuteRaiseEventListener(command);
                     }
                     else
                     {
@@ -491,9 +490,9 @@ namespace AntiTrackNativeHelper
         }
 
         /// <summary>
-        /// ExecuteRaiseEventListner
+        /// ExecuteRaiseEventListener
         /// </summary>
-        private void ExecuteRaiseEventListner(string command)
+        private void ExecuteRaiseEventListener(string command)
         {
             try
             {

@@ -421,7 +421,7 @@ namespace AntiTrackNativeHelper.Helper
                         // give "site.com". A source with no dot is kept as it is.
                         if (tracker?.Source?.Split('.')?.Length > 1)
                         {
-                            count = Convert.ToInt32(tracker.Source.Split('.')?.Length);
+                            count = tracker.Source.Split('.').Length;
                             var tempHost = tracker.Source.Split('.');
                             tracker.Source = tempHost[count - 2] + "." + tempHost[count - 1];
                         }
