@@ -15,7 +15,7 @@ namespace PrivacyAppHelper.Helper
         string batchDriverName = string.Empty;
         string filePath = string.Empty;
         string argument = string.Empty;
-        string filePathExists = string.Empty;
+        string scriptPath = string.Empty;
         public DriverHelper()
         {
             try
@@ -79,23 +79,23 @@ namespace PrivacyAppHelper.Helper
                 {
                     if (Program.Operation == "installdriver")
                     {
-                        filePathExists = this.GetBatchFilePath_ToInstallDriver(batchDriverName);
+                        scriptPath = this.GetBatchFilePath_ToInstallDriver(batchDriverName);
                         // The script path is quoted so an install folder containing spaces reaches
                         // cmd.exe as one argument.
-                        argument = "/c \"" + filePathExists + "\"";
+                        argument = "/c \"" + scriptPath + "\"";
                         filePath = "cmd.exe";
                     }
                     else
                     {
                         // Removal runs the file directly with no arguments.
                         filePath = this.GetBatchFilePath_ToUninstallDriver(batchDriverName);
-                        filePathExists = filePath; argument = string.Empty;
+                        scriptPath = filePath; argument = string.Empty;
                     }
                 }
 
                 // Existence is checked on the script itself, not on cmd.exe. An unknown driver
                 // type gives an empty path and stops here.
-                if (!(File.Exists(filePathExists))) { return; }
+                if (!(File.Exists(scriptPath))) { return; }
 
                 if (!String.IsNullOrEmpty(filePath))
                 {
@@ -119,13 +119,13 @@ namespace PrivacyAppHelper.Helper
                 {
                     // Quotes are stripped from the InstallLocation value so the joined path stays
                     // valid.
-                    case "netfilter": string PG_InstalltaionPath = PrivacyCore.PrivacyCore.Instance?.RegistryHelper?.GetHKLMKeyValue("InstallLocation").String().Replace("\"", "");
+                    case "netfilter": string PG_InstallationPath = PrivacyCore.PrivacyCore.Instance?.RegistryHelper?.GetHKLMKeyValue("InstallLocation").String().Replace("\"", "");
                         // The executable is chosen by OS bitness. On 64-bit Windows it is
                         // "Install" + GetAppName() + "SupportDrivers_x64.exe".
                         string fileName = !Environment.Is64BitOperatingSystem ? "Install" + PrivacyCore.PrivacyCore.Instance.GetAppName() + "SupportDrivers_x86.exe" : "Install" + PrivacyCore.PrivacyCore.Instance.GetAppName() + "SupportDrivers_x64.exe";
-                        batchFilePath = String.Format(@"{0}\NetFilter\BatchFiles\{1}", PG_InstalltaionPath, fileName); break;
-                    case "vpndriver": string PG_InstalltaionPath1 = PrivacyCore.PrivacyCore.Instance?.RegistryHelper?.GetHKLMKeyValue("InstallLocation").ToString().Replace("\"", "");
-                        batchFilePath = PG_InstalltaionPath1 + "\\open_vpn_driver\\addtapellalio.bat"; break;
+                        batchFilePath = String.Format(@"{0}\NetFilter\BatchFiles\{1}", PG_InstallationPath, fileName); break;
+                    case "vpndriver": string PG_InstallationPath1 = PrivacyCore.PrivacyCore.Instance?.RegistryHelper?.GetHKLMKeyValue("InstallLocation").ToString().Replace("\"", "");
+                        batchFilePath = PG_InstallationPath1 + "\\open_vpn_driver\\addtapellalio.bat"; break;
                     case "chromenativebat": batchFilePath = PrivacyCore.PrivacyCore.Instance?.GetLocalAppProductFolderPath() + "\\Support\\ChromeExtension\\install_host.bat"; break;
                     case "operanativebat": batchFilePath = PrivacyCore.PrivacyCore.Instance?.GetLocalAppProductFolderPath() + "\\Support\\OperaExtension\\install_host.bat"; break;
                     case "firefoxnativebat": batchFilePath = PrivacyCore.PrivacyCore.Instance?.GetLocalAppProductFolderPath() + "\\Support\\MozillaExtension\\install_host.bat"; break;
@@ -146,14 +146,14 @@ namespace PrivacyAppHelper.Helper
             {
                 switch (drivertype)
                 {
-                    case "netfilter": string PG_InstalltaionPath = PrivacyCore.PrivacyCore.Instance?.RegistryHelper?.GetHKLMKeyValue("InstallLocation").ToString().Replace("\"", "");
+                    case "netfilter": string PG_InstallationPath = PrivacyCore.PrivacyCore.Instance?.RegistryHelper?.GetHKLMKeyValue("InstallLocation").ToString().Replace("\"", "");
                         // The uninstaller name is built from Program.AppName.Value, giving
                         // "Uninstall{0}DriversAndFiles_x64.exe" on 64-bit Windows.
                         string fileName = !Environment.Is64BitOperatingSystem ? String.Format("Uninstall{0}DriversAndFiles_x86.exe", Program.AppName.Value) : String.Format("Uninstall{0}DriversAndFiles_x64.exe", Program.AppName.Value);
-                        batchFilePath = String.Format(@"{0}\NetFilter\BatchFiles\{1}", PG_InstalltaionPath, fileName);
+                        batchFilePath = String.Format(@"{0}\NetFilter\BatchFiles\{1}", PG_InstallationPath, fileName);
                         break;
-                    case "vpndriver": string PG_InstalltaionPath1 = PrivacyCore.PrivacyCore.Instance?.RegistryHelper?.GetHKLMKeyValue("InstallLocation").ToString().Replace("\"", "");
-                        batchFilePath = PG_InstalltaionPath1 + "\\open_vpn_driver\\removetapellalio.bat"; break;
+                    case "vpndriver": string PG_InstallationPath1 = PrivacyCore.PrivacyCore.Instance?.RegistryHelper?.GetHKLMKeyValue("InstallLocation").ToString().Replace("\"", "");
+                        batchFilePath = PG_InstallationPath1 + "\\open_vpn_driver\\removetapellalio.bat"; break;
                     case "chromenativebat": batchFilePath = PrivacyCore.PrivacyCore.Instance?.GetLocalAppProductFolderPath() + "\\Support\\ChromeExtension\\uninstall_host.bat"; break;
                     case "operanativebat": batchFilePath = PrivacyCore.PrivacyCore.Instance?.GetLocalAppProductFolderPath() + "\\Support\\OperaExtension\\uninstall_host.bat"; break;
                     case "firefoxnativebat": batchFilePath = PrivacyCore.PrivacyCore.Instance?.GetLocalAppProductFolderPath() + "\\Support\\MozillaExtension\\uninstall_host.bat"; break;
