@@ -150,18 +150,18 @@ namespace PFNetFilterCS
                 }
 
                 PFAPI.pf_addFilter(id, PF_FilterType.FT_PROXY, PF_FilterFlags.FF_DEFAULT, PF_OpTarget.OT_LAST, PF_FilterType.FT_NONE);
-                bool isProtcoltHTTP = false;
+                bool isHttpProcessAllowed = false;
                 //  HTTP filters
                 try
                 {
                     string strProcessName = NFAPI.nf_getProcessName(pConnInfo.processId);
-                    isProtcoltHTTP = IsCurrentProcessAllowed(strProcessName, false);
+                    isHttpProcessAllowed = IsCurrentProcessAllowed(strProcessName, false);
                 }
                 catch (Exception) { }
                 // Connections from processes outside the HTTP list return here. They keep only the
                 // proxy filter and are never passed to updateSessionListSafe, while tcpClosed
                 // still reports them.
-                if (isProtcoltHTTP)
+                if (isHttpProcessAllowed)
                     PFAPI.pf_addFilter(id, PF_FilterType.FT_HTTP, PF_FilterFlags.FF_SSL_VERIFY, PF_OpTarget.OT_LAST, PF_FilterType.FT_NONE);
                 else return;
 
@@ -507,14 +507,14 @@ namespace PFNetFilterCS
                 PFStream stream = pObject.getStream(2);
                 string strContent = this.loadString(stream, true);                
                 
-                // Despite its name, this holds the lower-cased page body. The stop-word match
-                // below runs against it as it was before injection.
-                string lowerCaseUrl = strContent.ToLower();
+                // The lower-cased page body. The stop-word match below runs against it as it was
+                // before injection.
+                string lowerCaseContent = strContent.ToLower();
                 // The script is added only when the buffered body already has a closing html tag
                 // and a <title>. Pages without a title tag get no script.
-                if (lowerCaseUrl.LastIndexOf("</html>") != -1)
+                if (lowerCaseContent.LastIndexOf("</html>") != -1)
                 {
-                    int titleIndex = lowerCaseUrl.IndexOf("<title>");
+                    int titleIndex = lowerCaseContent.IndexOf("<title>");
                     if (titleIndex != -1)
                     {
                         string pluginsJs = string.Empty;
@@ -538,11 +538,10 @@ namespace PFNetFilterCS
                             }
                         }
                         if(!string.IsNullOrWhiteSpace(pluginsJs)) pluginsJs = pluginsJs.Trim(',');
-                        string finalOutput = string.Empty;
                         // The script appends "/" and the tag to navigator.userAgent, the same form
                         // the request header gets. It also returns the real plugins plus the
                         // configured ones in shuffled order.
-                        finalOutput = "<script type='text/javascript'>"
+                        string finalOutput = "<script type='text/javascript'>"
                                 + "function getRandomInt(max) {return Math.floor(Math.random() * Math.floor(max));}"
                                 + "function shuffle(array) {var currentIndex = array.length, temporaryValue, randomIndex;while (0 !== currentIndex) {randomIndex = Math.floor(Math.random() * currentIndex);currentIndex -= 1;temporaryValue = array[currentIndex];array[currentIndex] = array[randomIndex];array[randomIndex] = temporaryValue;}return array;}" +
                                 "var __toUserAgent = window.navigator.userAgent; Object.defineProperty(window.navigator, \"userAgent\", { get: function() { return __toUserAgent + '/" + interceptValues.UserAgent + "'; } });" +
@@ -571,12 +570,11 @@ namespace PFNetFilterCS
                 // blocking. The match is a plain substring test on the lower-cased URL.
                 lock (m_params)
                 {
-                    string skipLogging=null;
-                    skipLogging = (string)m_params[ContentFilterParam.CFP_SKIP_DOMAIN];
-                    if (skipLogging != null && skipLogging.Length > 0)
+                    string skipDomain = (string)m_params[ContentFilterParam.CFP_SKIP_DOMAIN];
+                    if (skipDomain != null && skipDomain.Length > 0)
                     {
-                        skipLogging = skipLogging.ToLower();
-                        if (url.IndexOf(skipLogging) != -1)
+                        skipDomain = skipDomain.ToLower();
+                        if (url.IndexOf(skipDomain) != -1)
                         {
                             return false;
                         }
@@ -596,7 +594,7 @@ namespace PFNetFilterCS
                     }
 
                     strStopWord = strStopWord.ToLower();
-                    if (lowerCaseUrl.Contains(strStopWord))
+                    if (lowerCaseContent.Contains(strStopWord))
                     {
                         block = true;
                     }
@@ -916,19 +914,19 @@ namespace PFNetFilterCS
             // The value read from stream 3 selects the decoding: 2 UTF-16, 1 UTF-8, 0 one byte per
             // char. With any other value the message stays empty and cannot match a non-empty
             // word.
-            int chatIconType = loadInt(obj.getStream(3), true);
+            int messageFormat = loadInt(obj.getStream(3), true);
             if (strWord != null && strWord.Length > 0)
             {
                 string message = "";
-                if (chatIconType == 2)
+                if (messageFormat == 2)
                 {
                     message = loadUnicodeString(obj.getStream(4), true);
                 }
-                else if (chatIconType == 1)
+                else if (messageFormat == 1)
                 {
                     message = loadUTF8String(obj.getStream(4), true);
                 }
-                else if (chatIconType == 0)
+                else if (messageFormat == 0)
                 {
                     message = loadString(obj.getStream(4), true);
                 }
@@ -942,7 +940,7 @@ namespace PFNetFilterCS
 
             // This is checked after the UIN and word tests, and only when file transfers are
             // blocked.
-            if (blockTransfer && chatIconType == 3)
+            if (blockTransfer && messageFormat == 3)
             {
                 postBlockICQResponse(id, obj);
                 return true;
@@ -1114,16 +1112,16 @@ namespace PFNetFilterCS
             string certificateStorePath = string.IsNullOrWhiteSpace(installLoc) ? @"C:\Program Files (x86)\VELRAREN Software\VelrarenAntiTrackPremium\NetFilter\CertificateStore" : installLoc.Trim('"') + @"\NetFilter\CertificateStore";
             try
             {
-                bool deleteNull = false;
-                bool deleteNull2 = false;
+                bool deleteSslStore = false;
+                bool deleteSslValueParsed = false;
                 using (Microsoft.Win32.RegistryKey regkey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall\APTimenVersion", true))
                 {
-                    deleteNull2 = bool.TryParse(Convert.ToString(regkey?.GetValue("deleteSslNF")), out deleteNull);
+                    deleteSslValueParsed = bool.TryParse(Convert.ToString(regkey?.GetValue("deleteSslNF")), out deleteSslStore);
                 }
                 // The store is cleared only when the registry value exists and parses as true. A
                 // missing key gives regkey null, so the empty string fails to parse and nothing is
                 // deleted.
-                if (deleteNull && deleteNull2)
+                if (deleteSslStore && deleteSslValueParsed)
                 {
                     DirectoryInfo dirInfo = new DirectoryInfo(certificateStorePath);
                     if (dirInfo?.GetFiles() != null)

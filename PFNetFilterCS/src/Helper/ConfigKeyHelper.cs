@@ -21,18 +21,18 @@ namespace PFNetFilterCS.Helper
                 // usable by the caller.
                 using (DataSet ds = new DataSet())
                 {
-                    using (SqlCeDataAdapter cmd = new SqlCeDataAdapter())
+                    using (SqlCeDataAdapter adapter = new SqlCeDataAdapter())
                     {
                         using (SqlCeConnection sqlCeCon = new SqlCeConnection(connectionString))
                         {
                             SqlCeCommand sqlSelect = sqlCeCon.CreateCommand();
                             sqlSelect.CommandText = "SELECT [Key], [Value] FROM CONFIG";
 
-                            cmd.SelectCommand = sqlSelect;
+                            adapter.SelectCommand = sqlSelect;
                             // Fill opens and closes the connection itself when it is not already
                             // open.
-                            cmd.Fill(ds, "CONFIG");
-                            cmd.Dispose();
+                            adapter.Fill(ds, "CONFIG");
+                            adapter.Dispose();
 
                             return ds;
                         }
@@ -57,10 +57,9 @@ namespace PFNetFilterCS.Helper
             {
                 var result = new Dictionary<string, string>();
 
-                DataSet configDataSet = new DataSet();
                 // Select returns null on failure. The table access below then throws, the catch
                 // logs it, and keyvalues is left unchanged.
-                configDataSet = this.Select(conn);
+                DataSet configDataSet = this.Select(conn);
 
                 DataTable configTable = configDataSet.Tables["CONFIG"];
 
