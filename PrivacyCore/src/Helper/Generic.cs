@@ -650,14 +650,14 @@ namespace PrivacyCore.Helper
         {
             try
             {
-                int languageCode = 1033;
+                int languageCode = (int)Language.English;
                 if (Product == Products.talneniaPrivacyGuardian)
                 {
-                    if (!int.TryParse(Convert.ToString(PrivacyCore.Instance?.RegistryHelper?.GetHKCUKeyValue("InstallerLanguage")), out languageCode)) languageCode = 1033;
+                    if (!int.TryParse(Convert.ToString(PrivacyCore.Instance?.RegistryHelper?.GetHKCUKeyValue("InstallerLanguage")), out languageCode)) languageCode = (int)Language.English;
                 }
                 else
                 {
-                    if (!int.TryParse(Convert.ToString(PrivacyCore.Instance?.RegistryHelper?.GetHKLMKeyValue("InstallerLanguage")), out languageCode)) languageCode = 1033;
+                    if (!int.TryParse(Convert.ToString(PrivacyCore.Instance?.RegistryHelper?.GetHKLMKeyValue("InstallerLanguage")), out languageCode)) languageCode = (int)Language.English;
                 }
                 return languageCode;
             }
@@ -665,7 +665,7 @@ namespace PrivacyCore.Helper
             {
                 PrivacyCore.Instance?.LogHelper?.Logger?.Error(ex);
             }
-            return 1033;
+            return (int)Language.English;
         }
         /// <summary>
         /// Maps the current culture's two-letter ISO code to an LCID. For example, a German UI
@@ -684,98 +684,98 @@ namespace PrivacyCore.Helper
 
                 if ((machineLanguage.Contains("en")))
                 {
-                    return 1033;
+                    return (int)Language.English;
                 }
                 if ((machineLanguage.Contains("de")))
                 {
-                    return 1031;
+                    return (int)Language.German;
                 }
                 if ((machineLanguage.Contains("es")))
                 {
-                    return 1034;
+                    return (int)Language.Spanish;
                 }
                 if ((machineLanguage.Contains("fr")))
                 {
-                    return 1036;
+                    return (int)Language.French;
                 }
                 if ((machineLanguage.Contains("it")))
                 {
-                    return 1040;
+                    return (int)Language.Italian;
                 }
                 if ((machineLanguage.Contains("ja")))
                 {
-                    return 1041;
+                    return (int)Language.Japanese;
                 }
                 if ((machineLanguage.Contains("nl")))
                 {
-                    return 1043;
+                    return (int)Language.Dutch;
                 }
                 if ((machineLanguage.Contains("pl")))
                 {
-                    return 1045;
+                    return (int)Language.Polish;
                 }
                 if ((machineLanguage.Contains("ru")))
                 {
-                    return 1049;
+                    return (int)Language.Russian;
                 }
                 if ((machineLanguage.Contains("zh")))
                 {
-                    return 2052;
+                    return (int)Language.Chinese;
                 }
                 if ((machineLanguage.Contains("ar")))
                 {
-                    return 1025;
+                    return (int)Language.Arabic;
                 }
                 if ((machineLanguage.Contains("zh-CHT")))
                 {
-                    return 1028;
+                    return (int)Language.ChineseTraditional;
                 }
                 if ((machineLanguage.Contains("cs")))
                 {
-                    return 1029;
+                    return (int)Language.Czech;
                 }
                 if ((machineLanguage.Contains("da")))
                 {
-                    return 1030;
+                    return (int)Language.Danish;
                 }
                 if ((machineLanguage.Contains("fi")))
                 {
-                    return 1035;
+                    return (int)Language.Finnish;
                 }
                 if ((machineLanguage.Contains("hu")))
                 {
-                    return 1038;
+                    return (int)Language.Hungarian;
                 }
                 if ((machineLanguage.Contains("ko")))
                 {
-                    return 1042;
+                    return (int)Language.Korean;
                 }
                 if ((machineLanguage.Contains("no")))
                 {
-                    return 1044;
+                    return (int)Language.Norwegian;
                 }
                 if ((machineLanguage.Contains("pt-BR")))
                 {
-                    return 1046;
+                    return (int)Language.Portuguese;
                 }
                 if ((machineLanguage.Contains("sk")))
                 {
-                    return 1051;
+                    return (int)Language.Slovak;
                 }
                 if ((machineLanguage.Contains("sv")))
                 {
-                    return 1053;
+                    return (int)Language.Swedish;
                 }
                 if ((machineLanguage.Contains("tr")))
                 {
-                    return 1055;
+                    return (int)Language.Turkish;
                 }
             }
             catch (Exception ex)
             {
                 PrivacyCore.Instance?.LogHelper?.Logger?.Error(ex);
             }
-            return 1033;
+            return (int)Language.English;
         }
         /// <summary>
         /// Base name used for the system-start entry. Unknown editions get an empty string.
