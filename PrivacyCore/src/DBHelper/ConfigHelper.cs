@@ -121,7 +121,7 @@ namespace PrivacyCore.DBHelper
         {
             try
             {
-                int isSuccess = 0;
+                int rowsAffected = 0;
                 using (SqlCeConnection connection = new SqlCeConnection(cString))
                 {
                     connection.Open();
@@ -129,11 +129,11 @@ namespace PrivacyCore.DBHelper
                     command.CommandText = "INSERT INTO Config ([Key], [Value]) VALUES (@key, @value)";
                     command.Parameters.AddWithValue("@key", key);
                     command.Parameters.AddWithValue("@value", value);
-                    isSuccess = command.ExecuteNonQuery();
+                    rowsAffected = command.ExecuteNonQuery();
                     command.Dispose();
                     connection.Close();
                 }
-                return isSuccess > 0;
+                return rowsAffected > 0;
             }
             catch (Exception exception)
             {
@@ -150,7 +150,7 @@ namespace PrivacyCore.DBHelper
         {
             try
             {
-                int isSuccess = 0;
+                int rowsAffected = 0;
                 using (SqlCeConnection connection = new SqlCeConnection(cString))
                 {
                     connection.Open();
@@ -158,11 +158,11 @@ namespace PrivacyCore.DBHelper
                     command.CommandText = "UPDATE Config SET [Value] = @value where [Key] = @key";
                     command.Parameters.AddWithValue("@key", key);
                     command.Parameters.AddWithValue("@value", value);
-                    isSuccess = command.ExecuteNonQuery();
+                    rowsAffected = command.ExecuteNonQuery();
                     command.Dispose();
                     connection.Close();
 
-                    if(isSuccess > 0)
+                    if(rowsAffected > 0)
                     {
                         return true;
                     }
@@ -202,7 +202,6 @@ namespace PrivacyCore.DBHelper
                     PrivacyCore.Instance.ConfigHelper.UpdateValueByKey(ConfigKey.TrackingAttemptsCleared_Week, $"{currDateTime.LocalToEpochNoNull().ToInt()}");
                 }
 
-                currentYear = currDateTime.Year;
                 clearedDate = PrivacyCore.Instance.ConfigHelper.GetValue(ConfigKey.TrackingAttemptsCleared_Month).EpochToLocalNoNull();
                 int currMonth = currDateTime.Month;
                 int lastClearedMonth = clearedDate.Month;
@@ -217,7 +216,6 @@ namespace PrivacyCore.DBHelper
                     PrivacyCore.Instance.TrackingHelper.UpdateLastSixMonthsData(0);
                 }
 
-                currentYear = currDateTime.Year;
                 clearedDate = PrivacyCore.Instance.ConfigHelper.GetValue(ConfigKey.TrackingAttemptsCleared_Year).EpochToLocalNoNull();
                 lastClearedYear = clearedDate.Year;
                 if (lastClearedYear < currentYear)
@@ -261,8 +259,7 @@ namespace PrivacyCore.DBHelper
            try
            {
                 CultureInfo ci = CultureInfo.CurrentCulture;
-                int weekNum = ci.Calendar.GetWeekOfYear(date, ci.DateTimeFormat.CalendarWeekRule, ci.DateTimeFormat.FirstDayOfWeek);
-                return weekNum;
+                return ci.Calendar.GetWeekOfYear(date, ci.DateTimeFormat.CalendarWeekRule, ci.DateTimeFormat.FirstDayOfWeek);
            }
            catch (Exception exception)
            {
@@ -494,7 +491,7 @@ namespace PrivacyCore.DBHelper
         /// Returns true when the table is missing (count 0), and false when it exists, when the
         /// name is blank, or on error. Callers read true as "go ahead and create".
         /// </summary>
-        private bool CheckTableExists(string tblName)
+        private bool IsTableMissing(string tblName)
         {
             try
             {
@@ -562,16 +559,16 @@ namespace PrivacyCore.DBHelper
                     switch (tblName)
                     {
                         case "ScanEmailReports":
-                            // CheckTableExists returns true when no table of this name exists, so
+                            // IsTableMissing returns true when no table of this name exists, so
                             // the CREATE text is built only for a missing table. An empty string
                             // here skips both the CREATE and the primary key step.
-                            strQuery = CheckTableExists(tblName) ? "CREATE TABLE ScanEmailReports( [ID] INT NOT NULL IDENTITY (1,1), [EmailId] NVARCHAR(50) NOT NULL," +
+                            strQuery = IsTableMissing(tblName) ? "CREATE TABLE ScanEmailReports( [ID] INT NOT NULL IDENTITY (1,1), [EmailId] NVARCHAR(50) NOT NULL," +
                                             "[BreachCount] INT NOT NULL DEFAULT 0,[EpochAtScan] INT NOT NULL DEFAULT 0)" : string.Empty;
                             strKeyConstraint = "PK_ScanEmailReports";
                             strkeyColumn = "ID";//set primarykey colum name
                             break;
                         case "EmailMonitoring":
-                            strQuery = CheckTableExists(tblName) ? "CREATE TABLE EmailMonitoring( [ID] INT NOT NULL IDENTITY (1,1), [EmailId] NVARCHAR(50) NOT NULL, [Status] NVARCHAR(50)," +
+                            strQuery = IsTableMissing(tblName) ? "CREATE TABLE EmailMonitoring( [ID] INT NOT NULL IDENTITY (1,1), [EmailId] NVARCHAR(50) NOT NULL, [Status] NVARCHAR(50)," +
                                             "[EpochAtTime] INT NOT NULL DEFAULT 0)" : string.Empty;
                             strKeyConstraint = "PK_EmailMonitoring";
                             strkeyColumn = "ID";//set primarykey colum name

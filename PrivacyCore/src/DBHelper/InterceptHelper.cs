@@ -218,7 +218,7 @@ namespace PrivacyCore.DBHelper
                     // The existence check runs on its own separate connection before this command.
                     // The check and the write are therefore not one atomic step. Also, an
                     // exception inside the check comes back as false, which leads to an INSERT.
-                    if (IfBroserForExists(browser))
+                    if (IfBrowserForExists(browser))
                     {
                         sqlCommand.CommandText = "UPDATE  UA_Intercept SET [UserAgent]=@UserAgent, [Plugins]=@Plugins,[IsRestore]=@IsRestore,[IsManual]=@IsManual,[IsManualUA]=@IsManualUA WHERE [BrowserFor] = @browserFor";
                         sqlCommand.Parameters.AddWithValue("@UserAgent", userAgent);
@@ -261,7 +261,7 @@ namespace PrivacyCore.DBHelper
         /// Returns true as soon as at least one row matches. Any error is logged and reported as
         /// false, meaning "absent".
         /// </summary>
-        private bool IfBroserForExists(Browsers browser)
+        private bool IfBrowserForExists(Browsers browser)
         {
             try
             {

@@ -78,7 +78,7 @@ namespace PrivacyCore.DBHelper
                         // The row carries two times. EllaLioEntryDate is the caller's epoch
                         // seconds, which every query filters and sorts on. EllaLioEntryDateLong is
                         // the local wall-clock time at insert.
-                        cmd.Parameters.AddWithValue("@ellaLioEntryDate", Convert.ToInt32(epochdatetime));
+                        cmd.Parameters.AddWithValue("@ellaLioEntryDate", epochdatetime);
                         cmd.Parameters.AddWithValue("@parentUrl", sourceUrl);
                         cmd.Parameters.AddWithValue("@childUrl", childUrl);
                         cmd.Parameters.AddWithValue("@EllaLioEntryDateLong", DateTime.Now);
@@ -174,9 +174,9 @@ namespace PrivacyCore.DBHelper
                                 // RegistryHelper throws. The catch then returns false even though
                                 // the row was already inserted and the config counters already
                                 // bumped.
-                                if (int.TryParse(PrivacyCore.Instance.RegistryHelper.GetHKCUKeyValue("TrackingAttemptsBlocked").String(), out int p_attdc))
+                                if (int.TryParse(PrivacyCore.Instance.RegistryHelper.GetHKCUKeyValue("TrackingAttemptsBlocked").String(), out int blockedCount))
                                 {
-                                    PrivacyCore.Instance?.RegistryHelper?.SaveHKCUKeyValue("TrackingAttemptsBlocked", string.Format("{0}", p_attdc + 1));
+                                    PrivacyCore.Instance?.RegistryHelper?.SaveHKCUKeyValue("TrackingAttemptsBlocked", string.Format("{0}", blockedCount + 1));
                                 }
                                 else
                                 {
@@ -185,9 +185,9 @@ namespace PrivacyCore.DBHelper
                             }
                             else
                             {
-                                if (int.TryParse(PrivacyCore.Instance?.RegistryHelper?.GetHKCUKeyValue("TrackingAttemptsDetected").String(), out int p_attddc))
+                                if (int.TryParse(PrivacyCore.Instance?.RegistryHelper?.GetHKCUKeyValue("TrackingAttemptsDetected").String(), out int detectedCount))
                                 {
-                                    PrivacyCore.Instance?.RegistryHelper?.SaveHKCUKeyValue("TrackingAttemptsDetected", string.Format("{0}", p_attddc + 1));
+                                    PrivacyCore.Instance?.RegistryHelper?.SaveHKCUKeyValue("TrackingAttemptsDetected", string.Format("{0}", detectedCount + 1));
                                 }
                                 else
                                 {
@@ -279,13 +279,13 @@ namespace PrivacyCore.DBHelper
 
         /// <summary>
         /// The avatar id and name are set before the try block, so the out values are filled even
-        /// when the insert fails. If the id lookup throws inside the try, avtarId stays 1.
+        /// when the insert fails. If the id lookup throws inside the try, avatarId stays 1.
         /// </summary>
-        public bool InsertObfuscationRecord(out int avtarId, out string avtarName, string browserFor = "Automatic")
+        public bool InsertObfuscationRecord(out int avatarId, out string avatarName, string browserFor = "Automatic")
         {
             Random random = new Random();
-            avtarId = 1;
-            avtarName = Models.Constants.AvatarConst.AvatarAdjective[random.Next(Models.Constants.AvatarConst.AvatarAdjective.Length)] + " " + Models.Constants.AvatarConst.AvatarNoun[random.Next(Models.Constants.AvatarConst.AvatarNoun.Length)];
+            avatarId = 1;
+            avatarName = Models.Constants.AvatarConst.AvatarAdjective[random.Next(Models.Constants.AvatarConst.AvatarAdjective.Length)] + " " + Models.Constants.AvatarConst.AvatarNoun[random.Next(Models.Constants.AvatarConst.AvatarNoun.Length)];
             string parentURL = "";
             string childURL = "";
 
@@ -293,7 +293,7 @@ namespace PrivacyCore.DBHelper
             {
                 // The id is picked so that it avoids the avatars of the most recent entries. The
                 // name comes from a separate random draw and is not tied to the id.
-                avtarId = GetRandomAvatarId();
+                avatarId = GetRandomAvatarId();
                 using (SqlCeConnection conn = new SqlCeConnection(cString))
                 {
                     conn.Open();
@@ -305,8 +305,8 @@ namespace PrivacyCore.DBHelper
                     cmd.Parameters.AddWithValue("@parentUrl", parentURL);
                     cmd.Parameters.AddWithValue("@childUrl", childURL);
                     cmd.Parameters.AddWithValue("@browserFor", browserFor);
-                    cmd.Parameters.AddWithValue("@avatarId", avtarId);
-                    cmd.Parameters.AddWithValue("@avatarName", avtarName);
+                    cmd.Parameters.AddWithValue("@avatarId", avatarId);
+                    cmd.Parameters.AddWithValue("@avatarName", avatarName);
                     int result = cmd.ExecuteNonQuery();
                     cmd.Dispose();
                     conn.Close();
@@ -346,13 +346,13 @@ namespace PrivacyCore.DBHelper
 
                     if (result > 0)
                     {
-                        int p_attdc;
+                        int fingerprintChangeCount;
                         // If the registry value is missing or not a number, TryParse leaves 0, so
                         // the first save writes "1". The counter only moves when the insert
                         // affected a row.
-                        int.TryParse(PrivacyCore.Instance.RegistryHelper.GetHKCUKeyValue("p_atfpc").String(), out p_attdc);
-                        p_attdc++;
-                        PrivacyCore.Instance.RegistryHelper.SaveHKCUKeyValue("p_atfpc", string.Format("{0}", p_attdc));
+                        int.TryParse(PrivacyCore.Instance.RegistryHelper.GetHKCUKeyValue("p_atfpc").String(), out fingerprintChangeCount);
+                        fingerprintChangeCount++;
+                        PrivacyCore.Instance.RegistryHelper.SaveHKCUKeyValue("p_atfpc", string.Format("{0}", fingerprintChangeCount));
                         return true;
                     }
                     else
@@ -690,7 +690,7 @@ namespace PrivacyCore.DBHelper
                 // A row is deleted when it is older than now plus minutesBefore. A negative value
                 // keeps the last that many minutes. For example, -60 deletes everything older than
                 // one hour, and 0 deletes everything up to now.
-                var expireTime = DateTime.Now.AddMinutes((double)minutesBefore);
+                var expireTime = DateTime.Now.AddMinutes(minutesBefore);
 
                 using (SqlCeConnection conn = new SqlCeConnection(cString))
                 {
@@ -748,7 +748,7 @@ namespace PrivacyCore.DBHelper
                     // The loop body runs at most six times, because the check happens after
                     // currentLoop has been incremented and the loop continues while it is 5 or
                     // less.
-                    int limit = 5, currentLoop = 0;
+                    int limit = Models.Constants.AvatarConst.MaxRetry, currentLoop = 0;
                     bool isRecent;
 
                     do
@@ -863,8 +863,8 @@ namespace PrivacyCore.DBHelper
                         }
                         else
                         {
-                            var endIndex = (toIndex - fromIndex) + 1;
-                            cmdText = string.Format("SELECT TOP {0} * FROM EllaLioEntries WHERE ParentUrl != '' AND ID not in (SELECT TOP {1} ID FROM EllaLioEntries WHERE ParentUrl != '' ORDER BY ID DESC) ORDER BY ID DESC", endIndex, startIndex);
+                            var pageSize = (toIndex - fromIndex) + 1;
+                            cmdText = string.Format("SELECT TOP {0} * FROM EllaLioEntries WHERE ParentUrl != '' AND ID not in (SELECT TOP {1} ID FROM EllaLioEntries WHERE ParentUrl != '' ORDER BY ID DESC) ORDER BY ID DESC", pageSize, startIndex);
                         }
 
 
@@ -920,9 +920,9 @@ namespace PrivacyCore.DBHelper
             List<Models.Helpers.talneniaTrackings> trackingdata = new List<Models.Helpers.talneniaTrackings>();
 
             DateTime trackingdateTime;
-            // If CommonHelper is null, currentTime is null, and the time filter is skipped, so
+            // If CommonHelper is null, cutoffTime is null, and the time filter is skipped, so
             // every row is returned.
-            DateTime? currentTime = (withinminutes != null) ? (PrivacyCore.Instance.CommonHelper?.GetNetworkTime().AddMinutes(withinminutes.Value * -1)) : null;
+            DateTime? cutoffTime = (withinminutes != null) ? (PrivacyCore.Instance.CommonHelper?.GetNetworkTime().AddMinutes(withinminutes.Value * -1)) : null;
             bool addToList = true;
 
             try
@@ -943,9 +943,9 @@ namespace PrivacyCore.DBHelper
                         // the read early.
                         trackingdateTime = (PrivacyCore.Instance.Product == Models.Enum.Products.EllaLio) ? reader1["EllaLioEntryDate"].EpochToLocalNoNull() : Convert.ToDateTime(reader1["EllaLioEntryDate"]);
 
-                        if (currentTime != null)
+                        if (cutoffTime != null)
                         {
-                            if (trackingdateTime > currentTime)
+                            if (trackingdateTime > cutoffTime)
                                 addToList = true;
                             else
                                 addToList = false;
@@ -992,10 +992,10 @@ namespace PrivacyCore.DBHelper
                 if (top <= 0)
                     return null;
 
-                var trackesDatas = GetTrackers(withinminutes);
+                var trackers = GetTrackers(withinminutes);
                 var sites = new List<string>();
                 int count = 0;
-                foreach (var item in trackesDatas)
+                foreach (var item in trackers)
                 {
                     try
                     {
@@ -1015,9 +1015,9 @@ namespace PrivacyCore.DBHelper
                         item.Source = (item?.Source?.IndexOf("?") > 0) ? item?.Source?.Substring(0, (item.Source.IndexOf("?"))) : item?.Source;
                         if (item?.Source?.Split('.')?.Length > 1)
                         {
-                            count = Convert.ToInt32(item.Source.Split('.')?.Length);
-                            var temarr = item.Source.Split('.');
-                            item.Source = temarr[count - 2] + '.' + temarr[count - 1];
+                            count = item.Source.Split('.').Length;
+                            var labels = item.Source.Split('.');
+                            item.Source = labels[count - 2] + '.' + labels[count - 1];
                         }
                     }
                     sites.Add(item.Source);
@@ -1065,8 +1065,8 @@ namespace PrivacyCore.DBHelper
                         }
                         else
                         {
-                            var endIndex = (toIndex - fromIndex) + 1;
-                            cmdText = string.Format("SELECT TOP {0} ID, EllaLioEntryDate, AvatarId, AvatarName, TrackersLost FROM EllaLioEntries WHERE ParentUrl = '' and ChildUrl = '' AND ID not in (SELECT TOP {1} ID FROM EllaLioEntries WHERE ParentUrl = '' and ChildUrl = '' ORDER BY ID DESC) ORDER BY ID DESC", endIndex, startIndex);
+                            var pageSize = (toIndex - fromIndex) + 1;
+                            cmdText = string.Format("SELECT TOP {0} ID, EllaLioEntryDate, AvatarId, AvatarName, TrackersLost FROM EllaLioEntries WHERE ParentUrl = '' and ChildUrl = '' AND ID not in (SELECT TOP {1} ID FROM EllaLioEntries WHERE ParentUrl = '' and ChildUrl = '' ORDER BY ID DESC) ORDER BY ID DESC", pageSize, startIndex);
                         }
 
                     }
@@ -1114,7 +1114,7 @@ namespace PrivacyCore.DBHelper
                 DateTime trackingdateTime;
                 // The window is measured from network time, as in the tracker overload. A null
                 // withinminutes returns every fingerprint row.
-                DateTime? currentTime = (withinminutes != null) ? (PrivacyCore.Instance.CommonHelper?.GetNetworkTime().AddMinutes(withinminutes.Value * -1)) : null;
+                DateTime? cutoffTime = (withinminutes != null) ? (PrivacyCore.Instance.CommonHelper?.GetNetworkTime().AddMinutes(withinminutes.Value * -1)) : null;
                 bool addToList = true;
 
                 using (SqlCeConnection conn1 = new SqlCeConnection(cString))
@@ -1128,9 +1128,9 @@ namespace PrivacyCore.DBHelper
                     {
 
                         trackingdateTime = reader1["EllaLioEntryDate"].EpochToLocalNoNull();
-                        if (currentTime != null)
+                        if (cutoffTime != null)
                         {
-                            if (trackingdateTime > currentTime)
+                            if (trackingdateTime > cutoffTime)
                                 addToList = true;
                             else
                                 addToList = false;
@@ -1217,7 +1217,7 @@ namespace PrivacyCore.DBHelper
                                 // up. For example, 45 days gives 2. Entries that sit the same
                                 // number of calendar months apart can still give a different
                                 // result.
-                                var noOfMonthDiff = Helper.Extensions.ToInt(Math.Ceiling(Convert.ToDouble(((DateTime.Now.AddMonths(-i)).Date - (graphData.ScoreDetails[i - 1].LastUpdatedOn).Date).TotalDays / 30)));
+                                var noOfMonthDiff = Helper.Extensions.ToInt(Math.Ceiling(((DateTime.Now.AddMonths(-i)).Date - (graphData.ScoreDetails[i - 1].LastUpdatedOn).Date).TotalDays / 30));
                                 // Only the month number is compared, not the year, so the same
                                 // month a year earlier also counts as a match.
                                 if (((DateTime.Now.AddMonths(-i)).Month) == ((graphData.ScoreDetails[i - 1].LastUpdatedOn).Month))

@@ -42,7 +42,7 @@ namespace PrivacyCore.Helper
             string[] retValue = new string[] { };
             try
             {
-                retValue = File.ReadAllLines(Generic.GetCookieWhitelistPath()).ToArray();
+                retValue = File.ReadAllLines(Generic.GetCookieWhitelistPath());
             }
             catch (Exception ignore) { }
             return retValue;
@@ -199,13 +199,13 @@ namespace PrivacyCore.Helper
             {
                 string defaultWhitelistPath = this.Generic.GetApplicationFolder() + "\\CookieWhitelist.txt";
                 string cookieWhitelistPath = Generic.GetCookieWhitelistPath();
-                string applicationImagePath = this.Generic.GetApplicationFolder();
+                string applicationFolder = this.Generic.GetApplicationFolder();
                 if (System.IO.File.Exists(cookieWhitelistPath))
                 {
                     return;
                 }
                 // Nothing is created when the application folder is missing.
-                if (System.IO.Directory.Exists(applicationImagePath))
+                if (System.IO.Directory.Exists(applicationFolder))
                 {
                     if (System.IO.File.Exists(defaultWhitelistPath))
                     {
