@@ -22,7 +22,7 @@ namespace velraren.SDK
                 ResetCodeAndDescription();
                 if (string.IsNullOrEmpty(ExtensionID))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"ExtensionID\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"ExtensionID\" cannot be null or empty.");
                     return false;
                 }
                 if (IsChromeBrowserInstalled() && IsChromeExtensionInstalled(ExtensionID))
@@ -93,7 +93,7 @@ namespace velraren.SDK
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => IsChromeExtensionEnabled");
                 // Code 1 marks a failure; any exception, including a missing Local State file or a
                 // cast failure on unexpected JSON, ends here with false.
-                UpdateCodeAndDescription(1, "Exception Occurred: Code - " + GetExceptionCode(ex) + " | Message - " + ex.Message);
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, "Exception Occurred: Code - " + GetExceptionCode(ex) + " | Message - " + ex.Message);
                 return false;
             }
         }
@@ -193,7 +193,7 @@ namespace velraren.SDK
                 ResetCodeAndDescription();
                 if (string.IsNullOrEmpty(ExtensionID))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"ExtensionID\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"ExtensionID\" cannot be null or empty.");
                     return false;
                 }
 
@@ -235,7 +235,7 @@ namespace velraren.SDK
                 }
                 else
                 {
-                    UpdateCodeAndDescription(0, "Extension for Opera is enabled");
+                    UpdateCodeAndDescription(Helper.ResultCode.Success, "Extension for Opera is enabled");
                 }
 
                 return ExtensionEnabled;
@@ -243,7 +243,7 @@ namespace velraren.SDK
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => IsOperaExtensionEnabled");
-                UpdateCodeAndDescription(1, "Exception Occurred: Code - " + GetExceptionCode(ex) + " | Message - " + ex.Message);
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, "Exception Occurred: Code - " + GetExceptionCode(ex) + " | Message - " + ex.Message);
                 return false;
             }
         }

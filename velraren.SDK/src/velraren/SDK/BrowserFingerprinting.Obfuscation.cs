@@ -29,7 +29,7 @@ namespace velraren.SDK
 
                 if(string.IsNullOrEmpty(ExtensionID))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"ExtensionID\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"ExtensionID\" cannot be null or empty.");
                     return false;
                 }
 
@@ -46,7 +46,7 @@ namespace velraren.SDK
                 string sDirectoryPath = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mozilla\\firefox\\Profiles", pnFirefoxProfile.Split('/')[1]), "extensions.json");
                 if (!File.Exists(sDirectoryPath))
                 {
-                    UpdateCodeAndDescription(4, "Extension for Mozilla Firefox is not installed");
+                    UpdateCodeAndDescription(Helper.ResultCode.ExtensionNotInstalled, "Extension for Mozilla Firefox is not installed");
                     return false;
                 }
 
@@ -110,7 +110,7 @@ namespace velraren.SDK
                 }
                 else
                 {
-                    UpdateCodeAndDescription(0, "Extension for Mozilla Firefox is enabled");
+                    UpdateCodeAndDescription(Helper.ResultCode.Success, "Extension for Mozilla Firefox is enabled");
                 }
 
                 return (sExtensionMatchedValue == "true");
@@ -118,7 +118,7 @@ namespace velraren.SDK
             catch (Exception ExThrown)
             {
                 Helper.Helper.WriteLogEntries(ExThrown, "BrowserFingerprinting => IsFirefoxExtensionEnabled");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
                 return false;
             }
         }
@@ -135,7 +135,7 @@ namespace velraren.SDK
 
                 if (string.IsNullOrEmpty(ExtensionUri))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"ExtensionUri\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"ExtensionUri\" cannot be null or empty.");
                     return false;
                 }
 
@@ -172,13 +172,13 @@ namespace velraren.SDK
 
                 // Success only means Chrome was launched with the URI, not that the extension was
                 // confirmed installed.
-                UpdateCodeAndDescription(0, "Added extension to Google Chrome now to make your browsing safe and secure.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "Added extension to Google Chrome now to make your browsing safe and secure.");
                 return true;
             }
             catch (Exception ExThrown)
             {
                 Helper.Helper.WriteLogEntries(ExThrown, "BrowserFingerprinting => InstallChromeExtension");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
                 return false;
             }
         }
@@ -191,13 +191,13 @@ namespace velraren.SDK
 
                 if (string.IsNullOrEmpty(ExtensionID))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"ExtensionID\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"ExtensionID\" cannot be null or empty.");
                     return false;
                 }
 
                 if (string.IsNullOrEmpty(ExtensionPath))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"ExtensionPath\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"ExtensionPath\" cannot be null or empty.");
                     return false;
                 }
 
@@ -205,13 +205,13 @@ namespace velraren.SDK
                 // extension, so such a path is rejected as unsupported.
                 if (Path.GetExtension(ExtensionPath) != null && Path.GetExtension(ExtensionPath).ToLower() != ".nex")
                 {
-                    UpdateCodeAndDescription(2, "File format not supported.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "File format not supported.");
                     return false;
                 }
 
                 if (!File.Exists(ExtensionPath))
                 {
-                    UpdateCodeAndDescription(2, "File not found to the path provided.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "File not found to the path provided.");
                     return false;
                 }
 
@@ -228,7 +228,7 @@ namespace velraren.SDK
                 // type.
                 Process.Start(ExtensionPath);
 
-                UpdateCodeAndDescription(0, "Added extension to Opera now to make your browsing safe and secure.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "Added extension to Opera now to make your browsing safe and secure.");
                 // This path returns true together with code 0, so the result and the code agree
                 // on success.
                 return true;
@@ -236,7 +236,7 @@ namespace velraren.SDK
             catch (Exception ExThrown)
             {
                 Helper.Helper.WriteLogEntries(ExThrown, "BrowserFingerprinting => InstallOperaExtension");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
                 return false;
             }
         }
@@ -249,7 +249,7 @@ namespace velraren.SDK
 
                 if (string.IsNullOrEmpty(ExtensionPath))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"ExtensionPath\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"ExtensionPath\" cannot be null or empty.");
                     return false;
                 }
 
@@ -257,13 +257,13 @@ namespace velraren.SDK
                 // is also rejected.
                 if (Path.GetExtension(ExtensionPath) != null && Path.GetExtension(ExtensionPath).ToLower() != ".xpi")
                 {
-                    UpdateCodeAndDescription(2, "File format not supported.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "File format not supported.");
                     return false;
                 }
 
                 if (!File.Exists(ExtensionPath))
                 {
-                    UpdateCodeAndDescription(2, "File not found to the path provided.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "File not found to the path provided.");
                     return false;
                 }
 
@@ -288,7 +288,7 @@ namespace velraren.SDK
                 bool status = InstallFirefoxExtension(pnDir, ExtensionPath, sExtensionFileName);
                 if (status)
                 {
-                    UpdateCodeAndDescription(0, "Added extension to Mozilla Firefox now to make your browsing safe and secure.");
+                    UpdateCodeAndDescription(Helper.ResultCode.Success, "Added extension to Mozilla Firefox now to make your browsing safe and secure.");
                     // Firefox is opened on about:addons only after a successful install; when the
                     // x86 copy is missing, the 64-bit path is launched without checking that it
                     // exists.
@@ -307,7 +307,7 @@ namespace velraren.SDK
             catch (Exception ExThrown)
             {
                 Helper.Helper.WriteLogEntries(ExThrown, "BrowserFingerprinting => InstallFirefoxExtension");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
                 return false;
             }
         }
@@ -324,19 +324,19 @@ namespace velraren.SDK
 
                 if (string.IsNullOrEmpty(ExtensionPath))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"ExtensionPath\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"ExtensionPath\" cannot be null or empty.");
                     return false;
                 }
 
                 if (Path.GetExtension(ExtensionPath) != null && Path.GetExtension(ExtensionPath).ToLower() != ".xpi")
                 {
-                    UpdateCodeAndDescription(2, "File format not supported.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "File format not supported.");
                     return false;
                 }
 
                 if (!File.Exists(ExtensionPath))
                 {
-                    UpdateCodeAndDescription(2, "File not found to the path provided.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "File not found to the path provided.");
                     return false;
                 }
 
@@ -387,13 +387,13 @@ namespace velraren.SDK
                     }
                 }
 
-                UpdateCodeAndDescription(0, "Added extension to Mozilla Firefox now to make your browsing safe and secure.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "Added extension to Mozilla Firefox now to make your browsing safe and secure.");
                 return true;
             }
             catch (Exception ExThrown)
             {
                 Helper.Helper.WriteLogEntries(ExThrown, "BrowserFingerprinting => InstallFirefoxExtensionByCopyXPI");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
                 return false;
             }
         }
@@ -418,14 +418,14 @@ namespace velraren.SDK
                 ResetCodeAndDescription();
 
                 InstallFonts(random.Next(2, 6));
-                UpdateCodeAndDescription(0, "Fonts obfuscated successfully.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "Fonts obfuscated successfully.");
 
                 return true;
             }
             catch (Exception ExThrown)
             {
                 Helper.Helper.WriteLogEntries(ExThrown, "BrowserFingerprinting => ObfuscateFonts");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
                 return false;
             }
         }
@@ -446,7 +446,7 @@ namespace velraren.SDK
             }
             catch (Exception ExThrown)
             {
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
                 Helper.Helper.WriteLogEntries(ExThrown, "BrowserFingerprinting => ObfuscateChromeFingerprint-1");
                 return false;
             }
@@ -467,7 +467,7 @@ namespace velraren.SDK
 
                 if (string.IsNullOrEmpty(ExtensionID))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"ExtensionID\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"ExtensionID\" cannot be null or empty.");
                     return false;
                 }
 
@@ -507,7 +507,7 @@ namespace velraren.SDK
                 }
                 else
                 {
-                    UpdateCodeAndDescription(0, "Google Chrome fingerprint obfuscate successfully.");
+                    UpdateCodeAndDescription(Helper.ResultCode.Success, "Google Chrome fingerprint obfuscate successfully.");
                 }
 
                 return ret_value;
@@ -515,7 +515,7 @@ namespace velraren.SDK
             catch (Exception ExThrown)
             {
                 Helper.Helper.WriteLogEntries(ExThrown, "BrowserFingerprinting => ObfuscateChromeFingerprint-2");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
                 return false;
             }
         }
@@ -536,7 +536,7 @@ namespace velraren.SDK
             }
             catch (Exception ExThrown)
             {
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
                 Helper.Helper.WriteLogEntries(ExThrown, "BrowserFingerprinting => ObfuscateOperaFingerprint-1");
                 return false;
             }
@@ -554,7 +554,7 @@ namespace velraren.SDK
 
                 if (string.IsNullOrEmpty(ExtensionID))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"ExtensionID\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"ExtensionID\" cannot be null or empty.");
                     return false;
                 }
 
@@ -587,7 +587,7 @@ namespace velraren.SDK
                 }
                 else
                 {
-                    UpdateCodeAndDescription(0, "Opera fingerprint obfuscate successfully.");
+                    UpdateCodeAndDescription(Helper.ResultCode.Success, "Opera fingerprint obfuscate successfully.");
                 }
 
                 return ret_value;
@@ -595,7 +595,7 @@ namespace velraren.SDK
             catch (Exception ExThrown)
             {
                 Helper.Helper.WriteLogEntries(ExThrown, "BrowserFingerprinting => ObfuscateOperaFingerprint-2");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
                 return false;
             }
         }
@@ -616,7 +616,7 @@ namespace velraren.SDK
             }
             catch (Exception ExThrown)
             {
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
                 Helper.Helper.WriteLogEntries(ExThrown, "BrowserFingerprinting => ObfuscateOperaFingerprint-1");
                 return false;
             }
@@ -634,7 +634,7 @@ namespace velraren.SDK
 
                 if (string.IsNullOrEmpty(ExtensionID))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"ExtensionID\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"ExtensionID\" cannot be null or empty.");
                     return false;
                 }
 
@@ -672,7 +672,7 @@ namespace velraren.SDK
                 }
                 else
                 {
-                    UpdateCodeAndDescription(0, "Mozilla Firefox fingerprint obfuscate successfully.");
+                    UpdateCodeAndDescription(Helper.ResultCode.Success, "Mozilla Firefox fingerprint obfuscate successfully.");
                 }
 
                 return ret_value;
@@ -680,7 +680,7 @@ namespace velraren.SDK
             catch (Exception ExThrown)
             {
                 Helper.Helper.WriteLogEntries(ExThrown, "BrowserFingerprinting => ObfuscateOperaFingerprint-2");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ExThrown), ExThrown.Message));
                 return false;
             }
         }

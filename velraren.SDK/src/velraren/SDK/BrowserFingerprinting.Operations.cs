@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using velraren.ModelHelper;
+using velraren.SDK.Enum;
 using velraren.SDK.Model;
 
 namespace velraren.SDK
@@ -38,7 +39,7 @@ namespace velraren.SDK
             }
             catch (Exception ex)
             {
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ObfuscateIEFingerprint-1");
             }
 
@@ -95,7 +96,7 @@ namespace velraren.SDK
                 }
                 else
                 {
-                    UpdateCodeAndDescription(0, "Internet Explorer fingerprint obfuscate successfully.");
+                    UpdateCodeAndDescription(Helper.ResultCode.Success, "Internet Explorer fingerprint obfuscate successfully.");
                 }
 
                 return retVal;
@@ -103,7 +104,7 @@ namespace velraren.SDK
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ObfuscateIEFingerprint-2");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return false;
@@ -132,7 +133,7 @@ namespace velraren.SDK
             }
             catch (Exception ex)
             {
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ObfuscateEdgeFingerprint-1");
             }
 
@@ -187,7 +188,7 @@ namespace velraren.SDK
                 }
                 else
                 {
-                    UpdateCodeAndDescription(0, "Microsoft Edge fingerprint obfuscate successfully.");
+                    UpdateCodeAndDescription(Helper.ResultCode.Success, "Microsoft Edge fingerprint obfuscate successfully.");
                 }
 
 
@@ -196,7 +197,7 @@ namespace velraren.SDK
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ObfuscateEdgeFingerprint-2");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return false;
@@ -243,14 +244,14 @@ namespace velraren.SDK
                 if (!request.Any(a => a.Browser == Browsers.Opera)) { errors.Add("ExtensionID for Opera is not provided."); }
                 // Code 0 is set even when retVal is false. The description lists the per-browser
                 // results plus any browsers skipped for lack of an extension ID.
-                UpdateCodeAndDescription(0, string.Join(Environment.NewLine, errors));
+                UpdateCodeAndDescription(Helper.ResultCode.Success, string.Join(Environment.NewLine, errors));
                 return retVal;
 
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ObfuscateForAll");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return false;
@@ -272,7 +273,7 @@ namespace velraren.SDK
                 // Null is rejected, but an empty list passes and ends with code 8.
                 if (request == null)
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"request\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"request\" cannot be null or empty.");
                     return false;
                 }
 
@@ -332,7 +333,7 @@ namespace velraren.SDK
                     // Passing null records one history entry for the whole batch instead of one
                     // per browser.
                     InsertFingerprintChangeRecordToDB(null);
-                    UpdateCodeAndDescription(0, string.Join(Environment.NewLine, description));
+                    UpdateCodeAndDescription(Helper.ResultCode.Success, string.Join(Environment.NewLine, description));
                 }
                 else
                 {
@@ -345,7 +346,7 @@ namespace velraren.SDK
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ObfuscateForRequested");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return false;
@@ -368,7 +369,7 @@ namespace velraren.SDK
                 // to the default of 60.
                 if (MinutesBeforeNow < 1)
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"MinutesBeforeNow\" cannot be less than 1");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"MinutesBeforeNow\" cannot be less than 1");
                     return null;
                 }
 
@@ -383,7 +384,7 @@ namespace velraren.SDK
                 }
                 else
                 {
-                    UpdateCodeAndDescription(0, "Fingerprint change list returned successfully.");
+                    UpdateCodeAndDescription(Helper.ResultCode.Success, "Fingerprint change list returned successfully.");
                 }
 
                 return retList;
@@ -391,7 +392,7 @@ namespace velraren.SDK
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => GetFingerprintChanges");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return null;
@@ -410,7 +411,7 @@ namespace velraren.SDK
 
                 if (MinutesBeforeNow < 1)
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"MinutesBeforeNow\" cannot be less than 1");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"MinutesBeforeNow\" cannot be less than 1");
                     return null;
                 }
 
@@ -433,7 +434,7 @@ namespace velraren.SDK
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => GetPotentialTrackingAttempts");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return null;
@@ -454,7 +455,7 @@ namespace velraren.SDK
 
                 if (MinutesBeforeNow < 1)
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"MinutesBeforeNow\" cannot be less than 1");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"MinutesBeforeNow\" cannot be less than 1");
                     return false;
                 }
 
@@ -464,7 +465,7 @@ namespace velraren.SDK
                 bool retVal = Query.DeleteHistoryRecords(MinutesBeforeNow.Value * -1, "PotentialTracking", out deletedRecords);
                 if (retVal)
                 {
-                    UpdateCodeAndDescription(0, string.Format("{0} records deleted.", deletedRecords));
+                    UpdateCodeAndDescription(Helper.ResultCode.Success, string.Format("{0} records deleted.", deletedRecords));
                 }
                 else
                 {
@@ -476,7 +477,7 @@ namespace velraren.SDK
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => DeletePotentialTrackingRecord");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return false;
@@ -496,7 +497,7 @@ namespace velraren.SDK
 
                 if (MinutesBefore < 1)
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"MinutesBefore\" cannot be less than 1");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"MinutesBefore\" cannot be less than 1");
                     return false;
                 }
 
@@ -507,7 +508,7 @@ namespace velraren.SDK
                 bool retVal = Query.DeleteHistoryRecords(MinutesBefore.Value * -1, "FingerprintChange", out deletedRecords);
                 if (retVal)
                 {
-                    UpdateCodeAndDescription(0, string.Format("{0} records deleted.", deletedRecords));
+                    UpdateCodeAndDescription(Helper.ResultCode.Success, string.Format("{0} records deleted.", deletedRecords));
                 }
                 else
                 {
@@ -519,7 +520,7 @@ namespace velraren.SDK
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => DeleteFingerprintChangeRecord");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return false;
@@ -538,7 +539,7 @@ namespace velraren.SDK
 
                 if (Attributes == null || Attributes.Count < 1)
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"Attributes\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"Attributes\" cannot be null or empty.");
                     return false;
                 }
 
@@ -559,14 +560,14 @@ namespace velraren.SDK
 
                 ClearChromeHistory(Attributes);
 
-                UpdateCodeAndDescription(0, "History and Stored Data cleared successfully for Google Chrome.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "History and Stored Data cleared successfully for Google Chrome.");
 
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ClearChromeHistoryAndStoredData");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return false;
@@ -585,7 +586,7 @@ namespace velraren.SDK
 
                 if (Attributes == null || Attributes.Count < 1)
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"Attributes\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"Attributes\" cannot be null or empty.");
                     return false;
                 }
 
@@ -603,14 +604,14 @@ namespace velraren.SDK
 
                 ClearOperaHistory(Attributes);
 
-                UpdateCodeAndDescription(0, "History and Stored Data cleared successfully for Opera.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "History and Stored Data cleared successfully for Opera.");
 
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ClearOperaHistoryAndStoredData");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return false;
@@ -629,7 +630,7 @@ namespace velraren.SDK
 
                 if (Attributes == null || Attributes.Count < 1)
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"Attributes\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"Attributes\" cannot be null or empty.");
                     return false;
                 }
 
@@ -647,14 +648,14 @@ namespace velraren.SDK
 
                 ClearFirefoxHistory(Attributes);
 
-                UpdateCodeAndDescription(0, "History and Stored Data cleared successfully for Mozilla Firefox.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "History and Stored Data cleared successfully for Mozilla Firefox.");
 
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ClearFirefoxHistoryAndStoredData");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return false;
@@ -673,7 +674,7 @@ namespace velraren.SDK
 
                 if (Attributes == null || Attributes.Count < 1)
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"Attributes\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"Attributes\" cannot be null or empty.");
                     return false;
                 }
 
@@ -691,14 +692,14 @@ namespace velraren.SDK
 
                 ClearIEHistory(Attributes);
 
-                UpdateCodeAndDescription(0, "History and Stored Data cleared successfully for Internet Explorer.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "History and Stored Data cleared successfully for Internet Explorer.");
 
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ClearIEHistoryAndStoredData");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return false;
@@ -717,7 +718,7 @@ namespace velraren.SDK
 
                 if (Attributes == null || Attributes.Count < 1)
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"Attributes\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"Attributes\" cannot be null or empty.");
                     return false;
                 }
 
@@ -735,14 +736,14 @@ namespace velraren.SDK
 
                 ClearEdgeHistory(Attributes);
 
-                UpdateCodeAndDescription(0, "History and Stored Data cleared successfully for Microsoft Edge.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "History and Stored Data cleared successfully for Microsoft Edge.");
 
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ClearEdgeHistoryAndStoredData");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
             return false;
@@ -821,13 +822,13 @@ namespace velraren.SDK
                 }
                 //Clear font list from application config
                 config.Update("FontList", "");
-                UpdateCodeAndDescription(0, "Fonts restored successfully.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "Fonts restored successfully.");
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => FontsRestoreToDefault");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
             return false;
 
@@ -849,13 +850,13 @@ namespace velraren.SDK
                 // Installed fonts are restored only once every browser has been reset, as
                 // CheckForFontsRestore decides.
                 CheckForFontsRestore();
-                UpdateCodeAndDescription(0, "Google Chrome restored successfully.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "Google Chrome restored successfully.");
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => ChromeRestoreToDefault");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
             return false;
         }
@@ -875,13 +876,13 @@ namespace velraren.SDK
                 RestoreFingerprintForTheBrowser(Browsers.Opera);
                 // Fonts are restored only when no browser still has changes recorded.
                 CheckForFontsRestore();
-                UpdateCodeAndDescription(0, "Opera restored successfully.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "Opera restored successfully.");
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => OperaRestoreToDefault");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
             return false;
         }
@@ -900,13 +901,13 @@ namespace velraren.SDK
                 RestoreFingerprintForTheBrowser(Browsers.MozillaFirefox);
                 // Fonts are restored only when no browser still has changes recorded.
                 CheckForFontsRestore();
-                UpdateCodeAndDescription(0, "Mozilla Firefox restored successfully.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "Mozilla Firefox restored successfully.");
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => FirefoxRestoreToDefault");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
             return false;
         }
@@ -925,13 +926,13 @@ namespace velraren.SDK
                 RestoreFingerprintForTheBrowser(Browsers.InternetExplorer);
                 // Fonts are restored only when no browser still has changes recorded.
                 CheckForFontsRestore();
-                UpdateCodeAndDescription(0, "Internet Explorer restored successfully.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "Internet Explorer restored successfully.");
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => IERestoreToDefault");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
             return false;
         }
@@ -951,13 +952,13 @@ namespace velraren.SDK
                 RestoreFingerprintForTheBrowser(Browsers.MicrosoftEdge);
                 // Fonts are restored only when no browser still has changes recorded.
                 CheckForFontsRestore();
-                UpdateCodeAndDescription(0, "Microsoft Edge restored successfully.");
+                UpdateCodeAndDescription(Helper.ResultCode.Success, "Microsoft Edge restored successfully.");
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => EdgeRestoreToDefault");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
             return false;
         }
@@ -979,14 +980,14 @@ namespace velraren.SDK
                 // removed first.
                 if (string.IsNullOrEmpty(filterExeFullPath) || !Path.IsPathRooted(filterExeFullPath) || !File.Exists(filterExeFullPath))
                 {
-                    UpdateCodeAndDescription(14, "VelrarenAntiTrackPremiumFilter is missing.");
+                    UpdateCodeAndDescription((int)Status.FilterNotExist, "VelrarenAntiTrackPremiumFilter is missing.");
                     return false;
                 }
 
                 // The check goes by process name, so any running instance blocks a second start.
                 if (Process.GetProcessesByName("VelrarenAntiTrackPremiumFilter").Length > 0)
                 {
-                    UpdateCodeAndDescription(15, "VelrarenAntiTrackPremium filter is already running.");
+                    UpdateCodeAndDescription((int)Status.FilterAlreadyRunning, "VelrarenAntiTrackPremium filter is already running.");
                     return false;
                 }
                 Process.Start(filterExeFullPath);
@@ -994,13 +995,13 @@ namespace velraren.SDK
                 // checking that the process is still running.
                 Thread.Sleep(100);
 
-                UpdateCodeAndDescription(0, "VelrarenAntiTrackPremiumFilter is started successfully.");
+                UpdateCodeAndDescription((int)Status.Success, "VelrarenAntiTrackPremiumFilter is started successfully.");
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => RunVelrarenFilter");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription((int)Status.Error, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
 
@@ -1021,7 +1022,7 @@ namespace velraren.SDK
 
                 if (string.IsNullOrEmpty(filterExeFullPath) || !Path.IsPathRooted(filterExeFullPath) || !File.Exists(filterExeFullPath))
                 {
-                    UpdateCodeAndDescription(14, "VelrarenAntiTrackPremiumFilter is missing.");
+                    UpdateCodeAndDescription((int)Status.FilterNotExist, "VelrarenAntiTrackPremiumFilter is missing.");
                     return false;
                 }
 
@@ -1037,13 +1038,13 @@ namespace velraren.SDK
                 EventWaitHandle wh = new EventWaitHandle(false, EventResetMode.ManualReset, "AVATP_NF-GLOBAL_CloseApplication");
                 wh.Set();
 
-                UpdateCodeAndDescription(0, "VelrarenAntiTrackPremiumFilter is stoped successfully.");
+                UpdateCodeAndDescription((int)Status.Success, "VelrarenAntiTrackPremiumFilter is stoped successfully.");
                 return true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => StopVelrarenFilter");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription((int)Status.Error, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
 
 

@@ -160,17 +160,17 @@ namespace velraren.SDK
                     // Code 2 means a parameter was rejected, 16 means success and 1 means an
                     // exception. The text goes to ErrorDescription through
                     // UpdateCodeAndDescription.
-                    UpdateCodeAndDescription(2, "Parameter \"UserName\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"UserName\" cannot be null or empty.");
                     return IsUserkeydSet;
                 }
                 if (String.IsNullOrEmpty(UserEmail))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"UserEmail\" cannot be null or empty.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"UserEmail\" cannot be null or empty.");
                     return IsUserkeydSet;
                 }
                 if(!Helper.Helper.IsEmailValid(UserEmail))
                 {
-                    UpdateCodeAndDescription(2, "Parameter \"UserEmail\" is invalid.");
+                    UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"UserEmail\" is invalid.");
                     return IsUserkeydSet;
                 }
 
@@ -193,7 +193,7 @@ namespace velraren.SDK
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => UpdateUserDetails");
-                UpdateCodeAndDescription(1, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
+                UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
             return IsUserkeydSet;
         }
