@@ -1001,14 +1001,14 @@ namespace velraren.ModelHelper
         public bool DeleteHistoryRecords(int minutesBefore, string type, out int recordsDeleted)
         {
             recordsDeleted = 0;
-            string rows;
+            string rowFilter;
             switch (type?.ToLower()?.Trim())
             {
                 case "potentialtracking":
-                    rows = "ParentURL != ''";
+                    rowFilter = "ParentURL != ''";
                     break;
                 case "fingerprintchange":
-                    rows = "ParentURL = '' AND ChildURL = ''";
+                    rowFilter = "ParentURL = '' AND ChildURL = ''";
                     break;
                 default:
                     return false;
@@ -1019,7 +1019,7 @@ namespace velraren.ModelHelper
                 {
                     conn.Open();
                     SqlCeCommand cmd = conn.CreateCommand();
-                    cmd.CommandText = "DELETE FROM TrackOFFEntries WHERE " + rows + " AND TrackOFFEntryDate < @expire";
+                    cmd.CommandText = "DELETE FROM TrackOFFEntries WHERE " + rowFilter + " AND TrackOFFEntryDate < @expire";
                     cmd.Parameters.AddWithValue("@expire", DateTime.Now.AddMinutes(minutesBefore));
                     recordsDeleted = cmd.ExecuteNonQuery();
                     cmd.Dispose();

@@ -18,7 +18,7 @@ namespace velraren.SDK
             try
             {
                 string PreferencePath = string.Empty;
-                string UserProfile = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "AppData\\Local\\Google\\Chrome\\User Data\\");
+                string userDataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "AppData\\Local\\Google\\Chrome\\User Data\\");
                 ResetCodeAndDescription();
                 if (string.IsNullOrEmpty(ExtensionID))
                 {
@@ -28,10 +28,10 @@ namespace velraren.SDK
                 if (IsChromeBrowserInstalled() && IsChromeExtensionInstalled(ExtensionID))
                 {
                     string path = IsWindowsXP() ? "\\Local Settings\\Application Data\\Google\\Chrome\\User Data\\" : "\\AppData\\Local\\Google\\Chrome\\User Data\\";
-                    UserProfile = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + path;
+                    userDataPath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + path;
                     // The root is rebuilt here because the XP profile layout differs; the value
                     // set at declaration is only kept when the early checks fail.
-                    var localstate = Newtonsoft.Json.JsonConvert.DeserializeObject<dynamic>(System.IO.File.ReadAllText(System.IO.Path.Combine(UserProfile, "Local State")));
+                    var localstate = Newtonsoft.Json.JsonConvert.DeserializeObject<dynamic>(System.IO.File.ReadAllText(System.IO.Path.Combine(userDataPath, "Local State")));
                     PreferencePath = string.Empty;
                     
                     foreach (var LSProp in localstate)
@@ -39,8 +39,8 @@ namespace velraren.SDK
                         var LSProperty = (JProperty) LSProp;
                         if (LSProperty?.Path?.ToLower() == "profile")
                         {
-                            var infocache = Newtonsoft.Json.JsonConvert.DeserializeObject<dynamic>(LSProperty?.Value?.ToString());
-                            foreach (var profile in infocache)
+                            var profileSection = Newtonsoft.Json.JsonConvert.DeserializeObject<dynamic>(LSProperty?.Value?.ToString());
+                            foreach (var profile in profileSection)
                             {
                                 var ProfileProperty = (JProperty) profile;
                                 if (ProfileProperty?.Name?.ToLower() == "info_cache")
@@ -48,7 +48,7 @@ namespace velraren.SDK
                                     // If different folder is created under Chrome root folder in future and this code
                                     // is not removed the parsing logic would result in Exception, therefore a condition
                                     // is added to check if the folder exits or not
-                                    foreach (JProperty info_cache in (IEnumerable<JToken>)ProfileProperty?.Value)
+                                    foreach (JProperty profileEntry in (IEnumerable<JToken>)ProfileProperty?.Value)
                                     {
                                         // Cleared for each profile so a path from an earlier
                                         // profile is never carried into the next iteration.
@@ -58,10 +58,10 @@ namespace velraren.SDK
                                         // yields a valid folder path such as "User Data\Default";
                                         // profiles listed in Local State without a folder are
                                         // skipped.
-                                        if (System.IO.Directory.Exists(string.Format("{0}{1}", UserProfile, info_cache?.Name)))
+                                        if (System.IO.Directory.Exists(string.Format("{0}{1}", userDataPath, profileEntry?.Name)))
                                         {
                                             // Check Preference File for Chrome Browser
-                                            PreferencePath = string.Format("{0}\\Preferences", System.IO.Path.Combine(UserProfile, info_cache?.Name));
+                                            PreferencePath = string.Format("{0}\\Preferences", System.IO.Path.Combine(userDataPath, profileEntry?.Name));
                                             // Preferences is read before Secure Preferences, and
                                             // the first profile where either reports the extension
                                             // enabled ends the whole search with true.
@@ -71,7 +71,7 @@ namespace velraren.SDK
                                             }
 
                                             // Check Secure Preference File for Chrome Browser
-                                            PreferencePath = string.Format("{0}\\Secure Preferences", System.IO.Path.Combine(UserProfile, info_cache?.Name));
+                                            PreferencePath = string.Format("{0}\\Secure Preferences", System.IO.Path.Combine(userDataPath, profileEntry?.Name));
                                             if (ChromeCheckForTheExtensionState(ExtensionID, PreferencePath))
                                             {
                                                 return true;
@@ -136,7 +136,7 @@ namespace velraren.SDK
                                     var SettingProperty = (JProperty) setting;
                                     // The extension ID match ignores case, so an ID given in
                                     // either case finds the entry.
-                                    if (SettingProperty.Path.ToString().ToLower() == ExtensionID.ToLower())
+                                    if (SettingProperty.Path.ToLower() == ExtensionID.ToLower())
                                     {
                                         var extensionSetting = Newtonsoft.Json.JsonConvert.DeserializeObject<dynamic>(SettingProperty.Value.ToString());
                                         string isPending = Convert.ToString(extensionSetting["is_pending_third_party_install"]);
@@ -210,13 +210,11 @@ namespace velraren.SDK
                 }
 
 
-                string PrefPath = string.Empty;
-                string SecurePrefPath = string.Empty;
                 GetMachineConfiguration();
                 // Only the "Opera Stable" profile under roaming application data is checked; other
                 // Opera channels or profiles are not read.
-                PrefPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Opera Software\\Opera Stable\\Preferences");
-                SecurePrefPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Opera Software\\Opera Stable\\Secure Preferences");
+                string PrefPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Opera Software\\Opera Stable\\Preferences");
+                string SecurePrefPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Opera Software\\Opera Stable\\Secure Preferences");
                 
                 bool ExtensionEnabled = OperaExtensionStateCheck(ExtensionID, PrefPath);
 

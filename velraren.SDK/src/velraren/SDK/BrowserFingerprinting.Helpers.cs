@@ -724,10 +724,9 @@ namespace velraren.SDK
         {
             try
             {
-                string eventType = string.Empty;
                 // With no browser, the record is tagged "Automatic". Otherwise the enum name is
                 // used, and the keys below depend on that name.
-                eventType = browser == null ? "Automatic" : browser.ToString();
+                string eventType = browser == null ? "Automatic" : browser.ToString();
 
                 //get tracker count:
                 //Update the last Tracking entry count:
@@ -862,7 +861,7 @@ namespace velraren.SDK
                 //In this case, verify if a Valid Avatar which hasn't used within last 10 entries within SQlite.
                 if (count >= MaximumRetryCount)// Picked Value is wrong, kill the possibility by iterating entiere Avatar which not used within the Tracking Entries List.
                 {
-                    for (int i = 1; i <= AvatarConst.MaxAvatarId; i++)
+                    for (int i = AvatarConst.MinAvatarId; i <= AvatarConst.MaxAvatarId; i++)
                     {
                         lastXSortedTrackingIds = trackingIdList.OrderByDescending(o => o.ObfuscatedDateTime).Take(AvatarConst.LastNCheck);
                         if (!(lastXSortedTrackingIds?.Any(a => a.AvatarId == i) == true))
@@ -1029,17 +1028,17 @@ namespace velraren.SDK
                 // This will append the extension entry to the already existing
                 // extensions.json file of the Firefox browser.
 
-                int GetStringLength = _currentContent.Length;
+                int contentLength = _currentContent.Length;
                 // The new entry goes just before the last ']' in extensions.json. For content
-                // "[a]}" (length 4), ']' is at index 2, so _TobeCopiedStrPosition = 2,
+                // "[a]}" (length 4), ']' is at index 2, so tailLength = 2,
                 // _OriginalContent = "[a" and _RestofTheContent = "]}".
                 int LastBracketPosition = _currentContent.LastIndexOf(']');
-                int _TobeCopiedStrPosition = GetStringLength - LastBracketPosition;
-                int _TobeCopiedSrtLength = _currentContent.Length - _TobeCopiedStrPosition;
+                int tailLength = contentLength - LastBracketPosition;
+                int headLength = _currentContent.Length - tailLength;
 
 
-                var _OriginalContent = _currentContent.Substring(0, _currentContent.Length - _TobeCopiedStrPosition);
-                var _RestofTheContent = _currentContent.Substring(_TobeCopiedSrtLength, GetStringLength - _TobeCopiedSrtLength);
+                var _OriginalContent = _currentContent.Substring(0, _currentContent.Length - tailLength);
+                var _RestofTheContent = _currentContent.Substring(headLength, contentLength - headLength);
                 StringBuilder _ExtensionContent = new StringBuilder();
 
                 _ExtensionContent.Append(@"{ ""id"":");

@@ -177,12 +177,12 @@ namespace velraren.SDK
                         // A missing TotalCookieClears value converts to 0, so the first clear
                         // stores 1. If the key itself is missing, OpenSubKey returns null and the
                         // next call throws into the catch below, where it is only logged.
-                        int click = Convert.ToInt32(key.GetValue("TotalCookieClears"));
+                        int cookieClearCount = Convert.ToInt32(key.GetValue("TotalCookieClears"));
                         // A negative stored count is left unchanged rather than incremented.
-                        if (click >= 0)
+                        if (cookieClearCount >= 0)
                         {
-                            click = click + 1;
-                            key.SetValue("TotalCookieClears", Convert.ToString(click));
+                            cookieClearCount = cookieClearCount + 1;
+                            key.SetValue("TotalCookieClears", Convert.ToString(cookieClearCount));
                         }
                         key.Close();
                     }
@@ -389,11 +389,11 @@ namespace velraren.SDK
                     if (Attributes.Contains(velraren.SDK.Model.BrowserAttribute.HTTPCookies) || Attributes.Contains(velraren.SDK.Model.BrowserAttribute.FlashCookies))
                     {
                         RegistryKey key = Registry.CurrentUser.OpenSubKey(RegistryPath.UninstallVelrarenTimeVersionPath, true);
-                        int click = Convert.ToInt32(key.GetValue("TotalCookieClears"));
-                        if (click >= 0)
+                        int cookieClearCount = Convert.ToInt32(key.GetValue("TotalCookieClears"));
+                        if (cookieClearCount >= 0)
                         {
-                            click = click + 1;
-                            key.SetValue("TotalCookieClears", Convert.ToString(click));
+                            cookieClearCount = cookieClearCount + 1;
+                            key.SetValue("TotalCookieClears", Convert.ToString(cookieClearCount));
                         }
                         key.Close();
                     }
@@ -573,11 +573,11 @@ namespace velraren.SDK
                     if (Attributes.Contains(velraren.SDK.Model.BrowserAttribute.HTTPCookies) || Attributes.Contains(velraren.SDK.Model.BrowserAttribute.FlashCookies))
                     {
                         RegistryKey key = Registry.CurrentUser.OpenSubKey(RegistryPath.UninstallVelrarenTimeVersionPath, true);
-                        int click = Convert.ToInt32(key.GetValue("TotalCookieClears"));
-                        if (click >= 0)
+                        int cookieClearCount = Convert.ToInt32(key.GetValue("TotalCookieClears"));
+                        if (cookieClearCount >= 0)
                         {
-                            click = click + 1;
-                            key.SetValue("TotalCookieClears", Convert.ToString(click));
+                            cookieClearCount = cookieClearCount + 1;
+                            key.SetValue("TotalCookieClears", Convert.ToString(cookieClearCount));
                         }
                         key.Close();
                     }
@@ -621,7 +621,7 @@ namespace velraren.SDK
                 string pathProfileRoaming = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "Mozilla\\firefox\\Profiles", firefoxProfile.Split(new char[] { '/' })[1]);
                 appData = pathProfileRoaming;
 
-                bool bCookieCacheClear = false;
+                bool autocompleteCleared = false;
                 ConfigKeyHelper obj = new ConfigKeyHelper();
 
                 foreach (velraren.SDK.Model.BrowserAttribute attrToClear in Attributes)
@@ -643,7 +643,7 @@ namespace velraren.SDK
                                 #region code
                                 // The flag makes this block run once per call even if Autocomplete
                                 // appears more than once in the list.
-                                if (!bCookieCacheClear)
+                                if (!autocompleteCleared)
                                 {
                                     appData = cachePath + "\\cache2\\";
                                     DeleteFolderAndFile(appData, true);
@@ -659,7 +659,7 @@ namespace velraren.SDK
                                     DeleteFolderAndFile(pathProfileRoaming + "\\search.json", false);
                                     DeleteFolderAndFile(pathProfileRoaming + "\\formhistory.sqlite", false);
 
-                                    bCookieCacheClear = true;
+                                    autocompleteCleared = true;
                                 }
                                 break;
                             #endregion
@@ -748,11 +748,11 @@ namespace velraren.SDK
                     if (Attributes.Contains(velraren.SDK.Model.BrowserAttribute.HTTPCookies) || Attributes.Contains(velraren.SDK.Model.BrowserAttribute.FlashCookies))
                     {
                         RegistryKey key = Registry.CurrentUser.OpenSubKey(RegistryPath.UninstallVelrarenTimeVersionPath, true);
-                        int click = Convert.ToInt32(key.GetValue("TotalCookieClears"));
-                        if (click >= 0)
+                        int cookieClearCount = Convert.ToInt32(key.GetValue("TotalCookieClears"));
+                        if (cookieClearCount >= 0)
                         {
-                            click = click + 1;
-                            key.SetValue("TotalCookieClears", Convert.ToString(click));
+                            cookieClearCount = cookieClearCount + 1;
+                            key.SetValue("TotalCookieClears", Convert.ToString(cookieClearCount));
                         }
                         key.Close();
                     }

@@ -312,8 +312,8 @@ namespace velraren.SDK
                 // use AppData\Local. Both are relative to the user profile folder.
                 var pathToAppend = (IsWindowsXP())
                    ? @"\Local Settings\Application Data\Google\Chrome\User Data\" : @"\AppData\Local\Google\Chrome\User Data\";
-                var usrPath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + pathToAppend;
-                var parsedJsonFile = JsonConvert.DeserializeObject<dynamic>(File.ReadAllText(Path.Combine(usrPath, "Local State")));
+                var userDataPath = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + pathToAppend;
+                var parsedJsonFile = JsonConvert.DeserializeObject<dynamic>(File.ReadAllText(Path.Combine(userDataPath, "Local State")));
                 foreach (var element in parsedJsonFile)
                 {
                     var jprop = (JProperty)element;
@@ -328,19 +328,18 @@ namespace velraren.SDK
                             if (prp?.Name.ToLower() == "info_cache")
                             {
                                 // Each property name under info_cache is used as a profile folder
-                                // name. It is appended straight to usrPath, which already ends in
-                                // a backslash, e.g. usrPath + "Default".
+                                // name. It is appended straight to userDataPath, which already ends in
+                                // a backslash, e.g. userDataPath + "Default".
                                 foreach (JProperty p in prp.Value)
                                 {
-                                    var p1 = string.Empty;
-                                    p1 = string.Format("{0}{1}", usrPath, p?.Name);
-                                    if (Directory.Exists(p1))
+                                    var profileDir = string.Format("{0}{1}", userDataPath, p?.Name);
+                                    if (Directory.Exists(profileDir))
                                     {
                                         // ExtensionID is used as a GetDirectories search pattern,
                                         // matched against folder names at any depth under
                                         // Extensions, and wildcards in it are honoured. If
                                         // Extensions is missing, the profile counts as a miss.
-                                        if (!Directory.Exists(p1 + @"\Extensions") || Directory.GetDirectories(p1 + @"\Extensions", ExtensionID, SearchOption.AllDirectories)?.Length < 1)
+                                        if (!Directory.Exists(profileDir + @"\Extensions") || Directory.GetDirectories(profileDir + @"\Extensions", ExtensionID, SearchOption.AllDirectories)?.Length < 1)
                                         {
                                             // A miss only records the status, and the loop goes on
                                             // to the next profile. The last profile checked
@@ -525,7 +524,7 @@ namespace velraren.SDK
                                     var j1 = (JProperty)t;
                                     // Extension IDs are compared case-insensitively against the
                                     // keys under extensions.settings.
-                                    if (j1?.Path.ToString().ToLower() == ExtensionID.ToLower())
+                                    if (j1?.Path.ToLower() == ExtensionID.ToLower())
                                     {
                                         var state = JsonConvert.DeserializeObject<dynamic>(j1.Value?.ToString());
                                         foreach (var t1 in state)

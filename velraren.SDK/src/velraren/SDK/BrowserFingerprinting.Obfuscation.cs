@@ -43,8 +43,8 @@ namespace velraren.SDK
                 // The profile value from ReadFirefoxProfile is split on '/' and element [1] is
                 // taken as the folder name under Profiles, so a value with no '/' throws
                 // IndexOutOfRangeException, which the outer catch turns into code 1.
-                string sDirectoryPath = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mozilla\\firefox\\Profiles", pnFirefoxProfile.Split('/')[1]), "extensions.json");
-                if (!File.Exists(sDirectoryPath))
+                string extensionsJsonPath = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mozilla\\firefox\\Profiles", pnFirefoxProfile.Split('/')[1]), "extensions.json");
+                if (!File.Exists(extensionsJsonPath))
                 {
                     UpdateCodeAndDescription(Helper.ResultCode.ExtensionNotInstalled, "Extension for Mozilla Firefox is not installed");
                     return false;
@@ -52,7 +52,7 @@ namespace velraren.SDK
 
                 // The JSON text passes through two regex replacements before parsing; the second
                 // replaces each backslash with a backslash, so only the first changes the text.
-                dynamic JsonObject = JsonConvert.DeserializeObject(Regex.Replace(Regex.Replace(File.ReadAllText(sDirectoryPath), @"@""(?:""""|[^""])*""", @"\\", RegexOptions.IgnorePatternWhitespace), @"\\", @"\\"));
+                dynamic JsonObject = JsonConvert.DeserializeObject(Regex.Replace(Regex.Replace(File.ReadAllText(extensionsJsonPath), @"@""(?:""""|[^""])*""", @"\\", RegexOptions.IgnorePatternWhitespace), @"\\", @"\\"));
 
                 string sExtensionMatchedValue = string.Empty;
                 bool isExtensionFound = false;

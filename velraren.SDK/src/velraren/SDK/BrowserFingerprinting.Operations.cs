@@ -279,7 +279,7 @@ namespace velraren.SDK
 
                 List<string> description = new List<string>();
                 bool retValResult = false;
-                bool retValEdgeAndIe = false;
+                bool anySucceeded = false;
 
                 foreach (ObfuscationRequest item in request)
                 {
@@ -313,7 +313,7 @@ namespace velraren.SDK
                     {
                         // Despite its name, this flag turns true as soon as any requested browser
                         // succeeds, whichever browser it is.
-                        retValEdgeAndIe = true;
+                        anySucceeded = true;
                     }
 
                     description.Add(ErrorDescription);
@@ -323,12 +323,12 @@ namespace velraren.SDK
                     Thread.Sleep(rand.Next(50));
                 }
 
-                if (retValEdgeAndIe)
+                if (anySucceeded)
                 {
                     ObfuscateFonts();
                 }
 
-                if(retValEdgeAndIe)
+                if(anySucceeded)
                 {
                     // Passing null records one history entry for the whole batch instead of one
                     // per browser.
@@ -340,7 +340,7 @@ namespace velraren.SDK
                     UpdateCodeAndDescription(8, string.Join(Environment.NewLine, description));
                 }
 
-                return retValEdgeAndIe;
+                return anySucceeded;
 
             }
             catch (Exception ex)
@@ -804,7 +804,7 @@ namespace velraren.SDK
                         counter = 1;
                         // Removal is spaced 120 ms apart per font.
                         Thread.Sleep(120);
-                        string sourcePath = (Path.Combine(_destinationPath, item.ToString()));
+                        string sourcePath = Path.Combine(_destinationPath, item);
                         // Only Windows has gdi32's font table to remove the font from.
                         if (File.Exists(sourcePath) && Environment.OSVersion.Platform == PlatformID.Win32NT)
                         {

@@ -152,7 +152,7 @@ namespace velraren.SDK
         /// <param name="UserEmail"> Email ID to be updated</param>
         public bool UpdateUserDetails(string UserName, string UserEmail)
         {
-            bool IsUserkeydSet = false;
+            bool isUpdated = false;
             try
             {
                 if (String.IsNullOrEmpty(UserName))
@@ -161,17 +161,17 @@ namespace velraren.SDK
                     // exception. The text goes to ErrorDescription through
                     // UpdateCodeAndDescription.
                     UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"UserName\" cannot be null or empty.");
-                    return IsUserkeydSet;
+                    return isUpdated;
                 }
                 if (String.IsNullOrEmpty(UserEmail))
                 {
                     UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"UserEmail\" cannot be null or empty.");
-                    return IsUserkeydSet;
+                    return isUpdated;
                 }
                 if(!Helper.Helper.IsEmailValid(UserEmail))
                 {
                     UpdateCodeAndDescription(Helper.ResultCode.InvalidParams, "Parameter \"UserEmail\" is invalid.");
-                    return IsUserkeydSet;
+                    return isUpdated;
                 }
 
                 ConfigKeyHelper cnxMgr = new ConfigKeyHelper();
@@ -188,14 +188,14 @@ namespace velraren.SDK
                     cnxMgr.Update("UserEmail", UserEmail);
 
                 UpdateCodeAndDescription(16, "User details updated successfully.");
-                IsUserkeydSet = true;
+                isUpdated = true;
             }
             catch (Exception ex)
             {
                 Helper.Helper.WriteLogEntries(ex, "BrowserFingerprinting => UpdateUserDetails");
                 UpdateCodeAndDescription(Helper.ResultCode.Exception, string.Format("Exception Occurred: Code - {0} | Message - {1}", GetExceptionCode(ex), ex.Message));
             }
-            return IsUserkeydSet;
+            return isUpdated;
         }
 
         /// <summary>
@@ -268,11 +268,11 @@ namespace velraren.SDK
                 Boolean firstRun = false;
 
 
-                string connectionString = userPath + "\\Opera Software\\Opera Stable\\Cookies";
-                if (System.IO.File.Exists(connectionString))
+                string cookiesPath = userPath + "\\Opera Software\\Opera Stable\\Cookies";
+                if (System.IO.File.Exists(cookiesPath))
                 {
                     //Create SQLite connection.
-                    SQLiteConnection orConnection = new SQLiteConnection("Data Source=" + connectionString);
+                    SQLiteConnection orConnection = new SQLiteConnection("Data Source=" + cookiesPath);
                     orConnection.Open();
 
                     SQLiteCommand dbcmd = new SQLiteCommand();
@@ -328,12 +328,12 @@ namespace velraren.SDK
                 ReadCookieWhiteListEntry(out whiteListEntries);
                 Boolean firstRun = false;
 
-                string connectionString = userPath + "\\Opera Software\\Opera Stable\\Cookies-journal";
+                string cookiesPath = userPath + "\\Opera Software\\Opera Stable\\Cookies-journal";
                 int i = 1;
-                if (System.IO.File.Exists(connectionString))
+                if (System.IO.File.Exists(cookiesPath))
                 {
                     //Create SQLite connection.
-                    SQLiteConnection orConnection = new SQLiteConnection("Data Source=" + connectionString);
+                    SQLiteConnection orConnection = new SQLiteConnection("Data Source=" + cookiesPath);
                     orConnection.Open();
 
                     SQLiteCommand dbcmd = new SQLiteCommand();
@@ -383,11 +383,11 @@ namespace velraren.SDK
                 Boolean firstRun = false;
 
 
-                string connectionString = userPath + "\\Opera Software\\Opera Stable\\Extension Cookies";
-                if (System.IO.File.Exists(connectionString))
+                string cookiesPath = userPath + "\\Opera Software\\Opera Stable\\Extension Cookies";
+                if (System.IO.File.Exists(cookiesPath))
                 {
                     //Create SQLite connection.
-                    SQLiteConnection orConnection = new SQLiteConnection("Data Source=" + connectionString);
+                    SQLiteConnection orConnection = new SQLiteConnection("Data Source=" + cookiesPath);
                     orConnection.Open();
 
                     SQLiteCommand dbcmd = new SQLiteCommand();
@@ -435,9 +435,9 @@ namespace velraren.SDK
 
                 Boolean firstRun = false;
 
-                string connectionString = userPath + "\\Opera Software\\Opera Stable\\Extension Cookies-journal";
+                string cookiesPath = userPath + "\\Opera Software\\Opera Stable\\Extension Cookies-journal";
 
-                if (System.IO.File.Exists(connectionString))
+                if (System.IO.File.Exists(cookiesPath))
                 {
                     // Unlike the other three blocks, this one reads the whitelist only after
                     // confirming the file exists.
@@ -445,7 +445,7 @@ namespace velraren.SDK
                     ReadCookieWhiteListEntry(out whiteListEntries);
 
                     //Create SQLite connection.
-                    SQLiteConnection orConnection = new SQLiteConnection("Data Source=" + connectionString);
+                    SQLiteConnection orConnection = new SQLiteConnection("Data Source=" + cookiesPath);
                     orConnection.Open();
 
                     SQLiteCommand dbcmd = new SQLiteCommand();
@@ -531,18 +531,18 @@ namespace velraren.SDK
                 bool firstRun = false;
                 // Only the last used Chrome profile is cleared. Other profiles keep their cookies.
                 String chromeUserProfileName = Helper.Helper.GetChromeLastUsedProfileName();
-                string connectionString = Helper.Helper.GetLocalAppDataPath() + "\\Google\\Chrome\\User Data\\" + chromeUserProfileName + "\\Cookies";
+                string cookiesPath = Helper.Helper.GetLocalAppDataPath() + "\\Google\\Chrome\\User Data\\" + chromeUserProfileName + "\\Cookies";
                 List<string> whiteListEntries;
                 ReadCookieWhiteListEntry(out whiteListEntries);
                 //In Win-Xp Local App Data Path is: C:\\Documents and Settings\\SiteUser\\Local Settings\\Application Data
-                if (connectionString.Contains("Local Settings"))
+                if (cookiesPath.Contains("Local Settings"))
                 {
                     // On systems where the local path contains "Local Settings", the path is
                     // rebuilt under "Application Data" below that folder.
-                    connectionString = Path.Combine(Helper.Helper.GetLocalAppDataPath(), @"Application Data\Google\Chrome\User Data\" + chromeUserProfileName + "\\Cookies");
+                    cookiesPath = Path.Combine(Helper.Helper.GetLocalAppDataPath(), @"Application Data\Google\Chrome\User Data\" + chromeUserProfileName + "\\Cookies");
                 }
                 //Create SQLite connection.
-                SQLiteConnection orConnection = new SQLiteConnection("Data Source=" + connectionString);
+                SQLiteConnection orConnection = new SQLiteConnection("Data Source=" + cookiesPath);
                 orConnection.Open();
 
                 SQLiteCommand dbcmd = new SQLiteCommand();
@@ -792,8 +792,8 @@ namespace velraren.SDK
             {
                 // The whole file is read as text to search it for whitelisted domains. A file that
                 // cannot be read makes this method return false, which leaves it open to deletion.
-                string fileContent = File.ReadAllText(file.FullName.ToString());
-                var falg = false;
+                string fileContent = File.ReadAllText(file.FullName);
+                var isWhitelisted = false;
                 foreach (string s in CookieWhitelist)
                 {
                     // The entry is cut at its last dot, so "example.com" gives "example" for the
@@ -804,11 +804,11 @@ namespace velraren.SDK
                     // the full entry.
                     if (Regex.IsMatch(Path.GetFileName(file.FullName), pattern) || fileContent.Contains(s))
                     {
-                        falg = true;
+                        isWhitelisted = true;
                         break;
                     }
                 }
-                return falg;
+                return isWhitelisted;
             }
             catch (Exception ex)
             {

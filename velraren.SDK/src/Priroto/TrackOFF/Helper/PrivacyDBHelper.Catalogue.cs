@@ -168,7 +168,7 @@ namespace Priroto.TrackOFF.Helper
                 int privacySettingIndex = 0;
                 int privacyOrder = 0;
                 int privacySettingOrder = 0;
-                int privacyItemIndex = 0;
+                int privacySubgroupOrder = 0;
 
 
                 // The order of entries in this initializer fixes both the Id values and the
@@ -192,10 +192,10 @@ namespace Priroto.TrackOFF.Helper
 
                             new PrivacySubgroup
                             {
-                                // Order here starts from privacyItemIndex at 0, so this first
+                                // Order here starts from privacySubgroupOrder at 0, so this first
                                 // subgroup gets 1. Later groups reset it with "= 1" instead.
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_KeepMePrivateFromMy",
                                 HelpText = "sysprivacy_subgroup_StopsMyOperatingSystemFrom_hover",
                                 Icon = "velrarenImages/icon-system.png",
@@ -358,7 +358,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_KeepMyDataPrivate",
                                 HelpText = "sysprivacy_subgroup_StopsOperatingSystemWindowsApps_hover",
                                 Icon = "velrarenImages/icon-files.png",
@@ -452,7 +452,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_HideMeFromHackers",
                                 HelpText = "sysprivacy_subgroup_StopsHackersFromEasilyAccessing_hover",
                                 Icon = "velrarenImages/icon-hacker.png",
@@ -529,11 +529,11 @@ namespace Priroto.TrackOFF.Helper
 
                             new PrivacySubgroup
                             {
-                                // privacyItemIndex is reset to 1 at the first subgroup of each
+                                // privacySubgroupOrder is reset to 1 at the first subgroup of each
                                 // group, so subgroup Order is local to its group while subgroup Id
                                 // stays global.
                                 Id = ++privacySubgroupIndex,
-                                Order = privacyItemIndex = 1,
+                                Order = privacySubgroupOrder = 1,
                                 Title = "sysprivacy_subgroup_DataSharingWithMicrosoft",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -821,7 +821,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_UserInteraction",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -859,7 +859,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_Security",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -922,7 +922,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_SensorAndLocationServices",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -1014,7 +1014,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_TelemetryAndTelemetryHostsBlocking",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -1218,7 +1218,7 @@ namespace Priroto.TrackOFF.Helper
                             {
                                 // Subgroup Order restarts at 1 in the Network group.
                                 Id = ++privacySubgroupIndex,
-                                Order = privacyItemIndex = 1,
+                                Order = privacySubgroupOrder = 1,
                                 Title = "sysprivacy_subgroup_NetworkDeviceVisibilityAndTracking",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -1257,7 +1257,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_Network",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -1358,7 +1358,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_RemoteAccessibility",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -1434,7 +1434,7 @@ namespace Priroto.TrackOFF.Helper
                             {
                                 // Subgroup Order restarts at 1 in the MyPrivacy group.
                                 Id = ++privacySubgroupIndex,
-                                Order = privacyItemIndex = 1,
+                                Order = privacySubgroupOrder = 1,
                                 Title = "sysprivacy_subgroup_Media",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -1644,7 +1644,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_UserActivity",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -1711,7 +1711,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_WindowsSearch",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -1825,7 +1825,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_CustomerDataSharing",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -1881,7 +1881,7 @@ namespace Priroto.TrackOFF.Helper
                             {
                                 // Subgroup Order restarts at 1 in this group.
                                 Id = ++privacySubgroupIndex,
-                                Order = privacyItemIndex = 1,
+                                Order = privacySubgroupOrder = 1,
                                 Title = "sysprivacy_subgroup_BrowserCleanup",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -2035,7 +2035,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_InternetExplorerConfigurations",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -2217,7 +2217,7 @@ namespace Priroto.TrackOFF.Helper
                             new PrivacySubgroup
                             {
                                 Id = ++privacySubgroupIndex,
-                                Order = ++privacyItemIndex,
+                                Order = ++privacySubgroupOrder,
                                 Title = "sysprivacy_subgroup_Security",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {
@@ -2334,7 +2334,7 @@ namespace Priroto.TrackOFF.Helper
                             {
                                 // Subgroup Order restarts at 1 in this group.
                                 Id = ++privacySubgroupIndex,
-                                Order = privacyItemIndex = 1,
+                                Order = privacySubgroupOrder = 1,
                                 Title = "sysprivacy_subgroup_WindowsExplorer",
                                 Settings = new System.Collections.ObjectModel.ObservableCollection<PrivacySetting>
                                                {

@@ -47,7 +47,7 @@ namespace Priroto.TrackOFF.Helper
                             // kept. The id is converted before this check, so a row with an
                             // unreadable id is logged and skipped even when it would have been
                             // filtered out anyway.
-                            if(isRecommendedGroupsOnly && id != 1)
+                            if(isRecommendedGroupsOnly && id != (int)PrivacyGroupBase.PrivacyGroupEnums.RecommendationSettings)
                                 continue;
 
                             groups.Add(new PrivacyGroup()

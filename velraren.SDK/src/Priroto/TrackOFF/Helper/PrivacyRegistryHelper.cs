@@ -134,15 +134,15 @@ namespace Priroto.TrackOFF.Helper
 
                         if (key != null)
                         {
-                            var keyContent = false;
+                            var valueExists = false;
                             var names = key.GetValueNames();
                             if (names != null && names.Any())
                             {
                                 // The name check ignores case, matching how Windows compares
                                 // registry value names.
-                                keyContent = names.Contains(reg.Key, StringComparer.OrdinalIgnoreCase);
+                                valueExists = names.Contains(reg.Key, StringComparer.OrdinalIgnoreCase);
                             }
-                            if (!keyContent)
+                            if (!valueExists)
                             {
                                 reg.Default = null;
                                 key.Close();

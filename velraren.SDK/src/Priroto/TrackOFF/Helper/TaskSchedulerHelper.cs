@@ -21,10 +21,10 @@ namespace Priroto.TrackOFF.Helper
             {
                 try
                 {
-                    Task task1 = TaskService.Instance.FindTask(task.Name, true);
+                    Task scheduledTask = TaskService.Instance.FindTask(task.Name, true);
 
                     TaskState? state = TaskState.Disabled;
-                    if (task1 != null)
+                    if (scheduledTask != null)
                     {
                         if (isRevert)
                         {
@@ -41,39 +41,39 @@ namespace Priroto.TrackOFF.Helper
                             {
                                 case TaskState.Disabled:
                                     //Task is already disabled
-                                    if (task1.State == TaskState.Disabled)
+                                    if (scheduledTask.State == TaskState.Disabled)
                                     {
                                         break;
                                     }
                                     // A running or active task is stopped before it is disabled.
-                                    if (task1.State == TaskState.Running || task1.IsActive)
+                                    if (scheduledTask.State == TaskState.Running || scheduledTask.IsActive)
                                     {
-                                        task1.Stop();
+                                        scheduledTask.Stop();
                                     }
-                                    task1.Enabled = false;
+                                    scheduledTask.Enabled = false;
                                     break;
                                 case TaskState.Ready:
                                     //Task is already enabled
-                                    if (task1.State == TaskState.Ready)
+                                    if (scheduledTask.State == TaskState.Ready)
                                     {
                                         break;
                                     }
                                     // A queued task is not enabled again. Ready also starts the
                                     // task at once with Run.
-                                    if (task1.State != TaskState.Queued)
+                                    if (scheduledTask.State != TaskState.Queued)
                                     {
-                                        task1.Enabled = true;
+                                        scheduledTask.Enabled = true;
                                     }
-                                    task1.Run();
+                                    scheduledTask.Run();
                                     break;
                                 // These states only make sure the task is enabled; the task is not
                                 // run.
                                 case TaskState.Unknown:
                                 case TaskState.Queued:
                                 case TaskState.Running:
-                                    if (task1.State != TaskState.Queued)
+                                    if (scheduledTask.State != TaskState.Queued)
                                     {
-                                        task1.Enabled = true;
+                                        scheduledTask.Enabled = true;
                                     }
                                     break;
                             }
@@ -97,10 +97,10 @@ namespace Priroto.TrackOFF.Helper
             {
                 try
                 {
-                    Task task1 = TaskService.Instance.FindTask(task.Name, true);
-                    if (task1 != null)
+                    Task scheduledTask = TaskService.Instance.FindTask(task.Name, true);
+                    if (scheduledTask != null)
                     {
-                        task.Default = task1.State;
+                        task.Default = scheduledTask.State;
                     }
                 }
                 catch (Exception ex)

@@ -84,8 +84,7 @@ namespace velraren.SDK.Helper
             {
                 // Reads from the current user hive with no fallback; OpenSubKey returns null when
                 // the key is absent, and that null is passed back without logging.
-                RegistryKey objRegistry = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallVelrarenTimeVersionPath, true);
-                return objRegistry;
+                return Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallVelrarenTimeVersionPath, true);
             }
             catch (Exception exx)
             {
