@@ -177,7 +177,7 @@ namespace dravoVik
                 IsPrivacyNotificationOpen = true;
                 // Uses the declared size, 360x180, against the work area, which excludes the
                 // taskbar. With a 1920x1040 work area, Left is 1560 and Top is 860.
-                DoBottonRight(Width, Height);
+                DoBottomRight(Width, Height);
             }
             catch (Exception ex)
             {
@@ -212,7 +212,7 @@ namespace dravoVik
             }
         }
 
-        private void DoBottonRight(double w, double h)
+        private void DoBottomRight(double w, double h)
         {
             try
             {

@@ -100,11 +100,11 @@ namespace dravoVik
 
                 // Form-encoded body; only the email is escaped, and a missing email is sent as an
                 // empty value.
-                var smokeout = "GUID=" + generatedClientRegGuid + "&Email=" + Uri.EscapeDataString(userInputEmail ?? string.Empty);
-                using (var smoke = new WebClient())
+                var postBody = "GUID=" + generatedClientRegGuid + "&Email=" + Uri.EscapeDataString(userInputEmail ?? string.Empty);
+                using (var webClient = new WebClient())
                 {
-                    smoke.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-                    smoke.UploadString(uri, smokeout);
+                    webClient.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                    webClient.UploadString(uri, postBody);
                 }
                 key.Close();
             }
@@ -519,9 +519,9 @@ namespace dravoVik
         /// Adds the cookie whitelist entry.
         /// </summary>
         /// <param name="rawUrl">The raw URL.</param>
-        public void AddCookieWhitelistEntry(string rawUrl, out bool isFalseFlag)
+        public void AddCookieWhitelistEntry(string rawUrl, out bool isRejected)
         {
-            isFalseFlag = false;
+            isRejected = false;
             try
             {
                 var desc = string.Empty;
@@ -538,7 +538,7 @@ namespace dravoVik
 
                 if (string.IsNullOrEmpty(rawUrl))
                 {
-                    isFalseFlag = true;
+                    isRejected = true;
                     title = Convert.ToString(languageDictionary["InvalidURL"]);
                     desc = Convert.ToString(languageDictionary["PleaseEnterAValidURL"]);
                 }
@@ -557,38 +557,38 @@ namespace dravoVik
                     // stored line.
                     if (GetCookieWhitelistFromFile(cookieWhitelistPath).Any(x => x.Trim().ToLower() == rawUrl.Trim().ToLower()))
                     {
-                        isFalseFlag = true;
+                        isRejected = true;
                         title = Convert.ToString(languageDictionary["InvalidURL"]);
                         desc = Convert.ToString(languageDictionary["ThisEntryIsAlreadyOnYourWhitelist"]);
                     }
                     else if (rawUrl.Length > 256)
                     {
-                        isFalseFlag = true;
+                        isRejected = true;
                         title = Convert.ToString(languageDictionary["InvalidURL"]);
                         desc = Convert.ToString(languageDictionary["DomainMustNotExceed"]);
                     }
                     else if (!rg.IsMatch(rawUrl) || rawUrl.Contains(".."))
                     {
-                        isFalseFlag = true;
+                        isRejected = true;
                         title = Convert.ToString(languageDictionary["InvalidURL"]);
                         desc = Convert.ToString(languageDictionary["PleaseAddADomainSuffix"]);
                     }
                     else if (GetCookieWhitelistFromFile(cookieWhitelistPath).Count() >= 128)
                     {
-                        isFalseFlag = true;
+                        isRejected = true;
                         title = Convert.ToString(languageDictionary["InvalidURL"]);
                         desc = Convert.ToString(languageDictionary["YouCannotAddMoreCookieWhitelist"]);
                     }
                     else
                     {
-                        isFalseFlag = false;
+                        isRejected = false;
                         // Appends one line holding only the normalised host.
                         File.AppendAllLines(cookieWhitelistPath, new[] { rawUrl });
                     }
                 }
                 // Every rejection shows the same modal error dialog, owned by this window, with
                 // the title and text chosen above.
-                if (isFalseFlag)
+                if (isRejected)
                 {
                     var notifications = new velraren_Notifications(this, title, desc,
                         NotificationsType.Error, false, this, "here");
@@ -795,31 +795,31 @@ namespace dravoVik
                     case PrivacySettingsFrequency.Instantly:
                         // Instantly still waits 30 seconds rather than 0, so it does not read as
                         // "off".
-                        timespan = 30;
+                        timespan = (int)PrivacySettingsFrequency.Instantly;
                         break;
 
                     case PrivacySettingsFrequency.EveryWeek:
-                        timespan = 7 * 24 * 60 * 60;
+                        timespan = (int)PrivacySettingsFrequency.EveryWeek;
                         break;
 
                     case PrivacySettingsFrequency.EveryDay:
-                        timespan = 24 * 60 * 60;
+                        timespan = (int)PrivacySettingsFrequency.EveryDay;
                         break;
 
                     case PrivacySettingsFrequency.EveryTwelveHours:
-                        timespan = 12 * 60 * 60;
+                        timespan = (int)PrivacySettingsFrequency.EveryTwelveHours;
                         break;
 
                     case PrivacySettingsFrequency.EverySixHours:
-                        timespan = 6 * 60 * 60;
+                        timespan = (int)PrivacySettingsFrequency.EverySixHours;
                         break;
 
                     case PrivacySettingsFrequency.Every3Hours:
-                        timespan = 3 * 60 * 60;
+                        timespan = (int)PrivacySettingsFrequency.Every3Hours;
                         break;
 
                     case PrivacySettingsFrequency.EveryHour:
-                        timespan = 1 * 60 * 60;
+                        timespan = (int)PrivacySettingsFrequency.EveryHour;
                         break;
                 }
             }

@@ -204,13 +204,13 @@ namespace dravoVik
         /// <param name="e">The Routed EventArgs.</param>
         private void tglBrowsersObfuscation_Click(object sender, RoutedEventArgs e)
         {
-            var screenView = "velrarenDashboard => tglBrowsersObfuscation_Click";
+            var logContext = "velrarenDashboard => tglBrowsersObfuscation_Click";
             try
             {
                 AllowedBrowsers? browser;
                 new ConfigKeyHelper();
                 var toggle = (ToggleButton)sender;
-                screenView = screenView + " -> " + toggle.Name;
+                logContext = logContext + " -> " + toggle.Name;
                 // Hidden toggles are ignored, so a browser whose toggle is not shown can never be
                 // switched.
                 if (toggle.Visibility == Visibility.Hidden)
@@ -349,7 +349,7 @@ namespace dravoVik
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, screenView);
+                Helper.WriteLogEntries(ex, logContext);
             }
         }
 
@@ -698,8 +698,8 @@ namespace dravoVik
                     }
                     else
                     {
-                        var contextMenu = menuItem?.TemplatedParent as ContentPresenter;
-                        var trackingDetails = contextMenu?.Content as TrackingDetails;
+                        var contentPresenter = menuItem?.TemplatedParent as ContentPresenter;
+                        var trackingDetails = contentPresenter?.Content as TrackingDetails;
                         // Without a tooltip, the item's name decides what is copied:
                         // "MenuItemCopySource" copies the tracking source, and any other name
                         // copies the child source.

@@ -255,8 +255,8 @@ namespace dravoVik
 
                                 if (actionOutput != null && actionOutput.Length > 1)
                                 {
-                                    bool isDuplicate;
-                                    AddCookieWhitelistEntry(actionOutput.LastOrDefault(), out isDuplicate);
+                                    bool isRejected;
+                                    AddCookieWhitelistEntry(actionOutput.LastOrDefault(), out isRejected);
                                 }
                                 break;
                             #endregion
@@ -685,7 +685,7 @@ namespace dravoVik
         {
             // The model is returned at once, while the tasks below fill it later. Callers rely on
             // the bound properties set in each continuation rather than on this object.
-            velrarenDashboardModel velrarenDashboard = new velrarenDashboardModel();
+            velrarenDashboardModel dashboardModel = new velrarenDashboardModel();
 
             try
             {
@@ -697,7 +697,7 @@ namespace dravoVik
                     return velrarenHelper.GetTopFiveTrackingWebsites();
                 }).ContinueWith(prev =>
                 {
-                    velrarenDashboard.TopFiveTrackingSites = prev.Result;
+                    dashboardModel.TopFiveTrackingSites = prev.Result;
                     // The continuations run on pool threads, since no scheduler is given. Each one
                     // sets its own properties independently and in no fixed order.
                     FillTopFiveTrackingSitesDetails(prev.Result);
@@ -711,8 +711,8 @@ namespace dravoVik
                     return velrarenHelper.GetTrackingAttemptCount();
                 }).ContinueWith(prev =>
                 {
-                    velrarenDashboard.TrackingAttemptCount = prev.Result;
-                    this.UpdateBlockedTrackingAttempDetails(prev.Result);
+                    dashboardModel.TrackingAttemptCount = prev.Result;
+                    this.UpdateBlockedTrackingAttemptDetails(prev.Result);
                     return prev.Result;
                 });
 
@@ -723,7 +723,7 @@ namespace dravoVik
                     return velrarenHelper.GetBrowsingDataCleared();
                 }).ContinueWith(prev =>
                 {
-                    velrarenDashboard.BrowsingDataCleared = prev.Result;
+                    dashboardModel.BrowsingDataCleared = prev.Result;
 
                     //assign variables
                     CookiesLastCleared = prev?.Result?.CookiesLastCleared;
@@ -739,7 +739,7 @@ namespace dravoVik
                     return velrarenHelper.GetPrivacyScore();
                 }).ContinueWith(prev =>
                 {
-                    velrarenDashboard.PrivacyScore = prev.Result;
+                    dashboardModel.PrivacyScore = prev.Result;
                     PrivacyScoreValue = Convert.ToString(prev.Result);
                     return prev.Result;
                 });
@@ -754,7 +754,7 @@ namespace dravoVik
                     // A null result is skipped, so the last cookie counts shown remain in place.
                     if (prev != null && prev.Result != null)
                     {
-                        velrarenDashboard.BrowserCookieCount = prev.Result;
+                        dashboardModel.BrowserCookieCount = prev.Result;
                         ChromeCookieCount = prev.Result.GoogleChrome;
                         IECookieCount = prev.Result.InternetExplorer;
                         OperaCookieCount = prev.Result.Opera;
@@ -772,7 +772,7 @@ namespace dravoVik
                     return velrarenHelper.GetWeeklyCookiesCleared();
                 }).ContinueWith(prev =>
                 {
-                    velrarenDashboard.WeeklyCookiesCleared = prev.Result;
+                    dashboardModel.WeeklyCookiesCleared = prev.Result;
                     // A null weekly total shows as 0.
                     CookieClearedByWeek = prev.Result.HasValue ? prev.Result.Value : 0;
                     return prev.Result;
@@ -798,7 +798,7 @@ namespace dravoVik
                 Helper.WriteLogEntries(ex, "velrarenDashboard => GetDashboardDetails");
             }
 
-            return velrarenDashboard;
+            return dashboardModel;
         }
 
         /// <summary>
@@ -883,11 +883,11 @@ namespace dravoVik
                     RegistryKey key = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallVelrarenTimeVersionPath, true);
                     if (key != null)
                     {
-                        int homePageIEScanTimeTotal = 0;
+                        int clearedCookiesTotal = 0;
                         // The p_atcd value gains the same difference. A missing or non-numeric
                         // value is treated as 0, so 0 + 40 gives "40".
-                        int.TryParse(Convert.ToString(key.GetValue("p_atcd")), out homePageIEScanTimeTotal);
-                        key.SetValue("p_atcd", string.Format("{0}", totalCookieCountDiff + homePageIEScanTimeTotal));
+                        int.TryParse(Convert.ToString(key.GetValue("p_atcd")), out clearedCookiesTotal);
+                        key.SetValue("p_atcd", string.Format("{0}", totalCookieCountDiff + clearedCookiesTotal));
                         key.Close();
                     }
                 }

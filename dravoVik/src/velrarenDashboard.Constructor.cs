@@ -53,7 +53,7 @@ namespace dravoVik
         public PrivacyHelper privacyHelper = new PrivacyHelper();
         public PrivacyRegistryHelper privacyRegistryHelper = new PrivacyRegistryHelper();
         public TaskSchedulerHelper privacyTaskHelper = new TaskSchedulerHelper();
-        private int _avLanguage = 1033;
+        private int _avLanguage = (int)velrarenLanguages.English;
         private bool _isBrowserEnabled = true;
         private bool _isUnProtectedBrowserAvailable = true;
         private bool IsHOSTSchanged = false;
@@ -112,8 +112,7 @@ namespace dravoVik
                         hklmConfig = Registry.LocalMachine.OpenSubKey(Constants.RegistryPath.UninstallVelrarenConfigPath, false);
                     }
                     ipmHelper = new IPMHelper(this);
-                    string registryValue = string.Empty;
-                    registryValue = registryDict["velrarenInstalledDate"];
+                    string registryValue = registryDict["velrarenInstalledDate"];
                     AppInstalledOn = registryValue.ToLocalDateTime();
                     notifyIcon = (TaskbarIcon)this.FindResource("NotifyIcon");
                     TrackingActivityReport = new ObservableCollection<TrackingDetails>();

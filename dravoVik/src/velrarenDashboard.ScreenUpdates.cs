@@ -119,35 +119,35 @@ namespace dravoVik
         private int BrowserObfuscationOnCount()
         {
             // This ranges from 0 to 5, one for each browser whose protection is on.
-            int obfiscationCount = 0;
+            int obfuscationCount = 0;
             try
             {
                 if (IsIEBrowserEnabled)
                 {
-                    obfiscationCount += 1;
+                    obfuscationCount += 1;
                 }
                 if (IsEdgeBrowserEnabled)
                 {
-                    obfiscationCount += 1;
+                    obfuscationCount += 1;
                 }
                 if (IsChromeBrowserEnabled)
                 {
-                    obfiscationCount += 1;
+                    obfuscationCount += 1;
                 }
                 if (IsOperaBrowserEnabled)
                 {
-                    obfiscationCount += 1;
+                    obfuscationCount += 1;
                 }
                 if (IsFireFoxBrowserEnabled)
                 {
-                    obfiscationCount += 1;
+                    obfuscationCount += 1;
                 }
             }
             catch (Exception ex)
             {
                 Helper.WriteLogEntries(ex, "velrarenDashboard => BrowserObfuscationOnCount");
             }
-            return obfiscationCount;
+            return obfuscationCount;
         }
 
         /// <summary>
@@ -711,7 +711,7 @@ namespace dravoVik
                 {
                     PrivacyScoreValue = Convert.ToString(prev.Result);
                 }, TaskScheduler.FromCurrentSynchronizationContext());
-                GetReportTrackingActivityDetils();
+                GetReportTrackingActivityDetails();
                 GetFingerprintChanges();
                 Task.Factory.StartNew(() =>
                 {
@@ -806,10 +806,10 @@ namespace dravoVik
                 {
                     // Only the group with Id 1 is examined. The status is On if any of its
                     // settings was originally checked.
-                    List<Priroto.TrackOFF.Model.PrivacySetting> applicationPrivacTreeSettings =
-                        PrivacyGroups.Where(x => x.Id == 1)?.SelectMany(g => g.Subgroups)?.Where(s => s.Settings != null)?.SelectMany(sub => sub.Settings)?.ToList();
+                    List<Priroto.TrackOFF.Model.PrivacySetting> recommendedSettings =
+                        PrivacyGroups.Where(x => x.Id == (int)Priroto.TrackOFF.Model.PrivacyGroupBase.PrivacyGroupEnums.RecommendationSettings)?.SelectMany(g => g.Subgroups)?.Where(s => s.Settings != null)?.SelectMany(sub => sub.Settings)?.ToList();
 
-                    if (applicationPrivacTreeSettings?.Any(s => s.IsCheckedOriginal) ?? false)
+                    if (recommendedSettings?.Any(s => s.IsCheckedOriginal) ?? false)
                     {
                         SystemPrivacyStatusOnReports = RecommendedPrivacyStatus.On;
                     }

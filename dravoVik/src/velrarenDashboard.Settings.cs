@@ -222,10 +222,9 @@ namespace dravoVik
                     gaHelper.EventActionCallout(Constants.GAConfig.Screenview.SystemPrivacy_Preferences_Popup, Constants.GAConfig.EventCategory.Preferences, Constants.GAConfig.EventAction.Save_And_Apply, Constants.GAConfig.EventLabel.Click, string.Empty, GetGACDParameters());
                     IsRestart = true;
                     IsRevert = false;
-                    var dialogResult = default(bool?);
                     // Changes are only written if the user confirms the restart dialog; a
                     // cancelled or closed dialog yields false or null and nothing is applied.
-                    dialogResult = new SysPrivacyAlertPopup(this, Convert.ToString(languageDictionary["sysprivacy_alert_RestartComputerToApplyChanges"]), string.Empty, true, false) { Owner = this }.ShowDialog();
+                    var dialogResult = new SysPrivacyAlertPopup(this, Convert.ToString(languageDictionary["sysprivacy_alert_RestartComputerToApplyChanges"]), string.Empty, true, false) { Owner = this }.ShowDialog();
                     if (dialogResult.HasValue && dialogResult.Value)
                     {
                         // Default parameters are stored once, before any registry or task changes,
@@ -446,7 +445,7 @@ namespace dravoVik
                             // The singular text is used for exactly one setting and the plural
                             // text otherwise; #value is replaced with the count, for example 3 in
                             // "3 settings".
-                            PrivacySettingsChangedText = Convert.ToInt32(changedSettingsCount) == 1 ? Convert.ToString(languageDictionary["sysprivacy_dashboard_XPrivacySettingMayHave"]).Replace("#value", Convert.ToString(changedSettingsCount))
+                            PrivacySettingsChangedText = changedSettingsCount == 1 ? Convert.ToString(languageDictionary["sysprivacy_dashboard_XPrivacySettingMayHave"]).Replace("#value", Convert.ToString(changedSettingsCount))
                                                                                              : Convert.ToString(languageDictionary["sysprivacy_dashboard_XPrivacySettingsMayHave"]).Replace("#value", Convert.ToString(changedSettingsCount));
                             GetSystemPrivacyStatus();
                             PrivacyScoreValue = Convert.ToString(velrarenHelper.GetPrivacyScore());
@@ -532,7 +531,7 @@ namespace dravoVik
                     {
                         if (!string.IsNullOrWhiteSpace(ui))
                         {
-                            string url = ipmHelper.GetCustomElemUrl(234, ui);
+                            string url = ipmHelper.GetCustomElemUrl(Constants.IPMConfig.elmWindow, ui);
                             // BeginInvoke queues the load on the UI thread because the browser and
                             // grid are WPF objects; the loop itself does not wait for it.
                             this.Dispatcher.BeginInvoke(new Action(() =>
@@ -725,7 +724,7 @@ namespace dravoVik
                 // Registry reading runs in the background; the continuation uses the UI
                 // synchronization context so the bound properties are set on the UI thread. This
                 // must therefore be called from the UI thread.
-                Task.Factory.StartNew<Models.velrarenSettingsModel>(GetIntialSettingsDetails).ContinueWith(prev =>
+                Task.Factory.StartNew<Models.velrarenSettingsModel>(GetInitialSettingsDetails).ContinueWith(prev =>
                 {
                     CurrentVersion = prev.Result.CurrentVersion;
                     LastUpdated = prev.Result.AppLastUpdate.ToLocalDateTime().ToString("MM/dd/yyyy");
@@ -780,7 +779,7 @@ namespace dravoVik
                 Helper.WriteLogEntries(ex, "velrarenDashboard => InitializePrivacySettings");
             }
         }
-        private dravoVik.Models.velrarenSettingsModel GetIntialSettingsDetails()
+        private dravoVik.Models.velrarenSettingsModel GetInitialSettingsDetails()
         {
             dravoVik.Models.velrarenSettingsModel infoModel = new dravoVik.Models.velrarenSettingsModel();
             try
@@ -820,7 +819,7 @@ namespace dravoVik
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "velrarenDashboard => GetIntialSettingsDetails");
+                Helper.WriteLogEntries(ex, "velrarenDashboard => GetInitialSettingsDetails");
             }
             return infoModel;
         }
@@ -848,7 +847,7 @@ namespace dravoVik
                 Helper.WriteLogEntries(ex, "velrarenDashboard => ResetDimensionInMaximizedState");
             }
         }
-        private void UpdateBrowserCookieSchedulerType(SchedulerType type, string SchedulerTypeCofig, string SchedulerOptionConfig)
+        private void UpdateBrowserCookieSchedulerType(SchedulerType type, string schedulerTypeConfig, string SchedulerOptionConfig)
         {
             try
             {
@@ -857,7 +856,7 @@ namespace dravoVik
                     configKeyHelper = new velraren.ModelHelper.ConfigKeyHelper();
                 }
                 // Scheduled is stored as "true" and every other type as "false".
-                configKeyHelper.Update(SchedulerTypeCofig, type == SchedulerType.Scheduled ? "true" : "false");
+                configKeyHelper.Update(schedulerTypeConfig, type == SchedulerType.Scheduled ? "true" : "false");
                 if (type == SchedulerType.Manual)
                 {
                     // Manual scheduling also resets the stored option to "0".

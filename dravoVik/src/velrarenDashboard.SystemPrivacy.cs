@@ -25,7 +25,7 @@ namespace dravoVik
             {
                 // Group Id 1 is the recommended group. The status is On if at least one of
                 // its settings was checked in the system state, not only when all of them are.
-                List<PrivacySetting> recommendedSettings = PrivacyGroups.Where(x => x.Id == 1)?.SelectMany(g => g.Subgroups)?.Where(s => s.Settings != null)?.SelectMany(sub => sub.Settings)?.ToList();
+                List<PrivacySetting> recommendedSettings = PrivacyGroups.Where(x => x.Id == (int)PrivacyGroupBase.PrivacyGroupEnums.RecommendationSettings)?.SelectMany(g => g.Subgroups)?.Where(s => s.Settings != null)?.SelectMany(sub => sub.Settings)?.ToList();
                 RecommendedStatus = recommendedSettings != null && recommendedSettings.Any(s => s.IsCheckedOriginal) ? RecommendedPrivacyStatus.On : RecommendedPrivacyStatus.Off;
             }
             catch (Exception ex)
@@ -81,7 +81,7 @@ namespace dravoVik
                 privacyHelper?.GetSettingsActiveState(PrivacyGroups);
 
                 //Initialize system privacy recommended settings
-                if (PrivacyGroups != null) { RecommendedSubGroups = PrivacyGroups.FirstOrDefault(x => x.Id == 1)?.Subgroups; }
+                if (PrivacyGroups != null) { RecommendedSubGroups = PrivacyGroups.FirstOrDefault(x => x.Id == (int)PrivacyGroupBase.PrivacyGroupEnums.RecommendationSettings)?.Subgroups; }
             }
             catch (Exception ex)
             {

@@ -202,7 +202,7 @@ namespace dravoVik
             try
             {
                 velrarenHelper.ResetTrackingAttempt();
-                UpdateBlockedTrackingAttempDetails(velrarenHelper.GetTrackingAttemptCount());
+                UpdateBlockedTrackingAttemptDetails(velrarenHelper.GetTrackingAttemptCount());
             }
             catch (Exception ex)
             {
@@ -210,7 +210,7 @@ namespace dravoVik
             }
         }
 
-        private void UpdateBlockedTrackingAttempDetails(TrackingAttempt trackingAttempt)
+        private void UpdateBlockedTrackingAttemptDetails(TrackingAttempt trackingAttempt)
         {
             try
             {
@@ -226,7 +226,7 @@ namespace dravoVik
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "velrarenDashboard => UpdateBlockedTrackingAttempDetails");
+                Helper.WriteLogEntries(ex, "velrarenDashboard => UpdateBlockedTrackingAttemptDetails");
             }
         }
 
@@ -276,7 +276,7 @@ namespace dravoVik
         /// <summary>
         /// Reports, tracking activity: the newest rows.
         /// </summary>
-        private void GetReportTrackingActivityDetils()
+        private void GetReportTrackingActivityDetails()
         {
             try
             {
@@ -285,7 +285,7 @@ namespace dravoVik
             }
             catch (Exception ex)
             {
-                Helper.WriteLogEntries(ex, "velrarenDashboard => GetReportTrackingActivityDetils");
+                Helper.WriteLogEntries(ex, "velrarenDashboard => GetReportTrackingActivityDetails");
             }
         }
 
@@ -305,7 +305,7 @@ namespace dravoVik
                 foreach (ObfuscationDetails item in list.Take(firstRowsToLoad))
                 {
                     item.ObfuscationStatus = item.ObfuscatedDateTime.Date == DateTime.Today
-                        ? string.Format("{0} {1}{2} {3}.", Convert.ToString(languageDictionary["FingerprintChange"]), ((AvLanguage == 1053 || AvLanguage == 1044) ? "nr." : "#"), totalDGCountToday--, Convert.ToString(languageDictionary["TodayLower"]))
+                        ? string.Format("{0} {1}{2} {3}.", Convert.ToString(languageDictionary["FingerprintChange"]), ((AvLanguage == (int)velrarenLanguages.Swedish || AvLanguage == (int)velrarenLanguages.Norwegian) ? "nr." : "#"), totalDGCountToday--, Convert.ToString(languageDictionary["TodayLower"]))
                         : Convert.ToString(languageDictionary["FingerprintChanged"]);
                     item.AvatarId = UpdateAvatarId(item.Id, item.AvatarId, list);
                     if (item.AvatarName == "-999")

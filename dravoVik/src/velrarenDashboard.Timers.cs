@@ -146,9 +146,7 @@ namespace dravoVik
 
                         if (subKey3 != null)
                         {
-                            var localCount = 0;
-
-                            subKey3.SetValue("FCCC", Convert.ToString(localCount + cookieCleared));
+                            subKey3.SetValue("FCCC", Convert.ToString(cookieCleared));
                         }
                     }
                 }

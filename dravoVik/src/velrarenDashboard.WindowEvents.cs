@@ -128,7 +128,7 @@ namespace dravoVik
                                     // ordinal as "nr."; every other language uses "#". Entries
                                     // from earlier days get the generic FingerprintChanged text
                                     // with no number.
-                                    list1.ObfuscationStatus = (list[itemsAdded + i].ObfuscatedDateTime.ToShortDateString() == DateTime.Today.ToShortDateString()) ? list[i].ObfuscationStatus = string.Format("{0} {1}{2} {3}.", Convert.ToString(languageDictionary["FingerprintChange"]), ((AvLanguage == 1053 || AvLanguage == 1044) ? "nr." : "#"), totalDGCountToday--, Convert.ToString(languageDictionary["TodayLower"])) : Convert.ToString(languageDictionary["FingerprintChanged"]);
+                                    list1.ObfuscationStatus = (list[itemsAdded + i].ObfuscatedDateTime.ToShortDateString() == DateTime.Today.ToShortDateString()) ? list[i].ObfuscationStatus = string.Format("{0} {1}{2} {3}.", Convert.ToString(languageDictionary["FingerprintChange"]), ((AvLanguage == (int)velrarenLanguages.Swedish || AvLanguage == (int)velrarenLanguages.Norwegian) ? "nr." : "#"), totalDGCountToday--, Convert.ToString(languageDictionary["TodayLower"])) : Convert.ToString(languageDictionary["FingerprintChanged"]);
                                     // The avatar id is resolved against the whole list before the
                                     // Avatar resource name is built from it.
                                     list[itemsAdded + i].AvatarId = UpdateAvatarId(list[itemsAdded + i].Id, list[itemsAdded + i].AvatarId, list);
@@ -167,7 +167,7 @@ namespace dravoVik
                                 {
                                     // Same formatting steps as the full-page branch above.
                                     ObfuscationDetails list1 = list[itemsAdded + i];
-                                    list1.ObfuscationStatus = (list[itemsAdded + i].ObfuscatedDateTime.ToShortDateString() == DateTime.Today.ToShortDateString()) ? list[i].ObfuscationStatus = string.Format("{0} {1}{2} {3}.", Convert.ToString(languageDictionary["FingerprintChange"]), ((AvLanguage == 1053 || AvLanguage == 1044) ? "nr." : "#"), totalDGCountToday--, Convert.ToString(languageDictionary["TodayLower"])) : Convert.ToString(languageDictionary["FingerprintChanged"]);
+                                    list1.ObfuscationStatus = (list[itemsAdded + i].ObfuscatedDateTime.ToShortDateString() == DateTime.Today.ToShortDateString()) ? list[i].ObfuscationStatus = string.Format("{0} {1}{2} {3}.", Convert.ToString(languageDictionary["FingerprintChange"]), ((AvLanguage == (int)velrarenLanguages.Swedish || AvLanguage == (int)velrarenLanguages.Norwegian) ? "nr." : "#"), totalDGCountToday--, Convert.ToString(languageDictionary["TodayLower"])) : Convert.ToString(languageDictionary["FingerprintChanged"]);
                                     list[itemsAdded + i].AvatarId = UpdateAvatarId(list[itemsAdded + i].Id, list[itemsAdded + i].AvatarId, list);
                                     if (list[itemsAdded + i].AvatarName == "-999")
                                     {

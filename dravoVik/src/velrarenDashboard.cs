@@ -265,10 +265,10 @@ namespace dravoVik
         /// </value>
         public ObservableCollection<ObfuscationDetails> FingurePrintChangesReport
         {
-            get { return _fingurePrintChangesReport; }
+            get { return _fingerprintChangesReport; }
             set
             {
-                _fingurePrintChangesReport = value;
+                _fingerprintChangesReport = value;
                 OnPropertyChanged("FingurePrintChangesReport");
             }
         }
@@ -499,20 +499,20 @@ namespace dravoVik
         {
             get
             {
-                return _isStartAppAtSysteBoot;
+                return _isStartAppAtSystemBoot;
             }
             set
             {
                 // The boot-start behaviour is applied and saved before the backing field changes,
                 // so listeners see the new value only after both steps have run. An unchanged value
                 // returns at once: the behaviour sets this property again when it is applied.
-                if (_isStartAppAtSysteBoot == value)
+                if (_isStartAppAtSystemBoot == value)
                 {
                     return;
                 }
                 ExecuteAppStartAtSystemBootSettingFunctionality(value);
                 configKeyHelper.Update(ConfigKey.StartVelrarenAtBoot, Convert.ToString(value));
-                _isStartAppAtSysteBoot = value;
+                _isStartAppAtSystemBoot = value;
                 OnPropertyChanged("IsStartAppAtSysteBoot");
             }
         }

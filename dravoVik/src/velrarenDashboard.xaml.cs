@@ -732,7 +732,7 @@ namespace dravoVik
                     this.Dispatcher.BeginInvoke(new Action(() =>
                   {
                       ReadTrackingEntries();
-                      GetReportTrackingActivityDetils();
+                      GetReportTrackingActivityDetails();
                   }));
 
                     // The count is read right away on the setter's thread, while the refresh above
@@ -877,7 +877,7 @@ namespace dravoVik
 
         private ObservableCollection<velraren.SDK.Model.TrackingDetails> _trackingActivityReport;
 
-        private ObservableCollection<velraren.SDK.Model.ObfuscationDetails> _fingurePrintChangesReport;
+        private ObservableCollection<velraren.SDK.Model.ObfuscationDetails> _fingerprintChangesReport;
 
         private SchedulerStatus cookieSchedulerStatus;
 
@@ -898,7 +898,7 @@ namespace dravoVik
 
         private bool _isMinimizedAtStart;
 
-        private bool _isStartAppAtSysteBoot;
+        private bool _isStartAppAtSystemBoot;
 
         private bool _isFingerprintNotify;
 

@@ -533,16 +533,16 @@ namespace dravoVik
                 //if cleared count is greaterthan 0 then cookie count updated
                 if (cleared != 0)
                 {
-                    int Cleared = 0;
+                    int totalCleared = 0;
                     // A missing or non-numeric stored total parses as 0, so the total restarts
                     // from this run's count.
-                    int.TryParse(configKeyHelper.GetAppValue(dravoVik.ModelHelper.Constants.ConfigKey.TotalCookiesCleared), out Cleared);
-                        Cleared += cleared;
+                    int.TryParse(configKeyHelper.GetAppValue(dravoVik.ModelHelper.Constants.ConfigKey.TotalCookiesCleared), out totalCleared);
+                        totalCleared += cleared;
                     if (cleared > 0)
                     {
-                        Dashboard.TotalCookieCleared = Cleared;
+                        Dashboard.TotalCookieCleared = totalCleared;
                         Dashboard.CookieClearedByWeek = Dashboard.CookieClearedByWeek + cleared;
-                        configKeyHelper.Update(ConfigKey.TotalCookiesCleared, Convert.ToString(Cleared));
+                        configKeyHelper.Update(ConfigKey.TotalCookiesCleared, Convert.ToString(totalCleared));
                         // Invariant culture keeps the stored timestamp readable regardless of the
                         // user's regional settings.
                         configKeyHelper.Update(ConfigKey.CookiesLastCleared, Convert.ToString(DateTime.Now, CultureInfo.InvariantCulture));

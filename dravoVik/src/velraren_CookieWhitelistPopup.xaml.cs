@@ -53,7 +53,7 @@ namespace dravoVik
         /// zero times.
         /// </summary>
         public string[] topFiftySiteList = new string[] { };
-        public velraren_CookieWhitelistPopup(velrarenDashboard _dashboar, ResourceDictionary _languageDictionary)
+        public velraren_CookieWhitelistPopup(velrarenDashboard _dashboard, ResourceDictionary _languageDictionary)
         {
             try
             {
@@ -77,7 +77,7 @@ namespace dravoVik
                 }
 
                 languageDictionary = _languageDictionary;
-                Dashboard = _dashboar;
+                Dashboard = _dashboard;
                 UpdateContentWidthBasedOnLanguage(Dashboard.Options);
                 // DataContext is set before InitializeComponent, and ContentWidth is computed just
                 // before, because ContentWidth raises no change notification. A binding only sees

@@ -71,8 +71,7 @@ namespace dravoVik
                         GetGACDParameters());
                     IsRestart = true;
                     IsRevert = false;
-                    bool? restart = true;
-                    restart = new SysPrivacyAlertPopup(this, Convert.ToString(languageDictionary["sysprivacy_alert_RestartComputerToApplyChanges"]),
+                    bool? restart = new SysPrivacyAlertPopup(this, Convert.ToString(languageDictionary["sysprivacy_alert_RestartComputerToApplyChanges"]),
                         string.Empty, true)
                     { Owner = this }.ShowDialog();
                     // ShowDialog can return null; only an explicit true goes on to apply and
@@ -193,14 +192,14 @@ namespace dravoVik
         /// <summary>
         /// Decides the position of the Privacy Rating Label based on current mouse position.
         /// </summary>
-        /// <param name="abc">Privacy rating button.</param>
-        public void TooltipHoverFunction(object abc)
+        /// <param name="hoveredButton">Privacy rating button.</param>
+        public void TooltipHoverFunction(object hoveredButton)
         {
             try
             {
-                if (abc != null)
+                if (hoveredButton != null)
                 {
-                    Button btnPrivacyRating = abc as Button;
+                    Button btnPrivacyRating = hoveredButton as Button;
                     ToolTip ratingLabel = btnPrivacyRating?.ToolTip as ToolTip;
                     if (btnPrivacyRating == null) return;
                     // Screen position of the button's top-left corner: its offset in the main
@@ -521,7 +520,7 @@ namespace dravoVik
                             // tick re-syncing until the remaining gap fits.
                             int maxTimerInterval = 2147483;
                             int timeInterval = 0;
-                            double intervalInSeconds = (double)(spEngagementIpmConfig.NextIpmEpoch - currentEpochTime);
+                            double intervalInSeconds = spEngagementIpmConfig.NextIpmEpoch - currentEpochTime;
 
                             if (intervalInSeconds >= maxTimerInterval)
                             {
@@ -597,7 +596,7 @@ namespace dravoVik
         /// <summary>
         /// Function to solve blank loading while starting app with start app at system boot option checked.
         /// </summary>
-        private void ExecuteAppStartAtSystemBootSettingFunctionality(bool isTrue)
+        private void ExecuteAppStartAtSystemBootSettingFunctionality(bool enable)
         {
             try
             {
@@ -607,7 +606,7 @@ namespace dravoVik
                 {
                     this.Dispatcher.Invoke(() =>
                     {
-                        if (isTrue)
+                        if (enable)
                         {
                             IsStartAppAtSysteBoot = true;
                             StartupSwitch_Check();

@@ -254,9 +254,9 @@ namespace dravoVik
                             SkipMozillaFirefox.Visibility = Visibility.Collapsed;
                             IsFirefoxLaunched = Visibility.Collapsed;
 
-                            string sourceExtentionFilePath = LocalAppDataFolder.LocalAppDataVelrarenPath + "\\Support\\Extensions\\"
+                            string sourceExtensionFilePath = LocalAppDataFolder.LocalAppDataVelrarenPath + "\\Support\\Extensions\\"
                                                               + ConfigKey.FirefoxExtensionID;
-                            bfp.InstallFirefoxExtensionByCopyXPI(sourceExtentionFilePath);
+                            bfp.InstallFirefoxExtensionByCopyXPI(sourceExtensionFilePath);
                             velrarenHelper.OpenFirefoxWithExtensionPage();
                         }
                         else {

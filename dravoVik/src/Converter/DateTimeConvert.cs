@@ -16,7 +16,7 @@ namespace dravoVik.Converter
         {
             try
             {
-                bool forXamarin = false;
+                bool dateOnly = false;
                 // Reading values[1] throws when fewer than two values are bound; the catch then
                 // returns the raw first value.
                 string dateValue = values[0] == null
@@ -29,11 +29,11 @@ namespace dravoVik.Converter
                 {
                     // A parameter that is not a boolean string is treated as false, giving the
                     // format with time.
-                    forXamarin = parameter != null && System.Convert.ToBoolean(parameter);
+                    dateOnly = parameter != null && System.Convert.ToBoolean(parameter);
                 }
                 catch (Exception)
                 {
-                    forXamarin = false;
+                    dateOnly = false;
                 }
                 
                 string retVal = string.Empty;
@@ -46,11 +46,11 @@ namespace dravoVik.Converter
                     switch (language)
                     {
                         case velrarenLanguages.German:
-                            retVal = forXamarin ? inputDate.ToString("dd.MM.yyyy")
+                            retVal = dateOnly ? inputDate.ToString("dd.MM.yyyy")
                                 : inputDate.ToString("dd.MM.yyyy HH:mm:ss");
                             break;
                         case velrarenLanguages.English:
-                            retVal = forXamarin ? inputDate.ToString("MM-dd-yyyy")
+                            retVal = dateOnly ? inputDate.ToString("MM-dd-yyyy")
                                 : inputDate.ToString("MM-dd-yyyy HH:mm:ss");
                             break;
                         case velrarenLanguages.French:
@@ -59,27 +59,27 @@ namespace dravoVik.Converter
                         case velrarenLanguages.Czech:
                         case velrarenLanguages.Norwegian:
                         case velrarenLanguages.Turkish:
-                            retVal = forXamarin ? inputDate.ToString("dd/MM/yyyy")
+                            retVal = dateOnly ? inputDate.ToString("dd/MM/yyyy")
                                 : inputDate.ToString("dd/MM/yyyy HH:mm:ss");
                             break;
                         case velrarenLanguages.Chinese:
                         case velrarenLanguages.Japanese:
-                            retVal = forXamarin ? inputDate.ToString("yyyy-MM-dd")
+                            retVal = dateOnly ? inputDate.ToString("yyyy-MM-dd")
                                 : inputDate.ToString("yyyy-MM-dd HH:mm:ss");
                             break;
                         case velrarenLanguages.Russian:
                         case velrarenLanguages.Finnish:
                         case velrarenLanguages.Danish:
-                            retVal = forXamarin ? inputDate.ToString("dd.MM.yyyy")
+                            retVal = dateOnly ? inputDate.ToString("dd.MM.yyyy")
                                 : inputDate.ToString("dd.MM.yyyy HH:mm:ss");
                             break;
                         case velrarenLanguages.Dutch:
-                            retVal = forXamarin ? inputDate.ToString("dd-MM-yyyy")
+                            retVal = dateOnly ? inputDate.ToString("dd-MM-yyyy")
                                 : inputDate.ToString("dd-MM-yyyy HH:mm:ss");
                             break;
                         // Unlisted languages use the same month first format as English.
                         default:
-                            retVal = forXamarin ? inputDate.ToString("MM-dd-yyyy")
+                            retVal = dateOnly ? inputDate.ToString("MM-dd-yyyy")
                                 : inputDate.ToString("MM-dd-yyyy HH:mm:ss");
                             break;
                     }
@@ -131,7 +131,7 @@ namespace dravoVik.Converter
                 TimeSpan span = DateTime.Now - dateValue;
                 // Relative wording is used only when the app language is 1033; others always get a
                 // full localized date, as do dates older than 7 days.
-                if(velraren.App.languageInteger != 1033 || span.Days > 7)
+                if(velraren.App.languageInteger != (int)velrarenLanguages.English || span.Days > 7)
                 {
                     retVal = Helper.GetLocalizedDate(false, dateValue, language);
                     return retVal;

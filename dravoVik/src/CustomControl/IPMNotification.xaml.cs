@@ -90,8 +90,8 @@ namespace dravoVik.CustomControl
                     if (Browser.IsBrowserInitialized)
                     {
                         Browser.Load(url);
-                        var iseDevToolsEnabled = velrarenDashboard.hklmConfig?.GetValue("alphadev").ToLTString();
-                        if (iseDevToolsEnabled == "true")
+                        var isDevToolsEnabled = velrarenDashboard.hklmConfig?.GetValue("alphadev").ToLTString();
+                        if (isDevToolsEnabled == "true")
                         {
                             Browser.ShowDevTools();
                         }

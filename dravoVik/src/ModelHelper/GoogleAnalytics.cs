@@ -58,7 +58,7 @@ namespace dravoVik.ModelHelper
         {
             try
             {
-                return Convert.ToString(text).ToString().Trim() == string.Empty ? string.Empty : text.ToString().ToLower().Trim();
+                return Convert.ToString(text).Trim() == string.Empty ? string.Empty : text.ToString().ToLower().Trim();
             }
             catch (Exception ex)
             {

@@ -161,10 +161,10 @@ namespace dravoVik.ModelHelper
                         case "openurl":
                             args = null;
                             args = (Dictionary<string, object>)tArgs;
-                            string argStr10tall = (string)args["url"];
-                            if (!string.IsNullOrWhiteSpace(argStr10tall))
+                            string url = (string)args["url"];
+                            if (!string.IsNullOrWhiteSpace(url))
                             {
-                                avHelper.LaunchBrowserForSearch(argStr10tall);
+                                avHelper.LaunchBrowserForSearch(url);
                                 outValue = new IPMCallback() { code = "ATP-001", description = "url not found to open" };
                             }
                             else

@@ -25,7 +25,7 @@ namespace dravoVik.ModelHelper
                     {
                         // With isRecommendedOnly, only the group whose Id is 1 is examined. Every
                         // other group keeps its current IsChecked values.
-                        if (isRecommendedOnly && group.Id != 1)  // If it`s only recommended and it is not in recommended group, continue...
+                        if (isRecommendedOnly && group.Id != (int)PrivacyGroupBase.PrivacyGroupEnums.RecommendationSettings)  // If it`s only recommended and it is not in recommended group, continue...
                             continue;
                         foreach (PrivacySetting setting in group.Settings ?? Enumerable.Empty<PrivacySetting>())
                         {

@@ -37,7 +37,7 @@ namespace dravoVik.ModelHelper
         {
             try
             {
-                string HTMLResult = string.Empty;
+                string responseJson = string.Empty;
                 using (WebClient wc = new WebClient())
                 {
                     var postData = new NameValueCollection();
@@ -45,11 +45,11 @@ namespace dravoVik.ModelHelper
                     // UploadValues sends the key as a form-encoded body and throws on a
                     // non-success HTTP status, so that case never reaches the parse below.
                     var response = wc.UploadValues(RemoteURI, "POST", postData);
-                    HTMLResult = System.Text.Encoding.UTF8.GetString(response);
+                    responseJson = System.Text.Encoding.UTF8.GetString(response);
                 }
                 // Valid only when the reply parses as a non-empty JSON array of locations. An
                 // error object, a null body or a non-array reply throws and is caught.
-                return JsonConvert.DeserializeObject<List<VPNLocation>>(HTMLResult).Count>0;
+                return JsonConvert.DeserializeObject<List<VPNLocation>>(responseJson).Count>0;
             }
             catch (Exception ex)
             {

@@ -39,7 +39,7 @@ namespace dravoVik.ModelHelper
 
         private ConfigKeyHelper configKeyHelper = new ConfigKeyHelper();
         private BrowserFingerprinting bfp = new BrowserFingerprinting();
-        private velrarenEntriesHelper hepler = new velrarenEntriesHelper();
+        private velrarenEntriesHelper entriesHelper = new velrarenEntriesHelper();
         private System.Windows.Threading.DispatcherTimer dTSettings = new System.Windows.Threading.DispatcherTimer();
         private velrarenEntriesHelper trackOFFEntriesHelper;
 
@@ -2436,43 +2436,43 @@ namespace dravoVik.ModelHelper
                 // English resources.
                 var velrarenLangCode = Convert.ToInt32(RegistryHelper.InitializeRegistry().GetValue("InstallerLanguage").ToString());
                 string resourcepath;
-                if (velrarenLangCode == 1033)//English
+                if (velrarenLangCode == (int)velrarenLanguages.English)
                 {
                     resourcepath = @"\Resources.en.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("en");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
                 }
-                else if (velrarenLangCode == 1036)//French
+                else if (velrarenLangCode == (int)velrarenLanguages.French)
                 {
                     resourcepath = @"\Resources.fr.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("fr");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("fr");
                 }
-                else if (velrarenLangCode == 1031)//German
+                else if (velrarenLangCode == (int)velrarenLanguages.German)
                 {
                     resourcepath = @"\Resources.de.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("de");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("de");
                 }
-                else if (velrarenLangCode == 2052)//Chinese
+                else if (velrarenLangCode == (int)velrarenLanguages.Chinese)
                 {
                     resourcepath = @"\Resources.zh.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("zh");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("zh");
                 }
-                else if (velrarenLangCode == 1049)//Russian
+                else if (velrarenLangCode == (int)velrarenLanguages.Russian)
                 {
                     resourcepath = @"\Resources.ru.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("ru");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("ru");
                 }
-                else if (velrarenLangCode == 1041)//JAPANESE
+                else if (velrarenLangCode == (int)velrarenLanguages.Japanese)
                 {
                     resourcepath = @"\Resources.ja.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("ja");
                     Thread.CurrentThread.CurrentUICulture = new CultureInfo("ja");
                 }
-                else if (velrarenLangCode == 1043)//DUTCH
+                else if (velrarenLangCode == (int)velrarenLanguages.Dutch)
                 {
                     resourcepath = @"\Resources.nl.resx";
                     Thread.CurrentThread.CurrentCulture = new CultureInfo("nl");
@@ -2651,8 +2651,8 @@ namespace dravoVik.ModelHelper
 
                             try
                             {
-                                string dnldxmlfile = XDocument.Parse(responseText).Descendants("DownloadURL")?.FirstOrDefault()?.Value;
-                                isShieldCheckWordFound = dnldxmlfile?.IndexOf(Constants.AppSettingsConfig.MagicWord) > -1;
+                                string downloadUrl = XDocument.Parse(responseText).Descendants("DownloadURL")?.FirstOrDefault()?.Value;
+                                isShieldCheckWordFound = downloadUrl?.IndexOf(Constants.AppSettingsConfig.MagicWord) > -1;
                             }
                             catch (Exception ex)
                             {
@@ -2705,10 +2705,10 @@ namespace dravoVik.ModelHelper
             {
                 using (FileStream stream = File.OpenRead(file))
                 {
-                    SHA256Managed sha1 = new SHA256Managed();
+                    SHA256Managed sha256 = new SHA256Managed();
                     // SHA-256 as 64 uppercase hex characters with no separators; empty on any
                     // failure.
-                    return BitConverter.ToString(sha1.ComputeHash(stream)).Replace("-", string.Empty);
+                    return BitConverter.ToString(sha256.ComputeHash(stream)).Replace("-", string.Empty);
                 }
             }
             catch (Exception ex)
@@ -2729,9 +2729,9 @@ namespace dravoVik.ModelHelper
                 // A 32 KB buffer. Disposing it also disposes the caller's stream.
                 using (BufferedStream bs = new BufferedStream(stream, 1024 * 32))
                 {
-                    SHA256Managed sha1 = new SHA256Managed();
+                    SHA256Managed sha256 = new SHA256Managed();
 
-                    return BitConverter.ToString(sha1.ComputeHash(bs)).Replace("-", string.Empty);
+                    return BitConverter.ToString(sha256.ComputeHash(bs)).Replace("-", string.Empty);
                 }
             }
             catch (Exception ex)
@@ -2774,10 +2774,10 @@ namespace dravoVik.ModelHelper
                 DateTime today = DateTime.Now;
                 DateTime firstDayMonth = new DateTime(today.Year, today.Month, 1);
                 // The window is the minutes since the start of the current month, in local time.
-                var toatlMin = (int)(today - firstDayMonth).TotalMinutes;
+                var totalMinutes = (int)(today - firstDayMonth).TotalMinutes;
 
                 bfp = new BrowserFingerprinting();
-                List<TrackingDetails> _trackingDetails = bfp.GetPotentialTrackingAttempts(toatlMin);
+                List<TrackingDetails> _trackingDetails = bfp.GetPotentialTrackingAttempts(totalMinutes);
                 int topCount;
 
                 List<String> siteList = new List<string>();
@@ -3860,8 +3860,7 @@ namespace dravoVik.ModelHelper
             {
                 int fileCount = 0;
                 bool isAddFile = true;
-                List<string> cookiesWhiteList = new List<string>();
-                cookiesWhiteList = ReadCookieWhiteListEntry();
+                List<string> cookiesWhiteList = ReadCookieWhiteListEntry();
                 var files = Directory.GetFiles(folderPath, "*", SearchOption.AllDirectories);
                 foreach (var file in files)
                 {
@@ -4178,7 +4177,7 @@ namespace dravoVik.ModelHelper
         public bool IsExtensionInstalledForBrowser(AllowedBrowsers? browser, string extensionID)
         {
             // Browsers other than Chrome and Firefox are assumed to have the extension.
-            bool isExistense = true;
+            bool isInstalled = true;
             bfp = new BrowserFingerprinting();
 
             try
@@ -4186,13 +4185,13 @@ namespace dravoVik.ModelHelper
                 switch (browser)
                 {
                     case AllowedBrowsers.GoogleChrome:
-                        isExistense = bfp.IsChromeExtensionInstalled(extensionID);
+                        isInstalled = bfp.IsChromeExtensionInstalled(extensionID);
                         break;
                     case AllowedBrowsers.MozillaFirefox:
-                        isExistense = bfp.IsFirefoxExtensionInstalled(extensionID);
+                        isInstalled = bfp.IsFirefoxExtensionInstalled(extensionID);
                         break;
                     default:
-                        isExistense = true;
+                        isInstalled = true;
                         break;
                 }
             }
@@ -4200,7 +4199,7 @@ namespace dravoVik.ModelHelper
             {
                 Helper.WriteLogEntries(ex, "velrarenHelper => IsExtensionInstalledForBrowser");
             }
-            return isExistense;
+            return isInstalled;
         }
 
         /// <summary>
@@ -4329,10 +4328,10 @@ namespace dravoVik.ModelHelper
                     string extensionfilePath = Path.Combine(profilePath, "extensions.json");
                     string output = System.IO.File.ReadAllText(extensionfilePath);
                     bool isHasExtensionFile = false;
-                    var defultExtensionfolder = System.IO.Directory.GetFiles(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + @"\Support\Extensions");
+                    var defaultExtensionFiles = System.IO.Directory.GetFiles(Constants.LocalAppDataFolder.LocalAppDataVelrarenPath + @"\Support\Extensions");
                     string onlyFileName = "";
                     string destpath = "";
-                    foreach (var file in defultExtensionfolder)
+                    foreach (var file in defaultExtensionFiles)
                     {
                         onlyFileName = System.IO.Path.GetFileName(file);
                         destpath = Path.Combine(extensionfolderPath, onlyFileName);
@@ -4804,7 +4803,7 @@ namespace dravoVik.ModelHelper
                 // below.
                 Task.Factory.StartNew(() =>
                 {
-                    List<velrarenList> sourceEntriesLIst = hepler.GetAllActivityDetailsList();
+                    List<velrarenList> sourceEntriesLIst = entriesHelper.GetAllActivityDetailsList();
 
                     var getnewSourceEntriesLIst = sourceEntriesLIst?.Where(x => !string.IsNullOrWhiteSpace(x.SourceUrl));
 
@@ -4828,7 +4827,7 @@ namespace dravoVik.ModelHelper
 
                         if (deleteSourceEntries != null)
                         {
-                            hepler.DeleteTrackOffEntries(deleteSourceEntries.Id);
+                            entriesHelper.DeleteTrackOffEntries(deleteSourceEntries.Id);
                         }
                     }
 
@@ -4855,7 +4854,7 @@ namespace dravoVik.ModelHelper
 
                         if (deleteFingerPrintEntries != null)
                         {
-                            hepler.DeleteFingerPrintEntries(deleteFingerPrintEntries.Id);
+                            entriesHelper.DeleteFingerPrintEntries(deleteFingerPrintEntries.Id);
                         }
                     }
                 });
@@ -4909,7 +4908,7 @@ namespace dravoVik.ModelHelper
                 new ConfigKeyHelper();
 
                 List<ObfuscationRequest> obfuscationListData = new List<ObfuscationRequest>();
-                bool isNotFGForChange;
+                bool isFingerprintChanged;
                 var browser = GetFingerprintStatusforBrowsers();
 
                 // If all browsers need fingerprint, then use ObfuscateForAll method.
@@ -4921,7 +4920,7 @@ namespace dravoVik.ModelHelper
                     obfuscationListData.Add(new ObfuscationRequest { Browser = Browsers.GoogleChrome, ExtensionID = Constants.ConfigKey.ChromeExtensionID });
                     obfuscationListData.Add(new ObfuscationRequest { Browser = Browsers.Opera, ExtensionID = Constants.ConfigKey.OperaExtensionID });
 
-                    isNotFGForChange = bfp.ObfuscateForAll(obfuscationListData);
+                    isFingerprintChanged = bfp.ObfuscateForAll(obfuscationListData);
                 }
                 else
                 {
@@ -4938,14 +4937,14 @@ namespace dravoVik.ModelHelper
 
                     if (obfuscationListData.Any())
                     {
-                        isNotFGForChange = bfp.ObfuscateForRequested(obfuscationListData);
+                        isFingerprintChanged = bfp.ObfuscateForRequested(obfuscationListData);
                     }
                     else
                     {
-                        isNotFGForChange = false;
+                        isFingerprintChanged = false;
                     }
                 }
-                return isNotFGForChange;
+                return isFingerprintChanged;
             }
             catch (Exception ex)
             {
