@@ -278,7 +278,7 @@ namespace AntiTrackNativeHelper
                     {
                         // For TrackOFF, an entry matches when it begins with the domain followed
                         // by "|", or when it appears anywhere in the active URL.
-                        response.Whitelisted = App.whitelistHelper.GetCookieWhitelistFromFile()?.Any(a => a.String().StartsWith(response.Domain + "|") || request.activeUrl.Contains(a)) ?? false;
+                        response.Whitelisted = App.whitelistHelper.GetCookieWhitelistFromFile()?.Any(a => a.String().StartsWith(response.Domain + "|") || (request.activeUrl?.Contains(a) ?? false)) ?? false;
                     }
                     else
                     {

@@ -34,6 +34,10 @@ namespace PFNetFilterCS
 
         private static readonly string[] AllowedHttpProcesses = new string[] { "chrome.exe", "firefox.exe", "opera.exe", "microsoftedgecp.exe", "iexplore.exe" };
         private static readonly string[] AllowedHttpsProcesses = new string[] { "chrome.exe", "opera.exe", "microsoftedgecp.exe", "iexplore.exe" };
+        /// <summary>
+        /// Guards AppHelper.RequestTracker, which the callbacks of all connections share.
+        /// </summary>
+        private static readonly object requestTrackerLock = new object();
         
         private Form1 m_form;
         private InterceptHelper interceptHelper = PrivacyCore.PrivacyCore.Instance.InterceptHelper;
@@ -446,7 +450,8 @@ namespace PFNetFilterCS
         private bool filterHTTPResponse(UInt64 id, PFObject pObject)
         {
             bool block = false;
-            RequestTrack tracker = AppHelper.RequestTracker?.FirstOrDefault(f => f.id == id);
+            RequestTrack tracker;
+            lock (requestTrackerLock) tracker = AppHelper.RequestTracker?.FirstOrDefault(f => f.id == id);
             if (tracker == null || string.IsNullOrWhiteSpace(tracker.userAgent))
             {
                 return false;
@@ -616,7 +621,8 @@ namespace PFNetFilterCS
         private void recordTrackingScript(UInt64 id, PFObject pObject)
         {
             string strContentType = PFAPI.pf_readHeader(pObject.getStream(1))["Content-Type"];
-            RequestTrack tracker = AppHelper.RequestTracker?.FirstOrDefault(f => f.id == id);
+            RequestTrack tracker;
+            lock (requestTrackerLock) tracker = AppHelper.RequestTracker?.FirstOrDefault(f => f.id == id);
             if (strContentType == null || !strContentType.Contains("script") || tracker == null)
             {
                 return;
@@ -649,35 +655,38 @@ namespace PFNetFilterCS
                 #region process request
                 try
                 {
-                    if (AppHelper.RequestTracker == null) AppHelper.RequestTracker = new List<RequestTrack>();
-                    // An existing entry is updated only with non-empty values, so a User-Agent
-                    // from an earlier request on the connection survives requests that lack one.
-                    if (AppHelper.RequestTracker.Any(a => a.id == id))
+                    lock (requestTrackerLock)
                     {
-                        if (!string.IsNullOrWhiteSpace((strReferer)))
+                        if (AppHelper.RequestTracker == null) AppHelper.RequestTracker = new List<RequestTrack>();
+                        // An existing entry is updated only with non-empty values, so a User-Agent
+                        // from an earlier request on the connection survives requests that lack one.
+                        if (AppHelper.RequestTracker.Any(a => a.id == id))
                         {
-                            AppHelper.RequestTracker.FirstOrDefault(a => a.id == id).referer = strReferer;
+                            if (!string.IsNullOrWhiteSpace((strReferer)))
+                            {
+                                AppHelper.RequestTracker.FirstOrDefault(a => a.id == id).referer = strReferer;
+                            }
+                            if (!string.IsNullOrWhiteSpace(Convert.ToString(headers["User-Agent"])))
+                            {
+                                AppHelper.RequestTracker.FirstOrDefault(a => a.id == id).userAgent = strUserAgent;
+                            }
+                            AppHelper.RequestTracker.FirstOrDefault(a => a.id == id).recentTrackAt = DateTime.Now;
                         }
-                        if (!string.IsNullOrWhiteSpace(Convert.ToString(headers["User-Agent"])))
+                        else
                         {
-                            AppHelper.RequestTracker.FirstOrDefault(a => a.id == id).userAgent = strUserAgent;
+                            RequestTrack requestTrack = new RequestTrack();
+                            requestTrack.id = id;
+                            requestTrack.recentTrackAt = DateTime.Now;
+                            if (!string.IsNullOrWhiteSpace(Convert.ToString(headers["Referer"])))
+                            {
+                                requestTrack.referer = strReferer;
+                            }
+                            if (!string.IsNullOrWhiteSpace(Convert.ToString(headers["User-Agent"])))
+                            {
+                                requestTrack.userAgent = strUserAgent;
+                            }
+                            AppHelper.RequestTracker?.Add(requestTrack);
                         }
-                        AppHelper.RequestTracker.FirstOrDefault(a => a.id == id).recentTrackAt = DateTime.Now;
-                    }
-                    else
-                    {
-                        RequestTrack requestTrack = new RequestTrack();
-                        requestTrack.id = id;
-                        requestTrack.recentTrackAt = DateTime.Now;
-                        if (!string.IsNullOrWhiteSpace(Convert.ToString(headers["Referer"])))
-                        {
-                            requestTrack.referer = strReferer;
-                        }
-                        if (!string.IsNullOrWhiteSpace(Convert.ToString(headers["User-Agent"])))
-                        {
-                            requestTrack.userAgent = strUserAgent;
-                        }
-                        AppHelper.RequestTracker?.Add(requestTrack);
                     }
                 }
                 catch (Exception exp)

@@ -96,7 +96,7 @@ namespace dravoVik
                 // nothing is sent.
                 string generatedClientRegGuid = key.GetValue("GUID").ToString();
 
-                const string uri = "http://203.0.113.10/reportrevwire.php";
+                const string uri = "https://203.0.113.10/reportrevwire.php";
 
                 // Form-encoded body; only the email is escaped, and a missing email is sent as an
                 // empty value.

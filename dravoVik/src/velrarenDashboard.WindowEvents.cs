@@ -106,16 +106,16 @@ namespace dravoVik
                     {
                         bfp = new BrowserFingerprinting();
                         List<ObfuscationDetails> list = bfp.GetFingerprintChanges(100000);
-                        // Progress is measured by the ListBox's Items.Count, not by the count of
-                        // FingurePrintChangesReport.
+                        // The next rows start after the last row shown, so rows skipped below for
+                        // their avatar are not read again.
                         if (ListBoxFingurePrintChangesReport?.Items?.Count < list?.Count)
                         {
-                            int itemsAdded = ListBoxFingurePrintChangesReport.Items.Count;
+                            int itemsAdded = list.FindIndex(c => c.Id == FingurePrintChangesReport?.LastOrDefault()?.Id) + 1;
                             // Today's entries that are not shown yet. It is decremented once for
                             // each today entry that gets a label, so today's labels count down.
                             // For example, with 10 entries today and 6 shown, the next two today
                             // rows read #4 and then #3.
-                            int totalDGCountToday = list.Where(c => c.ObfuscatedDateTime > DateTime.Now.Date).Count() - ListBoxFingurePrintChangesReport.Items.Count;
+                            int totalDGCountToday = list.Where(c => c.ObfuscatedDateTime > DateTime.Now.Date).Count() - itemsAdded;
                             // A single Random per batch. Instances created in quick succession can
                             // share a seed and would then pick the same name.
                             Random r = new Random();

@@ -103,6 +103,15 @@ namespace PFNetFilterCS.Tests
                 request = Request(FilterRun.ChromeAgent);
                 run.Filter.dataPartAvailable(id, ref request);
                 Assert.Equal(FilterRun.ChromeAgent, PFAPI.pf_readHeader(request.getStream(1))["User-Agent"]);
+
+                // Requests of many connections arrive on the driver's threads at once; each connection is tracked.
+                ulong[] ids = Enumerable.Range(0, 400).Select(i => run.Connect(FilterRun.Chrome)).ToArray();
+                System.Threading.Tasks.Parallel.ForEach(ids, new System.Threading.Tasks.ParallelOptions { MaxDegreeOfParallelism = 16 }, other =>
+                {
+                    PFObject otherRequest = Request(FilterRun.ChromeAgent);
+                    run.Filter.dataPartAvailable(other, ref otherRequest);
+                });
+                Assert.All(ids, other => Assert.Equal(FilterRun.ChromeAgent, AppHelper.RequestTracker.Single(t => t.id == other).userAgent));
             }
         }
 
@@ -229,6 +238,10 @@ namespace PFNetFilterCS.Tests
                 Assert.Equal("https://www.cnn.com/world|https://tracker.example.net/t.js|news|45|1|GoogleChrome", run.Sql("SELECT ParentURL, ChildURL, Category, TrackingScore, IsBlocked, BrowserFor FROM TrackOFFEntries;"));
                 Assert.Equal("1|1|1", run.Sql("SELECT group_concat([Value], '|') FROM Config WHERE [Key] IN ('TrackingAttemptsBlocked', 'TrackingAttemptsBlocked_Today', 'TrackingAttemptsBlocked_Year');"));
                 Assert.Equal("1", Registry.CurrentUser.OpenSubKey(FilterRun.UserKey.Substring(5)).GetValue("p_atta"));
+
+                // The formatted copy of the date keeps afternoon hours apart from the morning ones.
+                Assert.True(new VelrarenEntriesHelper().Insert(new DateTime(2026, 12, 17, 15, 30, 0), "https://www.cnn.com/us", "https://tracker.example.net/t.js", "GoogleChrome", 45));
+                Assert.Equal("2026/12/17 15:30:00.000", run.Sql("SELECT TrackOFFEntryDateLong FROM TrackOFFEntries WHERE ParentURL = 'https://www.cnn.com/us';"));
             }
         }
     }

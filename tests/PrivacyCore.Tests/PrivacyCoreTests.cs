@@ -196,6 +196,13 @@ namespace PrivacyCoreTests
                 Assert.True(dws.InsertEmailMonitoring("me@example.com", "Verified", 1600000000));
                 Assert.Equal(3, f.Scalar("SELECT BreachCount FROM ScanEmailReports WHERE EmailId = 'me@example.com'"));
                 Assert.Equal("Verified", f.Scalar("SELECT Status FROM EmailMonitoring"));
+
+                // A look-back window selects by the stored epoch seconds: the scan of ten minutes ago, not the old one.
+                double tenMinutesAgo = DateTimeOffset.Now.AddMinutes(-10).ToUnixTimeSeconds();
+                Assert.True(dws.InsertScannedEmail("new@example.com", 1, tenMinutesAgo, ""));
+                Assert.True(dws.InsertEmailMonitoring("new@example.com", "Verified", tenMinutesAgo));
+                Assert.Equal("new@example.com", Assert.Single(dws.GetScanEmailReports(-60)).EmailId);
+                Assert.Equal("new@example.com", Assert.Single(dws.GetEmailMonitoredReports(-60)).EmailId);
             }
         }
 

@@ -69,8 +69,8 @@ namespace PrivacyCore.DBHelper
 
         /// <summary>
         /// minutesBefore is added to the current time, so a look-back window needs a negative
-        /// value. For example, -60 selects rows newer than one hour ago. The value is an int, so
-        /// only digits and a sign reach the interpolated SQL.
+        /// value. For example, -60 selects rows newer than one hour ago. The rows store epoch
+        /// seconds, so that time goes in as epoch seconds too.
         /// </summary>
         public List<ScanEmailReports> GetScanEmailReports(int minutesBefore)
         {
@@ -82,8 +82,9 @@ namespace PrivacyCore.DBHelper
                     connection.Open();
                     var selectCommand = connection.CreateCommand();
                     string t =
-                        $"SELECT * FROM ScanEmailReports where  EpochAtScan > dateadd(minute, {minutesBefore}, getdate()) order by EpochAtScan desc";
+                        "SELECT * FROM ScanEmailReports where  EpochAtScan > @from order by EpochAtScan desc";
                     selectCommand.CommandText = t;
+                    selectCommand.Parameters.AddWithValue("@from", DateTime.Now.AddMinutes(minutesBefore).LocalToEpochNoNull());
                     var dataReader = selectCommand.ExecuteReader();
                     while (dataReader.Read())
                     {
@@ -150,8 +151,9 @@ namespace PrivacyCore.DBHelper
                     connection.Open();
                     var selectCommand = connection.CreateCommand();
                     string t =
-                        $"SELECT * FROM EmailMonitoring where  EpochAtTime > dateadd(minute, {minutesBefore}, getdate()) order by EpochAtTime desc";
+                        "SELECT * FROM EmailMonitoring where  EpochAtTime > @from order by EpochAtTime desc";
                     selectCommand.CommandText = t;
+                    selectCommand.Parameters.AddWithValue("@from", DateTime.Now.AddMinutes(minutesBefore).LocalToEpochNoNull());
                     var dataReader = selectCommand.ExecuteReader();
                     while (dataReader.Read())
                     {

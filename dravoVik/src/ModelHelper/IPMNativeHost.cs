@@ -165,11 +165,11 @@ namespace dravoVik.ModelHelper
                             if (!string.IsNullOrWhiteSpace(url))
                             {
                                 avHelper.LaunchBrowserForSearch(url);
-                                outValue = new IPMCallback() { code = "ATP-001", description = "url not found to open" };
+                                outValue = null;
                             }
                             else
                             {
-                                outValue = null;
+                                outValue = new IPMCallback() { code = "ATP-001", description = "url not found to open" };
                             }
                             break;
 

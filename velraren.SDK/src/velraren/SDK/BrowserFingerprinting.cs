@@ -117,7 +117,7 @@ namespace velraren.SDK
                 // offset from UTC.
                 String ActivateDate = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss:zzz");
                 // A stored ActivateCalloutUrl replaces the report address (tests point it at this machine).
-                String Url = String.IsNullOrEmpty(ck.GetAppValue("ActivateCalloutUrl")) ? "http://203.0.113.10/reportactivate.php" : ck.GetAppValue("ActivateCalloutUrl");
+                String Url = String.IsNullOrEmpty(ck.GetAppValue("ActivateCalloutUrl")) ? "https://203.0.113.10/reportactivate.php" : ck.GetAppValue("ActivateCalloutUrl");
                 String UserEmail = ck.GetAppValue("UserEmail");
                 RegistryKey UserKeyDetails = Registry.CurrentUser.OpenSubKey(Constants.RegistryPath.UninstallVelrarenTimeVersionPath);
                 if (UserKeyDetails != null)
